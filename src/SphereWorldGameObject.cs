@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+
+public class SphereWorldGameObject: MonoBehaviour
+{
+	public GameObject ObjectCenterOfGravity;
+	public Rigidbody2D ObjectBody;
+
+	public float GravityMultiplier = 1f;
+	public bool LookAtCenterOfGravity = false;
+
+	private Vector2 _gravityDirection;
+	private Vector2 _currentObjectDirection;
+	private float gravity = 9.8f;
+
+	private void Start ()
+	{
+		if (ObjectCenterOfGravity == null) {
+			Debug.LogError ("Object center of gravity is null. ");	
+		}
+		if (ObjectBody == null) {
+			Debug.LogError ("Object body is null. ");
+		}
+	}
+
+	/// <summary>
+	/// Each physics step pulls the body toward the centre object in the plane; z is ignored.
+	/// </summary>
+	public void FixedUpdate ()
+	{
+		this._gravityDirection = new Vector2 (ObjectCenterOfGravity.transform.position.x, ObjectCenterOfGravity.transform.position.y);
+		this._currentObjectDirection = new Vector2 (transform.position.x, transform.position.y);
+		// The pull is added to velocity, scaled by mass and GravityMultiplier, so heavier bodies
+		// accelerate faster; with gravity 9.8, mass 2 and multiplier 1 the speed grows by 19.6 per
+		// step.
+		ObjectBody.velocity += gravity * (this._gravityDirection - this._currentObjectDirection).normalized * ObjectBody.mass * GravityMultiplier;
+		
+		if (LookAtCenterOfGravity) {
+			Vector3 temp = this.transform.eulerAngles;
+			float previousY = temp.y;
+			transform.LookAt (transform.position + ObjectCenterOfGravity.transform.position);
+			transform.eulerAngles = new Vector3 (transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
+		}
+	}
+}
