@@ -314,7 +314,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 		{
 			this._collapseSoundLastFrameTime = Time.time;
 			
-			GameObject sound = ResourceManager.sharedManager.LoadSound("collapse_sound", this.machineTag);
+			AudioClip sound = ResourceManager.sharedManager.LoadSound("collapse_sound", this.machineTag);
 			
 			SoundManager.sharedManager().playEffectAndDestroy(sound);
 		}
@@ -328,7 +328,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 		{
 			this._bloopSoundLastFrameTime = Time.time;
 			
-			GameObject bloopSound = ResourceManager.sharedManager.LoadSound("cascade_hit", this.machineTag);
+			AudioClip bloopSound = ResourceManager.sharedManager.LoadSound("cascade_hit", this.machineTag);
 			
 			SoundManager.sharedManager().playEffectAndDestroy(bloopSound);
 		}

@@ -98,7 +98,7 @@ public class LuckyRainbowsController : AbstractPresetScoreBonus
 			string combination = string.Empty;
 			foreach (BonusResultEntry entry in _bonusResults)
 			{
-				if (entry.EntryType == BonusResultEntry.BonusResultEntryType.Entry)
+				if (entry.EntryType == BonusEntryType.DecimalValue)
 				{
 					combination += (int)entry.EntryValue + ", ";	
 				}

@@ -68,7 +68,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		string resultsString = string.Empty;
 		// Only Win entries go into the log, but hits consume every entry whatever its type.
 		foreach(BonusResultEntry resultEntry in bonusResults) {
-			if(resultEntry.EntryType == BonusResultEntry.Type.Win) {
+			if(resultEntry.EntryType == BonusEntryType.DecimalValue) {
 				resultsString += ((int)resultEntry.EntryValue) + ", ";
 			}
 		}

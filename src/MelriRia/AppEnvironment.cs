@@ -45,7 +45,7 @@ namespace MelriRia {
 			_instance = this;
 
 			Application.targetFrameRate = 60;
-			Screen.sleepTimeout = SleepTimeout.NeverSleep;
+			UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 			ScreenManager.sharedManager();
 

@@ -78,7 +78,7 @@ namespace MelriRia
 		/// <summary>
 		/// Disables the item before dimming it.
 		/// </summary>
-		public static void disableButton (tk2dUIItem targetButton, string disabledSpriteName)
+		public static void disableButton (tk2dUIItem targetButton, string disabledSpriteName = null)
 		{
 			if(targetButton == null) {
 				return;;
@@ -105,14 +105,14 @@ namespace MelriRia
 		/// <summary>
 		/// Unlike showAsDisabled, the sprite is always replaced, so the name must be valid.
 		/// </summary>
-		public static void enableButton (tk2dUIItem targetButton, string enabledSpriteName)
+		public static void enableButton (tk2dUIItem targetButton, string enabledSpriteName = null)
 		{
 			if(targetButton == null) {
 				return;
 			}
 			targetButton.enabled = true;
 			var textMeshList = targetButton.GetComponentsInChildren<tk2dTextMesh> ();
-			replaceSprite (targetButton, enabledSpriteName);
+			if (enabledSpriteName != null) replaceSprite (targetButton, enabledSpriteName);
 			foreach (var textMesh in textMeshList) {
 				Color temp = textMesh.color;
 				temp.a = 1f;

@@ -272,7 +272,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
         for(int i = 0; i < results.Count; i++) {
             // Any entry that is not a plain value becomes a VIP cookie.
-            if (results[i].EntryType == BonusResultEntry.entryType.Value) {
+            if (results[i].EntryType == BonusEntryType.DecimalValue) {
                 var cookieData = new CookieData((int)results[i].EntryValue, CookieType.SCORE);
                 query.Enqueue(cookieData);
             }

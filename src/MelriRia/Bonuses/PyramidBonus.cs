@@ -243,7 +243,7 @@ public class PyramidBonus : AbstractPresetScoreBonus
 
         for (int i = 0; i < resultEntries.Count; i++)
         {
-            if (resultEntries[i].EntryType == BonusResultEntry.Type.Win)
+            if (resultEntries[i].EntryType == BonusEntryType.DecimalValue)
             {
                 wins.Add((int)resultEntries[i].EntryValue);
             }

@@ -1,0 +1,102 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Plays Unity's part: builds the first scene, runs frames and reads typed commands, one a line
+/// (click NAME, hold NAME SECONDS, key KEY, wait SECONDS, show, pause, resume, quit).
+/// </summary>
+public static class Program {
+	const float SETTLE = 0.5f;
+
+	public static void Main() {
+		FirstScene.Create();
+		EngineHost.Run(2f);
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
+			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			try {
+				if (!Command(words))
+					break;
+			} catch (Exception e) {
+				Console.WriteLine("error: " + e.Message);
+			}
+		}
+	}
+
+	static bool Command(string[] words) {
+		switch (words[0]) {
+		case "click":
+			Item(words[1]).SimulateClick();
+			EngineHost.Run(SETTLE);
+			break;
+		case "hold":
+			tk2dUIItem item = Item(words[1]);
+			item.SimulateDown();
+			EngineHost.Run(Seconds(words[2]));
+			item.SimulateUp();
+			EngineHost.Run(SETTLE);
+			break;
+		case "key":
+			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+			EngineHost.Run(SETTLE);
+			break;
+		case "wait":
+			EngineHost.Run(Seconds(words[1]));
+			break;
+		case "show":
+			Console.Write(Show());
+			break;
+		case "pause":
+		case "resume":
+			EngineHost.SendApplicationPause(words[0] == "pause");
+			EngineHost.Run(SETTLE);
+			break;
+		case "quit":
+			return false;
+		default:
+			Console.WriteLine("commands: click NAME, hold NAME SECONDS, key KEY, wait SECONDS, show, pause, resume, quit");
+			break;
+		}
+		return true;
+	}
+
+	static float Seconds(string word) {
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>The active, enabled tk2d item on an active object of that name.</summary>
+	static tk2dUIItem Item(string name) {
+		tk2dUIItem item = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>())
+			.FirstOrDefault(i => i.gameObject.name == name && i.enabled);
+		if (item == null)
+			throw new ArgumentException("no active button named " + name);
+		return item;
+	}
+
+	/// <summary>The screen: every active object with the texts it shows, indented by depth.</summary>
+	public static string Show() {
+		var text = new StringBuilder();
+		foreach (GameObject root in EngineHost.Roots)
+			Show(root.transform, 0, text);
+		return text.ToString();
+	}
+
+	static void Show(Transform t, int depth, StringBuilder text) {
+		if (!t.gameObject.activeSelf)
+			return;
+		text.Append(' ', depth * 2).Append(t.gameObject.name);
+		tk2dTextMesh mesh = t.GetComponent<tk2dTextMesh>();
+		if (mesh != null && !string.IsNullOrEmpty(mesh.text))
+			text.Append(": \"").Append(mesh.text).Append('"');
+		if (t.GetComponent<tk2dUIItem>() != null)
+			text.Append(" [button]");
+		text.AppendLine();
+		foreach (Transform child in t)
+			Show(child, depth + 1, text);
+	}
+}

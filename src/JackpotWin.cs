@@ -1,0 +1,4 @@
+public class JackpotWin : AbstractWin {
+	public JackpotWin(int jackpotWin) : base(WIN_TYPE.JACKPOT, jackpotWin) {
+	}
+}

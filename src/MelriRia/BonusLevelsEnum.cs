@@ -1,0 +1,5 @@
+namespace MelriRia {
+	public enum BonusLevelsEnum {
+		LEVEL_UP = 0
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia.Bonuses {
+	public enum CookieType {
+		SCORE,
+		VIP,
+		END
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia.Bonuses {
+	public enum TreasureType {
+		SCORE,
+		AGAIN,
+		END
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia.Bonuses {
+	public enum WeaponTypes {
+		ROCK,
+		PAPER,
+		SCISSORS
+	}
+}

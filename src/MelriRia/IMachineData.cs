@@ -1,0 +1,5 @@
+namespace MelriRia {
+	public interface IMachineData {
+		long Jackpot { get; }
+	}
+}

@@ -1,0 +1,4 @@
+public enum SPIN_RESULT_TYPE {
+	SINGLE,
+	CASCADE
+}

@@ -1,0 +1,9 @@
+public enum WIN_TYPE {
+	LINE,
+	SCATTER,
+	BONUS,
+	JACKPOT,
+	BIG_WIN,
+	LEVEL_UP,
+	FLYING_SACK
+}

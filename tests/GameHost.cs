@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the example does: the game-server stand-in on loopback (reached through
+/// http_proxy), a fresh data folder, the first scene, then frames.
+/// </summary>
+public static class GameHost {
+	static readonly List<string> serverLog = new List<string>();
+	static Process server;
+
+	public static void Boot(string dataPath = null) {
+		StartServer();
+		EngineHost.Reset();
+		EngineHost.DataPath = dataPath ?? NewDataPath();
+		FirstScene.Create();
+		EngineHost.Run(2f);
+	}
+
+	public static string NewDataPath() {
+		return Path.Combine(Path.GetTempPath(), "slots-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	/// <summary>The server's request lines so far.</summary>
+	public static List<string> ServerLog() {
+		lock (serverLog)
+			return serverLog.ToList();
+	}
+
+	static void StartServer() {
+		if (server != null)
+			return;
+		int port;
+		var probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " " + port) {
+			RedirectStandardOutput = true, UseShellExecute = false
+		};
+		server = Process.Start(start);
+		var ready = new ManualResetEventSlim();
+		server.OutputDataReceived += (s, e) => {
+			if (e.Data == null)
+				return;
+			lock (serverLog)
+				serverLog.Add(e.Data);
+			if (e.Data.Contains("listening"))
+				ready.Set();
+		};
+		server.BeginOutputReadLine();
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+		Assert.True(ready.Wait(TimeSpan.FromSeconds(30)), "the game-server stand-in did not start");
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+	}
+}
