@@ -103,7 +103,7 @@ namespace MelriRia
 		}
 
 		/// <summary>
-		/// Unlike showAsDisabled, the sprite is always replaced, so the name must be valid.
+		/// Like showAsDisabled, the sprite is replaced only when a name is given, and that name must be valid.
 		/// </summary>
 		public static void enableButton (tk2dUIItem targetButton, string enabledSpriteName = null)
 		{
