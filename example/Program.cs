@@ -95,6 +95,9 @@ public static class Program {
 			text.Append(": \"").Append(mesh.text).Append('"');
 		if (t.GetComponent<tk2dUIItem>() != null)
 			text.Append(" [button]");
+		SpriteRenderer image = t.GetComponent<SpriteRenderer>();
+		if (image != null && image.sprite != null)
+			text.Append(" [image ").Append(image.sprite.rect.width).Append('x').Append(image.sprite.rect.height).Append(']');
 		text.AppendLine();
 		foreach (Transform child in t)
 			Show(child, depth + 1, text);

@@ -1,4 +1,4 @@
-// Stand-in for Router (the native bridge; on Android it carries the in-app purchase): keeps the messages it receives; nothing answers, so a purchase stays unpaid.
+// Stand-in for Router (the native bridge; on Android it carries the in-app purchase): keeps and logs the messages it receives; nothing answers, so a purchase stays unpaid.
 using System.Collections.Generic;
 
 public static class Router
@@ -8,5 +8,6 @@ public static class Router
 	public static void sendMessage(string name, string value)
 	{
 		Messages.Add(new KeyValuePair<string, string>(name, value));
+		UnityEngine.Debug.Log("Router " + name + " " + value + ": not paid");
 	}
 }
