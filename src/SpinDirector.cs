@@ -67,10 +67,9 @@ public class SpinDirector : MonoBehaviour
         }
         displaySpinResultCallBack(spinResult);
 
-        // The cascade types and the classic type each run their own presentation coroutine; any
-        // other machine type starts none, so EndSpin is not reached and onSpinEnd is not raised
-        // for it.
-        if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||  this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
+        // The classic type runs its own presentation coroutine; the normal and cascade types share
+        // displayWinCoroutine.
+        if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NORMAL || this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||  this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
         {
             // The running coroutine is kept in bog so that the next startSpin can stop it before
             // its flags and counters are reset.
@@ -671,7 +670,7 @@ public class SpinDirector : MonoBehaviour
     /// </summary>
     public virtual void startSpin(ISpinResult spinResult, DirectorDisplayBehaviour displayBehaviour)
     {
-        if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||
+        if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NORMAL || this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||
 		    this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
         {
             if (bog != null)
