@@ -93,6 +93,34 @@ public class CoinStoreTests {
 		Assert.Equal(downloads, GameHost.ServerLog().Count(line => line.StartsWith("GET img/sale_slots.png")));
 	}
 
+	[Fact]
+	public void AMachineOpensTheStoreFromItsButtonTheSalePromoAndASpinThatCostsMoreThanTheBalance() {
+		GameHost.Boot();
+		Click("PromoClose");
+		Click("machine_normal");
+		EngineHost.Run(2f);
+
+		Click("Store");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(CoinStoreScreen)));
+		Click("CloseStore");
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(CoinStoreScreen)));
+
+		// The day's promo, when it comes in a machine, opens the store there too.
+		typeof(AdManager).GetField("openPromoTime", Private).SetValue(AdManager.instance, DateTime.MinValue);
+		ResumeAfter(TimeSpan.FromMinutes(6));
+		Click("PromoBuy");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(CoinStoreScreen)));
+		Click("CloseStore");
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(SalePromoScreen)));
+
+		Player().addBalance(10 - Player().getBalance());
+		Click("Spin");
+
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(CoinStoreScreen)));
+		Assert.Equal(10, Player().getBalance());
+		Assert.Contains(GameHost.ServerLog(), line => line.StartsWith("POST reportevent.php event_tag=NO_MORE_COINS") && line.Contains(Player().getDeviceId()));
+	}
+
 	static void ResumeAfter(TimeSpan away) {
 		EngineHost.SendApplicationPause(true);
 		typeof(AppEnvironment).GetField("appTimePaused", Private).SetValue(AppEnvironment.instance, DateTime.Now - away);
