@@ -78,7 +78,7 @@ public static class Program {
 		return item;
 	}
 
-	/// <summary>The screen: every active object with the texts it shows, indented by depth.</summary>
+	/// <summary>The screen: every active object with the texts and images it shows, indented by depth.</summary>
 	public static string Show() {
 		var text = new StringBuilder();
 		foreach (GameObject root in EngineHost.Roots)
