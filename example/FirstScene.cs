@@ -23,7 +23,6 @@ public static class FirstScene {
 		int requiredLevel = 1;
 		foreach (string machine in MACHINES) {
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
-			requiredLevel += 2;
 		}
 
 		Inactive("ResourceManager", objects).AddComponent<ResourceManager>();
