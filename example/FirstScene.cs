@@ -9,6 +9,8 @@ using UnityEngine;
 public static class FirstScene {
 	public const string LOBBY = "lobby";
 	public static readonly string[] MACHINES = { "machine_normal", "machine_classic", "machine_cascade" };
+	// Not shipped in Resources/: version 1 is downloaded from the server as an asset bundle.
+	public const string DOWNLOADED_MACHINE = "machine_download";
 
 	public static void Create() {
 		var objects = new List<GameObject>();
@@ -25,6 +27,7 @@ public static class FirstScene {
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
 			requiredLevel += 2;
 		}
+		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });
 
 		Inactive("ResourceManager", objects).AddComponent<ResourceManager>();
 

@@ -47,6 +47,7 @@ public static class GameHost {
 		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " " + port) {
 			RedirectStandardOutput = true, UseShellExecute = false
 		};
+		start.Environment["GAME_SERVER_BUNDLES"] = Path.Combine(EngineHost.ResourcesPath, "..", "example", "bundles");
 		server = Process.Start(start);
 		var ready = new ManualResetEventSlim();
 		server.OutputDataReceived += (s, e) => {
