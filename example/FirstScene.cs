@@ -25,7 +25,6 @@ public static class FirstScene {
 		int requiredLevel = 1;
 		foreach (string machine in MACHINES) {
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
-			requiredLevel += 2;
 		}
 		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });
 
