@@ -11,6 +11,8 @@ public static class FirstScene {
 	public static readonly string[] MACHINES = { "machine_normal", "machine_classic", "machine_cascade" };
 	// Not shipped in Resources/: version 1 is downloaded from the server as an asset bundle.
 	public const string DOWNLOADED_MACHINE = "machine_download";
+	// Locked below level 5, and not on the server yet: once unlocked, its download fails.
+	public const string LOCKED_MACHINE = "machine_locked";
 
 	public static void Create() {
 		var objects = new List<GameObject>();
@@ -27,6 +29,7 @@ public static class FirstScene {
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
 		}
 		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });
+		config.stages.Add(new StageConfiguration { name = LOCKED_MACHINE, version = 1, requiredLevel = 5 });
 
 		Inactive("ResourceManager", objects).AddComponent<ResourceManager>();
 

@@ -12,11 +12,11 @@ public class LobbyTests {
 		GameHost.Boot();
 		EngineHost.Exceptions.Clear();
 
-		Assert.True(Item("machine_classic").SimulateClick());
-		Assert.Equal("LEVEL 3", GameObject.Find("MachineLockedPopup(Clone)").GetComponentInChildren<tk2dTextMesh>().text);
-		Assert.False(Item("machine_classic").enabled);
+		Assert.True(Item("machine_locked").SimulateClick());
+		Assert.Equal("LEVEL 5", GameObject.Find("MachineLockedPopup(Clone)").GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.False(Item("machine_locked").enabled);
 		EngineHost.Run(2.5f);
-		Assert.True(Item("machine_classic").enabled);
+		Assert.True(Item("machine_locked").enabled);
 
 		Assert.True(Item("machine_normal").SimulateClick());
 		EngineHost.Run(1f);
