@@ -27,6 +27,9 @@ public class LobbyTests {
 	[Fact]
 	public void TheDownloadableMachineDownloadsWithProgressThenOpens() {
 		GameHost.Boot();
+		// A remote download opens its machine only when no screen is open over the lobby.
+		Item("PromoClose").SimulateClick();
+		EngineHost.Run(1f);
 		EngineHost.Exceptions.Clear();
 		tk2dClippedSprite progress = GameObject.Find("DownloadButton").GetComponent<TurboSlotsLobbyStageDownloadProgress>()._downloadProgressSprite;
 

@@ -116,6 +116,8 @@ namespace UnityEngine {
 				if (cacheFile != null) {
 					Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
 					await File.WriteAllBytesAsync(cacheFile, data);
+					// A copy by its plain file name, where the game loads a stage it has already downloaded.
+					await File.WriteAllBytesAsync(Path.Combine(EngineHost.DataPath, Path.GetFileNameWithoutExtension(cacheFile)), data);
 				}
 			} catch (Exception e) {
 				failure = e.Message;
@@ -214,7 +216,8 @@ namespace UnityEngine {
 		}
 	}
 
-	// Downloaded bundles are kept in <persistentDataPath>/Cache/<file name of the URL>.<version>.
+	// Downloaded bundles are kept in <persistentDataPath>/Cache/<file name of the URL>.<version>, and by their file name in
+	// <persistentDataPath>.
 	public static class Caching {
 		public static int expirationDelay { get; set; } = 12960000;
 
