@@ -241,7 +241,8 @@ public abstract class AbstractGoTweenCollection : AbstractGoTween {
 		}
 		totalElapsedTime = time;
 		foreach (KeyValuePair<float, AbstractGoTween> item in _items.ToArray()) {
-			float local = time - item.Key;
+			// At the end of the timeline every child is taken to its own end, whatever the float rounding.
+			float local = time >= totalDuration ? item.Value.totalDuration : time - item.Key;
 			if (local >= 0f) {
 				item.Value.goTo(Math.Min(local, item.Value.totalDuration));
 			}

@@ -197,14 +197,22 @@ namespace UnityEngine {
 	}
 
 	// No animation controller runs: the current state is the field `state` (set from a view or a test); triggers and bools are kept.
+	// The view may name clip end events, "Trigger:Event" each: the clip a trigger starts ends clipLength seconds later with its
+	// animation event, sent like Unity's to the behaviours on this object.
 	public class Animator : Behaviour {
 		public string state = "";
+		public List<string> clipEndEvents = new List<string>();
+		public float clipLength;
 		public float speed { get; set; } = 1f;
 		public List<string> triggers { get; } = new List<string>();
 		public Dictionary<string, bool> bools { get; } = new Dictionary<string, bool>();
 
 		public void SetTrigger(string name) {
 			triggers.Add(name);
+			foreach (string clip in clipEndEvents)
+				if (clip.StartsWith(name + ":"))
+					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+						EngineHost.AddInvoke(mb, clip.Substring(name.Length + 1), clipLength);
 		}
 
 		public void SetBool(string name, bool value) {
