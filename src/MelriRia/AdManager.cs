@@ -415,26 +415,31 @@ public class AdManager : MonoBehaviour
         {
             Texture2D backgroundTexture = null;
             LoadingManager.sharedManager().startLoading(35, "loading...");
-            // The background and tiles load independently; the callback fires when the last tile
-            // arrives, so if the background is slower it passes null.
+            List<Texture2D> successfullyLoadedTextures = new List<Texture2D>();
+            // The background and tiles load independently; the callback fires when the last of
+            // them arrives.
+            Action onImageLoaded = () =>
+            {
+                // Completion depends on every image loading; an image that never returns
+                // keeps the loading indicator up and the callback is never called.
+                if (backgroundTexture != null && successfullyLoadedTextures.Count == instance.getMoreGamesTilesList().Count)
+                {
+                    LoadingManager.instance.stopLoading();
+                    onMoreGamesLoaded(backgroundTexture);
+                }
+            };
             CachingManager.instance.LoadImageFromCacheOrWeb(moreGamesBackgroundUrl, this, (texture, sender) =>            
             {
                 backgroundTexture = texture;
+                onImageLoaded();
             });
 
-            List<Texture2D> successfullyLoadedTextures = new List<Texture2D>();
             foreach (MoreGamesTileData moreGamesTileData in instance.getMoreGamesTilesList())
             {
                 CachingManager.instance.LoadImageFromCacheOrWeb(moreGamesTileData.ImageURL, this, (texture, sender) =>
                 {
                     successfullyLoadedTextures.Add(texture);
-                    // Completion depends on every tile image loading; a tile that never returns
-                    // keeps the loading indicator up and the callback is never called.
-                    if (successfullyLoadedTextures.Count == instance.getMoreGamesTilesList().Count)
-                    {
-                        LoadingManager.instance.stopLoading();
-                        onMoreGamesLoaded(backgroundTexture);
-                    }
+                    onImageLoaded();
                 });
             }
         }

@@ -1,0 +1,133 @@
+using System.Linq;
+using MelriRia;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Interstitials, sliding offers, more games, the loading screen, analytics and Facebook.</summary>
+public class AdsTests {
+	const string Store = "http://game-server.example/store/";
+
+	[Fact]
+	public void TheGamesOwnInterstitialOpensAtBootAndItsPressOpensTheAdAndCloses() {
+		GameHost.Boot();
+
+		// Chartboost has nothing to show, so the next network, the game's own getinterstitial.php, shows its ad.
+		Assert.NotNull(GameObject.Find("InterstitialScreen(Clone)"));
+		Press("Ad");
+
+		Assert.Equal(new[] { Store + "1001" }, EngineHost.OpenedUrls);
+		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+	}
+
+	[Fact]
+	public void ASlidingOfferSlidesInAfter120SecondsAndItsPressOpensTheOffer() {
+		GameHost.Boot();
+		Press("Close");
+		EngineHost.Run(116f);
+		Assert.Null(GameObject.Find("IconSlider(Clone)"));
+
+		EngineHost.Run(2f);
+		Transform slider = GameObject.Find("IconSlider(Clone)").transform;
+		float start = slider.position.x;
+		EngineHost.Run(2f);
+		Assert.True(slider.position.x < start);
+		Press("Icon");
+
+		Assert.StartsWith(Store, EngineHost.OpenedUrls.Single());
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=SLIDING_OFFER_CLICKED"));
+	}
+
+	[Fact]
+	public void NoSlidingOfferIsRequestedWhileSlidingOffersArePaused() {
+		GameHost.Boot();
+		AdManager.instance.PauseShowingSlidingOffers();
+		int before = GameHost.ServerLog().Count(l => l.StartsWith("POST getSlidingAd.php"));
+
+		EngineHost.Run(120f);
+
+		Assert.Equal(before, GameHost.ServerLog().Count(l => l.StartsWith("POST getSlidingAd.php")));
+		Assert.Null(GameObject.Find("IconSlider(Clone)"));
+	}
+
+	[Fact]
+	public void MoreGamesOpensWithItsTilesAndATilePressOpensThatGame() {
+		GameHost.Boot();
+		Press("Close");
+		Press("MoreGames");
+
+		// The stand-in server lists one wide tile, then three small ones: a row each for the wide tile, two small tiles a row.
+		MoreGamesTile[] tiles = GameObject.Find("MoreGamesScreen(Clone)").GetComponentsInChildren<MoreGamesTile>();
+		Assert.Equal(new[] { new Vector3(0, 116, -1), new Vector3(-200, -21, -1), new Vector3(200, -21, -1), new Vector3(-200, -158, -1) },
+			tiles.Select(t => t.transform.localPosition));
+		Press("WideTile(Clone)");
+
+		Assert.Equal(new[] { Store + "1001" }, EngineHost.OpenedUrls);
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=MORE_GAMES") && l.Contains("source=game_select&to_app_id=1001"));
+		Assert.Null(GameObject.Find("MoreGamesScreen(Clone)"));
+	}
+
+	[Fact]
+	public void WithoutMoreGamesDataThePressOpensTheAdUrl() {
+		GameHost.Boot();
+		Press("Close");
+		typeof(AdManager).GetField("moreGamesTiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(AdManager.instance, null);
+
+		Press("MoreGames");
+
+		Assert.Equal(new[] { Store + "1001" }, EngineHost.OpenedUrls);
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=MORE_GAMES") && l.Contains("source=link&to_app_id=1001"));
+		Assert.Null(GameObject.Find("MoreGamesScreen(Clone)"));
+	}
+
+	[Fact]
+	public void TheLoadingScreenShowsUntilTheMoreGamesImagesArrive() {
+		GameHost.Boot();
+		EngineHost.Reset();
+		EngineHost.DataPath = GameHost.NewDataPath();
+		FirstScene.Create();
+		// The list has come in, its images are still on their way.
+		while (AdManager.instance.getMoreGamesTilesList() == null)
+			EngineHost.Frame();
+
+		Item("MoreGames").SimulateClick();
+		Assert.Contains("LoadingScreen(Clone)\n  Spinner\n  Label: \"loading...\"", Program.Show().Replace("\r", ""));
+		EngineHost.Run(0.5f);
+
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
+		Assert.Equal(4, GameObject.Find("MoreGamesScreen(Clone)").GetComponentsInChildren<MoreGamesTile>().Length);
+	}
+
+	[Fact]
+	public void AnalyticsEventsReachFlurryAndTheServerWithTheStandardReport() {
+		FlurryAgent.Events.Clear();
+		GameHost.Boot();
+
+		Assert.Contains(FlurryAgent.Events, e => e.Key == "App finished Loading");
+		Assert.Contains(FlurryAgent.Events, e => e.Key == "MelriRia interstitial was called" && e.Value["placement"] == "Application UnPause");
+		string device = ((Player)typeof(AppEnvironment).GetField("player", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppEnvironment.instance)).getDeviceId();
+		string shown = GameHost.ServerLog().Single(l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("device_id=" + device));
+		foreach (string field in new[] { "balance=6000", "platform=Android", "level=2", "app_id=slots", "app_version=1.285", "stage_name=lobby", "source=MELRIRIA" })
+			Assert.Contains(field, shown);
+	}
+
+	[Fact]
+	public void FacebookIsInitializedAtBootAndActivatedOnResume() {
+		GameHost.Boot();
+		Assert.True(FB.IsInitialized);
+		int before = FB.ActivateAppCount;
+
+		EngineHost.SendApplicationPause(true);
+		EngineHost.SendApplicationPause(false);
+
+		Assert.Equal(before + 1, FB.ActivateAppCount);
+	}
+
+	static void Press(string name) {
+		Item(name).SimulateClick();
+		EngineHost.Run(0.5f);
+	}
+
+	static tk2dUIItem Item(string name) {
+		return EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name);
+	}
+}
