@@ -122,6 +122,47 @@ public class AdsTests {
 		Assert.Equal(before + 1, FB.ActivateAppCount);
 	}
 
+	[Fact]
+	public void AfterALevelUpInAMachineTheGamesOwnInterstitialOpensBetweenSpins() {
+		GameHost.Boot();
+		Press("Close");
+		Press("machine_normal");
+		EngineHost.Run(2f);
+
+		Win(new LevelUp(400));
+		EngineHost.Run(3f);
+		Press("Close");
+		EngineHost.Run(1f);
+
+		Assert.NotNull(GameObject.Find("InterstitialScreen(Clone)"));
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("placement=Level%20Up"));
+		Press("Close");
+		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+	}
+
+	[Fact]
+	public void TheRatingWindowOpensWhenTheFifthBigWinCloses() {
+		GameHost.Boot();
+		Press("Close");
+		Press("machine_normal");
+		EngineHost.Run(2f);
+
+		for (int i = 1; i <= 5; i++) {
+			Assert.Null(GameObject.Find("RateWindow(Clone)"));
+			Win(new BigWin(2000, BIG_WIN_TYPE.BIG_WIN));
+			EngineHost.Run(5f);
+			Press("Close");
+		}
+
+		Assert.NotNull(GameObject.Find("RateWindow(Clone)"));
+	}
+
+	/// <summary>A win as the machine's director hands it on after a spin.</summary>
+	static void Win(IWin win) {
+		typeof(Machine).GetMethod("onWin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Object.FindObjectOfType<Machine>(), new object[] { win });
+		EngineHost.Run(0.5f);
+	}
+
 	static void Press(string name) {
 		Item(name).SimulateClick();
 		EngineHost.Run(0.5f);

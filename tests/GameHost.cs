@@ -20,6 +20,9 @@ public static class GameHost {
 
 	public static void Boot(string dataPath = null) {
 		StartServer();
+		// A start subscribes to the ad SDK's static callbacks afresh, as a new process would.
+		foreach (var f in typeof(ChartboostSDK.Chartboost).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+			f.SetValue(null, null);
 		EngineHost.Reset();
 		EngineHost.DataPath = dataPath ?? NewDataPath();
 		FirstScene.Create();
