@@ -29,6 +29,7 @@ public class LobbyTests {
 		GameHost.Boot();
 		// A remote download opens its machine only when no screen is open over the lobby.
 		Item("PromoClose").SimulateClick();
+		Item("Close").SimulateClick();
 		EngineHost.Run(1f);
 		EngineHost.Exceptions.Clear();
 		tk2dClippedSprite progress = GameObject.Find("DownloadButton").GetComponent<TurboSlotsLobbyStageDownloadProgress>()._downloadProgressSprite;
