@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays Unity's part: builds the first scene, runs frames and reads typed commands, one a line
-/// (click NAME, hold NAME SECONDS, key KEY, wait SECONDS, show, pause, resume, quit).
+/// (click NAME, hold NAME SECONDS, key KEY, type NAME TEXT, wait SECONDS, show, pause, resume, quit).
 /// </summary>
 public static class Program {
 	const float SETTLE = 0.5f;
@@ -45,6 +45,14 @@ public static class Program {
 			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 			EngineHost.Run(SETTLE);
 			break;
+		case "type":
+			tk2dUITextInput input = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUITextInput>())
+				.First(i => i.gameObject.name == words[1]);
+			input.SetFocus(true);
+			input.Text = string.Join(" ", words.Skip(2));
+			EngineHost.Run(SETTLE);
+			input.SetFocus(false);
+			break;
 		case "wait":
 			EngineHost.Run(Seconds(words[1]));
 			break;
@@ -59,7 +67,7 @@ public static class Program {
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine("commands: click NAME, hold NAME SECONDS, key KEY, wait SECONDS, show, pause, resume, quit");
+			Console.WriteLine("commands: click NAME, hold NAME SECONDS, key KEY, type NAME TEXT, wait SECONDS, show, pause, resume, quit");
 			break;
 		}
 		return true;
@@ -95,6 +103,9 @@ public static class Program {
 			text.Append(": \"").Append(mesh.text).Append('"');
 		if (t.GetComponent<tk2dUIItem>() != null)
 			text.Append(" [button]");
+		tk2dBaseSprite sprite = t.GetComponent<tk2dBaseSprite>();
+		if (sprite != null && sprite.spriteName != null)
+			text.Append(" (").Append(sprite.spriteName).Append(')');
 		text.AppendLine();
 		foreach (Transform child in t)
 			Show(child, depth + 1, text);

@@ -22,6 +22,8 @@ public static class GameHost {
 		StartServer();
 		EngineHost.Reset();
 		EngineHost.DataPath = dataPath ?? NewDataPath();
+		// A start reads the saved settings afresh, as a new process would.
+		GameSettingsManager.instance = null;
 		FirstScene.Create();
 		EngineHost.Run(2f);
 	}
