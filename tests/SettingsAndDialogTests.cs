@@ -65,9 +65,11 @@ public class SettingsAndDialogTests {
 		EngineHost.Run(0.5f);
 		Assert.Contains("DialogMessage: \"Are you sure you want to exit?\"", Program.Show());
 		Assert.Equal(0f, Time.timeScale);
+		Assert.True(AudioListener.pause);
 
 		Click("Button2");
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(AudioListener.pause);
 		Assert.Null(GameObject.Find("Dialog(Clone)"));
 
 		EngineHost.PressKey(KeyCode.Escape);
@@ -76,6 +78,22 @@ public class SettingsAndDialogTests {
 		Assert.True(EngineHost.QuitRequested);
 		Assert.False(FlurryAgent.SessionActive);
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AnAlertIsShownOncePerNameUntilItIsClosed() {
+		Boot();
+		Dialog alert = DialogManager.sharedManager().displayAlert("TEST_ALERT", "Something failed", "Okay", "lobby");
+		Assert.Null(DialogManager.sharedManager().displayAlert("TEST_ALERT", "Something failed", "Okay", "lobby"));
+		EngineHost.Run(0.5f);
+		Assert.Contains("AlertMessage: \"Something failed\"", Program.Show());
+
+		Click("AlertButton");
+		Assert.True(alert == null, "the alert closes");
+		Assert.NotNull(DialogManager.sharedManager().displayAlert("TEST_ALERT", "Something failed", "Okay", "lobby"));
+		EngineHost.Run(0.5f);
+		Click("AlertButton");
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
