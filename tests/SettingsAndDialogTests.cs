@@ -7,7 +7,7 @@ using Xunit;
 
 public class SettingsAndDialogTests {
 	[Fact]
-	public void SettingsFromTheLobbyMuteIsKeptAcrossARestartAndOpensPaytableAndSupport() {
+	public void SettingsFromTheLobbyAndAMachineMuteIsKeptAcrossARestartAndOpensPaytableAndSupport() {
 		string data = GameHost.NewDataPath();
 		Boot(data);
 		Click("Settings");
@@ -24,7 +24,10 @@ public class SettingsAndDialogTests {
 		AudioListener.volume = 1f;
 		Boot(data);
 		Assert.Equal(0f, AudioListener.volume);
+		Click("machine_normal");
+		EngineHost.Run(2f);
 		Click("Settings");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Machine>().GetComponentInChildren<SettingsScreen>());
 		Click("MuteToggle");
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.Contains("Mute [button] (sound-on-button)", Program.Show());
