@@ -101,11 +101,11 @@ public static class Program {
 		tk2dTextMesh mesh = t.GetComponent<tk2dTextMesh>();
 		if (mesh != null && !string.IsNullOrEmpty(mesh.text))
 			text.Append(": \"").Append(mesh.text).Append('"');
-		if (t.GetComponent<tk2dUIItem>() != null)
-			text.Append(" [button]");
 		tk2dBaseSprite sprite = t.GetComponent<tk2dBaseSprite>();
 		if (sprite != null && sprite.spriteName != null)
 			text.Append(" (").Append(sprite.spriteName).Append(')');
+		if (t.GetComponent<tk2dUIItem>() != null)
+			text.Append(" [button]");
 		text.AppendLine();
 		foreach (Transform child in t)
 			Show(child, depth + 1, text);

@@ -15,7 +15,7 @@ public class SettingsAndDialogTests {
 
 		Click("Mute");
 		Assert.Equal(0f, AudioListener.volume);
-		Assert.Contains("MuteToggle [button] (button-off)", Program.Show());
+		Assert.Contains("MuteToggle (button-off) [button]", Program.Show());
 		Click("Paytable");
 		Click("Support");
 		Assert.NotNull(GameObject.Find("InfoScreen(Clone)"));
@@ -30,7 +30,7 @@ public class SettingsAndDialogTests {
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Machine>().GetComponentInChildren<SettingsScreen>());
 		Click("MuteToggle");
 		Assert.Equal(1f, AudioListener.volume);
-		Assert.Contains("Mute [button] (sound-on-button)", Program.Show());
+		Assert.Contains("Mute (sound-on-button) [button]", Program.Show());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -102,6 +102,7 @@ public class SettingsAndDialogTests {
 	[Fact]
 	public void PauseEndsTheSessionAndAResumeAfterFiveMinutesReloadsTheSaleAndAsksForAnInterstitial() {
 		Boot();
+		ELANManager.Scheduled.Clear();
 		EngineHost.SendApplicationPause(true);
 		Assert.False(FlurryAgent.SessionActive);
 		Assert.Contains(ELANManager.Scheduled, n => n.Delay == 3 * 3600);
