@@ -25,6 +25,8 @@ public static class GameHost {
 			f.SetValue(null, null);
 		EngineHost.Reset();
 		EngineHost.DataPath = dataPath ?? NewDataPath();
+		// A start reads the saved settings afresh, as a new process would.
+		GameSettingsManager.instance = null;
 		FirstScene.Create();
 		EngineHost.Run(2f);
 	}
