@@ -1,6 +1,5 @@
 // Stand-in for the game's server (game-server.example): listens on 127.0.0.1:PORT and is reached as an HTTP proxy; answers each endpoint the game calls with JSON built from the form and its own small data, and logs each request as one line.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -19,7 +18,8 @@ static class Program
 	const string Host = "game-server.example";
 	const string Base = "http://" + Host + "/";
 
-	static readonly ConcurrentDictionary<string, bool> giftedDevices = new ConcurrentDictionary<string, bool>();
+	// The devices given their gift, kept across restarts (folder: GAME_SERVER_DATA, default .gameserver).
+	static readonly string giftedDevices = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver", "gifted-devices.txt");
 	static int slidingAdCount;
 
 	// Own data: the games this publisher advertises (app id, name, wide tile).
@@ -131,9 +131,13 @@ static class Program
 				coinpacks = Enumerable.Range(0, salePacks.Length).ToDictionary(i => "coinpack" + (i + 1), i => new { coins = salePacks[i][0], freecoins = salePacks[i][1] }),
 			};
 		case "specialgift.php":
-			if (Field("deviceid") != "" && giftedDevices.TryAdd(Field("deviceid"), true))
-				return new { isgift = true, coinsgift = "5000", levelsgift = "1", gifttext = "Welcome! Here are 5,000 coins and a level." };
-			return new { isgift = false };
+			lock (giftedDevices) {
+				if (Field("deviceid") == "" || File.Exists(giftedDevices) && File.ReadAllLines(giftedDevices).Contains(Field("deviceid")))
+					return new { isgift = false };
+				Directory.CreateDirectory(Path.GetDirectoryName(giftedDevices));
+				File.AppendAllLines(giftedDevices, new[] { Field("deviceid") });
+			}
+			return new { isgift = true, coinsgift = "5000", levelsgift = "1", gifttext = "Welcome! Here are 5,000 coins and a level." };
 		case "validatepurchase.php": {
 			int coins;
 			bool valid = Field("packID") != "" && Field("reciept").Contains(Field("packID")) && int.TryParse(Field("coins"), out coins) && coins > 0;
