@@ -18,8 +18,13 @@ public class MachineTests {
 		public List<OddsData> odds = new List<OddsData>();
 		public FlyingSackData sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = int.MaxValue };
 
-		public FixedOdds(params object[] symbolsAndWeights) {
+		public FixedOdds(params object[] symbolsAndWeights) : this(5, symbolsAndWeights) { }
+
+		/// <summary>The first `columns` columns take these odds, the others plain symbols only.</summary>
+		public FixedOdds(int columns, params object[] symbolsAndWeights) {
 			for (int column = 0; column < 5; column++) {
+				if (column >= columns)
+					symbolsAndWeights = new object[] { OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1 };
 				var data = new OddsData();
 				for (int i = 0; i < symbolsAndWeights.Length; i += 2)
 					data.setOddForSymbol((OddsData.SYMBOLS)symbolsAndWeights[i], (int)symbolsAndWeights[i + 1]);
@@ -37,6 +42,7 @@ public class MachineTests {
 	Player player;
 	ISpinResult lastResult;
 	int results;
+	long won;
 
 	static T Field<T>(object target, string name) {
 		return (T)target.GetType().GetField(name, ANY).GetValue(target);
@@ -48,7 +54,7 @@ public class MachineTests {
 		EngineHost.Run(3f);
 		machine = UnityEngine.Object.FindObjectOfType<Machine>();
 		player = Field<Player>(machine, "m_Player");
-		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => { lastResult = r; results++; };
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => { lastResult = r; results++; won += r.winAmount; };
 		EngineHost.Exceptions.Clear();
 	}
 
@@ -79,6 +85,16 @@ public class MachineTests {
 		while (Spinning && Time.time - start < limit)
 			EngineHost.Run(0.1f);
 		return Time.time - start;
+	}
+
+	/// <summary>Plays free spins out, pressing close on each big win screen they bring.</summary>
+	void PlayOut() {
+		for (float waited = 0; Spinning && waited < 120f; waited += 0.5f) {
+			WinBigScreen big = UnityEngine.Object.FindObjectOfType<WinBigScreen>();
+			if (big != null)
+				big.m_CloseButton.SimulateClick();
+			EngineHost.Run(0.5f);
+		}
 	}
 
 	/// <summary>Runs frames until a view of that name is open, then gives its component.</summary>
@@ -178,4 +194,162 @@ public class MachineTests {
 		Assert.Null(UnityEngine.Object.FindObjectOfType<Machine>());
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Lobby>());
 	}
+	[Fact]
+	public void ThreeScattersGiveFreeSpinsWithTheirScreenAndWildsStickThroughThem() {
+		Enter("normal");
+		var plain = new object[] { OddsData.SYMBOLS.NORMAL_1, 1, OddsData.SYMBOLS.NORMAL_2, 1, OddsData.SYMBOLS.NORMAL_3, 1, OddsData.SYMBOLS.NORMAL_4, 1, OddsData.SYMBOLS.NORMAL_5, 1, OddsData.SYMBOLS.NORMAL_6, 1 };
+		Odds(new FixedOdds(3, plain.Concat(new object[] { OddsData.SYMBOLS.SCATTER, 1000 }).ToArray()));
+		UnityEngine.Random.seed = 5;
+		long before = player.getBalance();
+		var wilds = new List<ResultSet>();
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => wilds.Add(r.resultSet);
+
+		Press("Spin");
+		WinScatterScreen screen = WaitFor<WinScatterScreen>();
+		Assert.Equal(5, screen.FreeSpins);
+		Assert.Equal("5", Text("FreeSpinsAmount"));
+		Assert.False(machine.machineGUI.spinButton.gameObject.activeInHierarchy);
+		Odds(new FixedOdds(plain.Concat(new object[] { OddsData.SYMBOLS.WILD, 1 }).ToArray()));
+		Press("Close");
+		PlayOut();
+
+		Assert.Equal(6, results);
+		// One paid spin; the five free spins charge nothing.
+		Assert.Equal(before - 25 + won, player.getBalance());
+		Assert.Contains(wilds, r => r.actualSymbols.Any(column => column.Contains((int)OddsData.SYMBOLS.WILD)));
+		for (int spin = 2; spin < wilds.Count; spin++)
+			for (int col = 0; col < 5; col++)
+				for (int row = 0; row < 3; row++)
+					if (wilds[spin - 1].actualSymbols[col][row] == (int)OddsData.SYMBOLS.WILD)
+						Assert.Equal((int)OddsData.SYMBOLS.WILD, wilds[spin].actualSymbols[col][row]);
+		Assert.Equal(lastResult.resultSet.actualSymbols.Sum(column => column.Count(symbol => symbol == (int)OddsData.SYMBOLS.WILD)), machine.StickyWildSymbols.Count);
+		Assert.True(machine.machineGUI.spinButton.gameObject.activeInHierarchy);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void FiveJackpotsPayTheJackpotOnceWithItsScreenAndResetIt() {
+		Enter("normal");
+		Odds(new FixedOdds(OddsData.SYMBOLS.JACKPOT, 1000, OddsData.SYMBOLS.NORMAL_8, 1));
+		long before = player.getBalance();
+
+		Press("Spin");
+		JackpotWinScreen screen = WaitFor<JackpotWinScreen>();
+		long jackpot = screen.WinAmount;
+		Assert.Equal(lastResult.jackpotWin, jackpot);
+		Assert.Equal(jackpot.ToString("N0"), screen.m_WinAmountLayer.text);
+		EngineHost.Run(10.5f);
+		// The jackpot of 40,000 bets is a mega win: its screen rolls up, then takes two presses.
+		WaitFor<WinBigScreen>();
+		EngineHost.Run(12f);
+		Press("Close");
+		RunUntilSpinEnds();
+		EngineHost.Run(1.5f);
+
+		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
+		Assert.True(lastResult.winAmount >= jackpot);
+		Assert.True(Field<MachineData>(machine, "m_MachineData").Jackpot < 1001000);
+		Assert.Equal(player.getBalance().ToString("N0"), Text("Balance"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AMegaWinRollsUpOnItsScreenAndClosesAfterItsTransition() {
+		Enter("normal");
+		Odds(new FixedOdds(OddsData.SYMBOLS.NORMAL_1, 1));
+		long before = player.getBalance();
+
+		Press("Spin");
+		WinBigScreen screen = WaitFor<WinBigScreen>();
+		Assert.Equal(BIG_WIN_TYPE.MEGA_WIN, lastResult.bigWinType);
+		Press("Close");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<WinBigScreen>());
+		EngineHost.Run(12f);
+		Assert.Equal(lastResult.winAmount.ToString("N0"), Text("WinAmount"));
+		Assert.Contains("StartTransitionToMega", screen.bigWinAnimator.triggers);
+		Press("Close");
+		Press("Close");
+		RunUntilSpinEnds();
+
+		Assert.Null(UnityEngine.Object.FindObjectOfType<WinBigScreen>());
+		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void LevelUpShowsItsScreenAndPaysItsBonusOnceOnClose() {
+		Enter("normal");
+		Odds(new FixedOdds(OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1));
+		int level = player.getLevel();
+		player.addScore((long)LevelComponent.getLevelUpNeededScore(level) - 25);
+
+		Press("Spin");
+		LevelUpScreen screen = WaitFor<LevelUpScreen>();
+		Assert.Equal((level + 1).ToString(), screen.levelText.text);
+		long afterSpin = player.getBalance();
+		EngineHost.Run(3.5f);
+		Assert.Equal((300 + 50 * level).ToString(), screen.bonusText.text);
+		Press("Close");
+		RunUntilSpinEnds();
+		EngineHost.Run(2f);
+
+		Assert.Equal(level + 1, player.getLevel());
+		Assert.Equal(afterSpin + 300 + 50 * level, player.getBalance());
+		Assert.Equal((level + 1).ToString(), Text("Level"));
+	}
+
+	[Fact]
+	public void AFlyingSackFliesOnItsScreenAndItsCoinsArePaidOnce() {
+		Enter("normal");
+		var odds = new FixedOdds(OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1);
+		odds.sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = 0, minWinAmount = 10, maxWinAmount = 10 };
+		Odds(odds);
+		long before = player.getBalance();
+
+		Press("Spin");
+		WaitFor<FlyingSackScreen>();
+		Assert.Equal("250", Text("SackAmount"));
+		Press("Sack");
+		RunUntilSpinEnds();
+		EngineHost.Run(2f);
+
+		Assert.Null(UnityEngine.Object.FindObjectOfType<FlyingSackScreen>());
+		Assert.Equal(250, lastResult.flyingSackWinAmount);
+		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
+		Assert.Equal(lastResult.winAmount.ToString("N0"), Text("Win"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheClassicMachineSpinsItsOneLineAndShowersCoinsOnAWin() {
+		Enter("classic");
+		Odds(new FixedOdds(OddsData.SYMBOLS.NORMAL_3, 1));
+		long before = player.getBalance();
+
+		Press("Spin");
+		RunUntilSpinEnds();
+		EngineHost.Run(1f);
+
+		Assert.Equal(15, lastResult.winAmount);
+		Assert.Equal(before - 1 + 15, player.getBalance());
+		Assert.Contains("showCoins_6sec", GameObject.Find("coin_fall").GetComponent<Animator>().triggers);
+		Assert.Equal(25, player.getScore());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheCascadeMachinePaysEveryStepOfItsCascade() {
+		Enter("cascade");
+		long before = player.getBalance();
+		UnityEngine.Random.seed = 3;
+
+		for (int spin = 0; spin < 4; spin++) {
+			long start = player.getBalance();
+			Press("Spin");
+			RunUntilSpinEnds();
+			Assert.Equal(start - 25 + lastResult.winAmount, player.getBalance());
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 }
