@@ -308,7 +308,7 @@ public class SpinDirector : MonoBehaviour
     }
 
     /// <summary>
-    /// Displays the winning of cascade and classic machines
+    /// Displays the winning of normal and cascade machines
     /// </summary>
     /// <returns>The win coroutine.</returns>
     private IEnumerator displayWinCoroutine()
