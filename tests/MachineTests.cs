@@ -24,7 +24,7 @@ public class MachineTests {
 		public FixedOdds(int columns, params object[] symbolsAndWeights) {
 			for (int column = 0; column < 5; column++) {
 				if (column >= columns)
-					symbolsAndWeights = new object[] { OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1 };
+					symbolsAndWeights = PLAIN;
 				var data = new OddsData();
 				for (int i = 0; i < symbolsAndWeights.Length; i += 2)
 					data.setOddForSymbol((OddsData.SYMBOLS)symbolsAndWeights[i], (int)symbolsAndWeights[i + 1]);
@@ -38,6 +38,8 @@ public class MachineTests {
 		public FlyingSackData getSackOdds() { return sack; }
 	}
 
+	static readonly object[] PLAIN = { OddsData.SYMBOLS.NORMAL_1, 1, OddsData.SYMBOLS.NORMAL_2, 1, OddsData.SYMBOLS.NORMAL_3, 1, OddsData.SYMBOLS.NORMAL_4, 1, OddsData.SYMBOLS.NORMAL_5, 1, OddsData.SYMBOLS.NORMAL_6, 1 };
+
 	Machine machine;
 	Player player;
 	ISpinResult lastResult;
@@ -50,12 +52,18 @@ public class MachineTests {
 
 	void Enter(string tag) {
 		GameHost.Boot();
+		// The boot's interstitial and sale promo, if open, are closed first.
+		for (int i = 0; i < 4 && UnityEngine.Object.FindObjectOfType<MelriRia.Screen>() != null; i++) {
+			EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).FirstOrDefault(item => item.gameObject.name == "Close")?.SimulateClick();
+			EngineHost.Run(0.5f);
+		}
 		Press("machine_" + tag);
 		EngineHost.Run(3f);
 		machine = UnityEngine.Object.FindObjectOfType<Machine>();
 		player = Field<Player>(machine, "m_Player");
 		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => { lastResult = r; results++; won += r.winAmount; };
 		EngineHost.Exceptions.Clear();
+		UnityEngine.Random.seed = 5;
 	}
 
 	void Odds(FixedOdds odds) {
@@ -197,9 +205,7 @@ public class MachineTests {
 	[Fact]
 	public void ThreeScattersGiveFreeSpinsWithTheirScreenAndWildsStickThroughThem() {
 		Enter("normal");
-		var plain = new object[] { OddsData.SYMBOLS.NORMAL_1, 1, OddsData.SYMBOLS.NORMAL_2, 1, OddsData.SYMBOLS.NORMAL_3, 1, OddsData.SYMBOLS.NORMAL_4, 1, OddsData.SYMBOLS.NORMAL_5, 1, OddsData.SYMBOLS.NORMAL_6, 1 };
-		Odds(new FixedOdds(3, plain.Concat(new object[] { OddsData.SYMBOLS.SCATTER, 1000 }).ToArray()));
-		UnityEngine.Random.seed = 5;
+		Odds(new FixedOdds(3, PLAIN.Concat(new object[] { OddsData.SYMBOLS.SCATTER, 1000 }).ToArray()));
 		long before = player.getBalance();
 		var wilds = new List<ResultSet>();
 		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => wilds.Add(r.resultSet);
@@ -209,7 +215,7 @@ public class MachineTests {
 		Assert.Equal(5, screen.FreeSpins);
 		Assert.Equal("5", Text("FreeSpinsAmount"));
 		Assert.False(machine.machineGUI.spinButton.gameObject.activeInHierarchy);
-		Odds(new FixedOdds(plain.Concat(new object[] { OddsData.SYMBOLS.WILD, 1 }).ToArray()));
+		Odds(new FixedOdds(PLAIN.Concat(new object[] { OddsData.SYMBOLS.WILD, 1 }).ToArray()));
 		Press("Close");
 		PlayOut();
 
@@ -279,7 +285,7 @@ public class MachineTests {
 	[Fact]
 	public void LevelUpShowsItsScreenAndPaysItsBonusOnceOnClose() {
 		Enter("normal");
-		Odds(new FixedOdds(OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1));
+		Odds(new FixedOdds(PLAIN));
 		int level = player.getLevel();
 		player.addScore((long)LevelComponent.getLevelUpNeededScore(level) - 25);
 
@@ -301,7 +307,7 @@ public class MachineTests {
 	[Fact]
 	public void AFlyingSackFliesOnItsScreenAndItsCoinsArePaidOnce() {
 		Enter("normal");
-		var odds = new FixedOdds(OddsData.SYMBOLS.NORMAL_7, 1, OddsData.SYMBOLS.NORMAL_8, 1);
+		var odds = new FixedOdds(PLAIN);
 		odds.sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = 0, minWinAmount = 10, maxWinAmount = 10 };
 		Odds(odds);
 		long before = player.getBalance();
@@ -341,7 +347,6 @@ public class MachineTests {
 	public void TheCascadeMachinePaysEveryStepOfItsCascade() {
 		Enter("cascade");
 		long before = player.getBalance();
-		UnityEngine.Random.seed = 3;
 
 		for (int spin = 0; spin < 4; spin++) {
 			long start = player.getBalance();
