@@ -24,10 +24,8 @@ public static class FirstScene {
 		config.hasLobby = true;
 		config.collectHourDuration = 3f;
 		config.stages = new List<StageConfiguration> { new StageConfiguration { name = LOBBY } };
-		int requiredLevel = 1;
-		foreach (string machine in MACHINES) {
-			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
-		}
+		foreach (string machine in MACHINES)
+			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = 1 });
 		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });
 		config.stages.Add(new StageConfiguration { name = LOCKED_MACHINE, version = 1, requiredLevel = 5 });
 
