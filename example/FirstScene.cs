@@ -9,6 +9,8 @@ using UnityEngine;
 public static class FirstScene {
 	public const string LOBBY = "lobby";
 	public static readonly string[] MACHINES = { "machine_normal", "machine_classic", "machine_cascade" };
+	// A sample machine for each bonus game but the normal machine's (the pyramid).
+	public static readonly string[] BONUS_MACHINES = { "machine_cat", "machine_cookies", "machine_mythology", "machine_moneyjar", "machine_rps", "machine_sixcard", "machine_treasure", "machine_pinata", "machine_rainbows" };
 	// Not shipped in Resources/: version 1 is downloaded from the server as an asset bundle.
 	public const string DOWNLOADED_MACHINE = "machine_download";
 	// Locked below level 5, and not on the server yet: once unlocked, its download fails.
@@ -26,6 +28,9 @@ public static class FirstScene {
 		config.stages = new List<StageConfiguration> { new StageConfiguration { name = LOBBY } };
 		int requiredLevel = 1;
 		foreach (string machine in MACHINES) {
+			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
+		}
+		foreach (string machine in BONUS_MACHINES) {
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = requiredLevel });
 		}
 		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });

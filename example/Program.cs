@@ -31,7 +31,7 @@ public static class Program {
 	static bool Command(string[] words) {
 		switch (words[0]) {
 		case "click":
-			Item(words[1]).SimulateClick();
+			Click(words[1]);
 			EngineHost.Run(SETTLE);
 			break;
 		case "hold":
@@ -67,6 +67,19 @@ public static class Program {
 
 	static float Seconds(string word) {
 		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Presses the tk2d item or button on an active object of that name, or else taps its 2D collider.</summary>
+	static void Click(string name) {
+		GameObject[] named = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(go => go.name == name).ToArray();
+		tk2dButton button = named.Select(go => go.GetComponent<tk2dButton>()).FirstOrDefault(b => b != null && b.enabled);
+		Collider2D collider = named.Select(go => go.GetComponent<Collider2D>()).FirstOrDefault(c => c != null && c.enabled);
+		if (named.Any(go => go.GetComponent<tk2dUIItem>() != null) || (button == null && collider == null))
+			Item(name).SimulateClick();
+		else if (button != null)
+			button.SimulateClick();
+		else
+			EngineHost.PressMouseButton(0, Camera.main.WorldToScreenPoint(collider.bounds.center));
 	}
 
 	/// <summary>The active, enabled tk2d item on an active object of that name.</summary>

@@ -52,9 +52,9 @@ namespace MelriRia
 
             bonusWin *= lowestDenominator;
 
-            // A single pass, so the total can stay above bonusWin if the overshoot exceeds the
-            // entry count.
-            for (int i = 0; totalSum > bonusWin && i < stripLength; i++)
+            // Goes round the entries until the total is down to bonusWin: the overshoot can exceed
+            // the number of entries above one denominator.
+            for (int i = 0; totalSum > bonusWin; i = (i + 1) % stripLength)
             {
                 if (results[i] > lowestDenominator)
                 {

@@ -22,8 +22,9 @@ namespace MelriRia
         #endregion IBonusResultsGenerator Members
 
         /// <summary>
-        /// Draws items without replacement until bonusWin is used up exactly. An AGAIN entry
-        /// refills the pool when it empties, or at random with chance 1 in 2 * items.Count.
+        /// Draws items without replacement until bonusWin is used up, as far as the items can make
+        /// it. An AGAIN entry refills the pool when it empties, or at random with chance 1 in
+        /// 2 * items.Count.
         /// </summary>
         public List<BonusResultEntry> GenerateBonusResult(int bonusWin, List<int> items)
         {
@@ -31,12 +32,12 @@ namespace MelriRia
             int countdown = bonusWin;
             List<int> options = new List<int>(items);
 
-            while (countdown != 0)
+            // Ends once no item fits what is left: at zero, or with a remainder no item can make.
+            while (countdown >= items.Min())
             {
                 int randomIndex = UnityEngine.Random.Range(0, options.Count);
                 int randomValue = options[randomIndex];
-                // Items bigger than the remaining amount are skipped; if no combination of items
-                // reaches zero, the loop never ends.
+                // Items bigger than the remaining amount are skipped.
                 if (randomValue <= countdown)
                 {
                     countdown -= randomValue;

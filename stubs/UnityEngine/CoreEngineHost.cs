@@ -29,6 +29,9 @@ namespace UnityEngine {
 		// Hook that ENGINE-SERVICES may implement in its own part of this class (e.g. to clear its caches on Reset).
 		static partial void OnReset();
 
+		// Hook run each frame after FixedUpdate (ENGINE-SERVICES: 2D contacts).
+		static partial void OnFixedStep();
+
 		// The scene's root objects (prefabs excluded), in creation order.
 		public static IEnumerable<GameObject> Roots {
 			get { return objects.Where(go => go.transform.parent is null && !go.prefabFlag).ToArray(); }
@@ -72,6 +75,7 @@ namespace UnityEngine {
 				if (mb.live) Call(mb, "Update");
 			foreach (MonoBehaviour mb in running)
 				if (mb.live) Call(mb, "FixedUpdate");
+			OnFixedStep();
 
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.done && Ready(c)) Step(c);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine (Unity 4.x): Collider, BoxCollider, Collider2D, BoxCollider2D, Rigidbody2D, Physics2D, RaycastHit2D, Collision2D, ContactPoint2D, ForceMode2D. No simulation runs: bodies keep what is set, forces change velocity only.
+// Stand-in for UnityEngine (Unity 4.x): Collider, BoxCollider, Collider2D, BoxCollider2D, Rigidbody2D, Physics2D, RaycastHit2D, Collision2D, ContactPoint2D, ForceMode2D. No simulation runs: bodies keep what is set, forces change velocity only; contacts begin where colliders come to overlap.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
@@ -73,7 +74,45 @@ namespace UnityEngine {
 		}
 	}
 
+	public static partial class EngineHost {
+		static partial void OnFixedStep() {
+			Physics2D.Contacts();
+		}
+	}
+
 	public static class Physics2D {
+		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+		// Two enabled colliders whose boxes (in x, y) begin to overlap, one of them under a Rigidbody2D, touch as in Unity:
+		// each object gets OnTriggerEnter2D(other) if either is a trigger, else OnCollisionEnter2D with the overlap's centre.
+		internal static void Contacts() {
+			Collider2D[] all = Object.FindObjectsOfType(typeof(Collider2D)).Cast<Collider2D>().Where(c => c.enabled).ToArray();
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			for (int i = 0; i < all.Length; i++) {
+				for (int j = i + 1; j < all.Length; j++) {
+					Collider2D a = all[i], b = all[j];
+					Bounds x = a.bounds, y = b.bounds;
+					if (x.min.x > y.max.x || y.min.x > x.max.x || x.min.y > y.max.y || y.min.y > x.max.y) continue;
+					if (a.GetComponentInParent<Rigidbody2D>() == null && b.GetComponentInParent<Rigidbody2D>() == null) continue;
+					now.Add((a, b));
+					if (touching.Contains((a, b))) continue;
+					var point = new Vector2((Mathf.Max(x.min.x, y.min.x) + Mathf.Min(x.max.x, y.max.x)) / 2, (Mathf.Max(x.min.y, y.min.y) + Mathf.Min(x.max.y, y.max.y)) / 2);
+					Enter(a, b, point);
+					Enter(b, a, point);
+				}
+			}
+			touching = now;
+		}
+
+		static void Enter(Collider2D self, Collider2D other, Vector2 point) {
+			if (self.isTrigger || other.isTrigger) {
+				self.gameObject.SendMessage("OnTriggerEnter2D", other, SendMessageOptions.DontRequireReceiver);
+			} else {
+				var collision = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point } } };
+				self.gameObject.SendMessage("OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
 		// Only the origin is tested: a hit is the first active collider whose box (in x, y) holds it.
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) {
 			foreach (Collider2D c in Object.FindObjectsOfType(typeof(Collider2D)).Cast<Collider2D>()) {

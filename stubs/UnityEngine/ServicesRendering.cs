@@ -198,11 +198,14 @@ namespace UnityEngine {
 
 	// No animation controller runs: the current state is the field `state` (set from a view or a test); triggers and bools are kept.
 	// The view may name clip end events, "Trigger:Event" each: the clip a trigger starts ends clipLength seconds later with its
-	// animation event, sent like Unity's to the behaviours on this object.
+	// animation event, sent like Unity's to the behaviours on this object. A view may also name the `nextState` that the
+	// first state's clip leads to: the state changes clipLength / speed seconds after it is first asked for.
 	public class Animator : Behaviour {
 		public string state = "";
+		public string nextState = "";
 		public List<string> clipEndEvents = new List<string>();
 		public float clipLength;
+		float stateBegan = -1;
 		public float speed { get; set; } = 1f;
 		public List<string> triggers { get; } = new List<string>();
 		public Dictionary<string, bool> bools { get; } = new Dictionary<string, bool>();
@@ -220,6 +223,11 @@ namespace UnityEngine {
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
+			if (stateBegan < 0) stateBegan = Time.time;
+			if (nextState != "" && Time.time - stateBegan >= clipLength / speed) {
+				state = nextState;
+				nextState = "";
+			}
 			return new AnimatorStateInfo { name = state };
 		}
 	}

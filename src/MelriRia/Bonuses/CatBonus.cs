@@ -109,8 +109,8 @@ public class CatBonus : AbstractPresetScoreBonus {
     }
 
     public void Display(int winAmount) {
-        // The total must split into steps of wheel_len, e.g. 250 is accepted and 260 is rejected
-        // and shows no results.
+        // The total must split into steps of wheel_len, the machine's lowest bonus denomination;
+        // any other total shows no results.
         if ((winAmount % wheel_len) != 0) {
             Debug.Log("cant display bonus");
             return;
@@ -156,6 +156,7 @@ public class CatBonus : AbstractPresetScoreBonus {
 
     public override void StartBonus(int scoreAmount, Action onBonusEnd) {
         this.bonusDoneDelegate = onBonusEnd;
+        wheel_len = LOWEST_BONUS_DENOMINATOR;
         Display(scoreAmount);
     }
 }

@@ -173,9 +173,9 @@ namespace MelriRia.Bonuses
 		public override void StartBonus (int scoreAmount, Action onBonusEnd)
 		{
 			actualScoreAmount = scoreAmount;
-			// Generates the preset wins for up to three guesses, capped at 50 result entries.
-			// Winning rounds use these values in order.
-			bonusScoreEnties = new LimitedLengthBonusResultsGeneratorWithCompletionReward ().GenerateBonusResults (scoreAmount, NUMBER_OF_GUESSES_FOR_BONUS, NUMBER_OF_RESULT_ENTRIES);
+			// Generates the preset wins for up to three guesses, in steps of the machine's lowest
+			// bonus denomination. Winning rounds use these values in order.
+			bonusScoreEnties = new LimitedLengthBonusResultsGeneratorWithCompletionReward ().GenerateBonusResults (scoreAmount, NUMBER_OF_GUESSES_FOR_BONUS, LOWEST_BONUS_DENOMINATOR);
 			this.onBonusEnd = onBonusEnd;
 
 			initGame ();

@@ -40,8 +40,8 @@ namespace MelriRia.Bonuses
         private const int WIN_REVENGE_PERCENTAGE = 20;
         private const int REVENGE_FOR_MONEY_PERCENTAGE = 70;
         /// <summary>
-        /// StartBonus amounts must be a multiple of this value, or Display logs and leaves
-        /// moneyPrizes empty.
+        /// The machine's lowest bonus denomination once StartBonus runs; amounts must be a multiple
+        /// of it, or Display logs and leaves moneyPrizes empty.
         /// </summary>
         private int iterationLength = 25;
         private Action onBonusEnd;
@@ -73,6 +73,7 @@ namespace MelriRia.Bonuses
                 UnityEngine.Object.Instantiate(InstructionsScreen);
             }
             this.onBonusEnd = onBonusEnd;
+            iterationLength = LOWEST_BONUS_DENOMINATOR;
             Display(scoreAmount);
 
             var soundManager = SoundManager.sharedManager();

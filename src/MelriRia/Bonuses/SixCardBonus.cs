@@ -322,7 +322,7 @@ namespace MelriRia.Bonuses
 			for (int i = 0; i < list2.Count; i++)
 			{
 				BonusResultEntry bonusResultEntry = list2[i];
-				if (BonusEntryType.IntValue == bonusResultEntry.EntryType)
+				if (BonusEntryType.DecimalValue == bonusResultEntry.EntryType)
 				{
 					queue.Enqueue(new CardData((int)bonusResultEntry.EntryValue, CardType.SCORE));
 				}

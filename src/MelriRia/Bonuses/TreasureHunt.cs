@@ -269,7 +269,7 @@ namespace MelriRia.Bonuses
 			var bonusGameResult = new Queue<TreasureData> ();
 			for (int i = 0; i < gameResult.Count; i++) {
 				BonusResultEntry bonusResultEntry = gameResult [i];
-				if (bonusResultEntry.EntryType == BonusEntryType.RawValue) {
+				if (bonusResultEntry.EntryType == BonusEntryType.DecimalValue) {
 					bonusGameResult.Enqueue (new TreasureData ((int)bonusResultEntry.EntryValue, TreasureType.SCORE));
 				} else if (bonusResultEntry.EntryType == BonusEntryType.EnumValue) {
 					if ((int)bonusResultEntry.EntryValue == 0) {

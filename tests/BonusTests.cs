@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MelriRia;
+using MelriRia.Bonuses;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Each bonus game opened from its sample machine by a spin of bonus symbols (the spin service is
+/// handed odds of bonus symbols only, as the server's odds would be), played through its items
+/// until it closes and the bonus win is shown.
+/// </summary>
+public class BonusTests {
+	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+	class BonusOdds : IOddsService {
+		public void pollOdds(IPlayer player, int lines) { }
+		public string getOddsId() { return "TEST"; }
+		public FlyingSackData getSackOdds() { return new FlyingSackData { probability = 0, minIntervalBetweenSacks = int.MaxValue }; }
+
+		// A column holds one bonus symbol at most; the rest of each column is a symbol of its own, so no line wins.
+		public List<OddsData> getCurrentOdds() {
+			var odds = new List<OddsData>();
+			for (int column = 0; column < 5; column++) {
+				odds.Add(new OddsData());
+				odds[column].setOddForSymbol(OddsData.SYMBOLS.BONUS, 10);
+				odds[column].setOddForSymbol(OddsData.SYMBOLS.NORMAL_1 + column, 1);
+			}
+			return odds;
+		}
+	}
+
+	Machine machine;
+	Player player;
+	ISpinResult result;
+	long balance;
+
+	static T Field<T>(object target, string name) {
+		return (T)target.GetType().GetField(name, ANY).GetValue(target);
+	}
+
+	int Score {
+		get { return Field<BonusWin>(machine, "m_BonusWin").getBonusScore(); }
+	}
+
+	/// <summary>Enters the machine from the lobby, spins bonus symbols and gives the game that opens.</summary>
+	T Open<T>(string tag) where T : Component {
+		GameHost.Boot();
+		Click("machine_" + tag);
+		EngineHost.Run(3f);
+		machine = UnityEngine.Object.FindObjectOfType<Machine>();
+		player = Field<Player>(machine, "m_Player");
+		var service = Field<ISpinService>(machine, "m_SpinService");
+		service.GetType().GetMethod("setOddsService").Invoke(service, new object[] { new BonusOdds() });
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => result = r;
+		balance = player.getBalance();
+		EngineHost.Exceptions.Clear();
+		Click("Spin");
+		return WaitFor<T>(20f);
+	}
+
+	static void Click(string name) {
+		EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name).SimulateClick();
+	}
+
+	static T WaitFor<T>(float limit) where T : Component {
+		for (float waited = 0; waited < limit; waited += 0.1f) {
+			T found = UnityEngine.Object.FindObjectOfType<T>();
+			if (found != null)
+				return found;
+			EngineHost.Run(0.1f);
+		}
+		throw new Exception(typeof(T).Name + " did not open");
+	}
+
+	/// <summary>Until the game closes: presses the item the pick gives, if any, then runs half a second.</summary>
+	static void Play(Component game, Func<Component> pick) {
+		for (float t = 0; game != null; t += 0.5f) {
+			Assert.True(t < 300, game.name + " did not close");
+			Component item = pick();
+			if (item != null)
+				item.GetComponent<tk2dUIItem>().SimulateClick();
+			EngineHost.Run(0.5f);
+		}
+	}
+
+	/// <summary>
+	/// The game's total shows the bonus score; then the bonus win is shown, its screen and those
+	/// after it are closed, and the balance holds the spin's win once.
+	/// </summary>
+	void Finish(tk2dTextMesh total) {
+		Assert.Equal(Score.ToString("N0"), total.text);
+		WinBonusScreen win = WaitFor<WinBonusScreen>(5f);
+		Assert.Equal(Field<BonusWin>(machine, "m_BonusWin").getWinAmount().ToString("N0"), win.m_TextBonusWin.text);
+		for (float t = 0; Field<bool>(machine, "m_IsRequestingSpin"); t += 0.5f) {
+			Assert.True(t < 60, "the spin did not end");
+			tk2dUIItem close = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).FirstOrDefault(i => i.gameObject.name == "Close");
+			if (close != null)
+				close.SimulateClick();
+			EngineHost.Run(0.5f);
+		}
+		EngineHost.Run(1.5f);
+		Assert.Equal(balance - 25 + result.winAmount, player.getBalance());
+		Assert.Equal(player.getBalance().ToString("N0"), GameObject.Find("Balance").GetComponent<tk2dTextMesh>().text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PyramidBricksRevealTheScoreLayerByLayer() {
+		var game = Open<PyramidBonus>("normal");
+		tk2dTextMesh total = game.scoreText;
+		Play(game, () => game.GetComponentsInChildren<Brick>().FirstOrDefault(b => b.isEnabled));
+		Finish(total);
+	}
+}
