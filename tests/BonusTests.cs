@@ -80,7 +80,9 @@ public class BonusTests {
 		for (float t = 0; game != null; t += 0.5f) {
 			Assert.True(t < 300, game.name + " did not close");
 			Component item = pick();
-			if (item != null)
+			if (item is tk2dButton)
+				((tk2dButton)item).SimulateClick();
+			else if (item != null)
 				item.GetComponent<tk2dUIItem>().SimulateClick();
 			EngineHost.Run(0.5f);
 		}
@@ -113,5 +115,75 @@ public class BonusTests {
 		tk2dTextMesh total = game.scoreText;
 		Play(game, () => game.GetComponentsInChildren<Brick>().FirstOrDefault(b => b.isEnabled));
 		Finish(total);
+	}
+
+	[Fact]
+	public void CatsRevealTheScoreUntilACatWithoutAPrize() {
+		var game = Open<CatBonus>("cat");
+		Cat[] cats = game.GetComponentsInChildren<Cat>();
+		int pressed = 0;
+		Play(game, () => cats[Math.Min(pressed++, cats.Length - 1)]);
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void FortuneCookiesRevealTheScoreThroughTheVipRound() {
+		var game = Open<FortuneCookies>("cookies");
+		Play(game, () => game.GetComponentsInChildren<Cookie>().FirstOrDefault(c => c.cookieButton.enabled));
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void MythologyCloudsRevealTheScoreRowByRow() {
+		var game = Open<MythologyBonus>("mythology");
+		Play(game, () => Field<CloudRow[]>(game, "m_cloudRows")[Field<int>(game, "m_currentCloudRowIndex")].getAllClouds()[0]);
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void MoneyJarGuessesPayTheWonJars() {
+		var game = Open<MoneyJar>("moneyjar");
+		Play(game, () => game.o_option_1_btn);
+		Finish(game.o_TotalScoreText);
+	}
+
+	[Fact]
+	public void RockPaperScissorsPaysAPrizePerClashWon() {
+		var game = Open<RockPaperScissors>("rps");
+		Play(game, () => game.GetComponentInChildren<WeaponSelectButton>());
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void SixCardsRevealTheScoreAcrossShuffles() {
+		var game = Open<SixCardBonus>("sixcard");
+		Play(game, () => game.GetComponentsInChildren<GameCard>().FirstOrDefault(c => c.cardButton.enabled));
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void TreasureCardsRevealTheScoreAcrossRounds() {
+		var game = Open<TreasureHunt>("treasure");
+		// The lever cards fly in first (a press in flight would be paid again by the landing).
+		EngineHost.Run(1f);
+		Play(game, () => game.GetComponentsInChildren<tk2dUIItem>().FirstOrDefault(i => i.enabled));
+		Finish(game.scoreText);
+	}
+
+	[Fact]
+	public void PinataHitsRevealTheScoreUntilItBreaks() {
+		var game = Open<PinataGameController>("pinata");
+		Play(game, () => game._startDialog.gameObject.activeSelf ? (Component)game._startDialog._goButton : game._leftHitButton);
+		Finish(game._scoreBar._scoreTextMesh);
+	}
+
+	[Fact]
+	public void LuckyRainbowsPotCatchesTheScoreUnderTheTappedRainbow() {
+		var game = Open<LuckyRainbowsController>("rainbows");
+		Bounds rainbow = game._rainbows[1].GetComponent<Collider2D>().bounds;
+		EngineHost.PressMouseButton(0, Camera.main.WorldToScreenPoint(rainbow.center));
+		Play(game, () => null);
+		Assert.Equal(game._potsPlaceholders[1].transform.position, game._potObject.transform.position);
+		Finish(game._scoreAmountTextObject.GetComponent<tk2dTextMesh>());
 	}
 }

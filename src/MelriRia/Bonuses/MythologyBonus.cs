@@ -336,6 +336,7 @@ namespace MelriRia.Bonuses
 				if(!m_canSelectCloud){//last cloud purposely is not disabled so that player doesn't see win category = 0
 					return;
 				}
+				m_canSelectCloud= false;
 
 				animateCloudSelection(cloudRow, false, ()=>{ EndGame();});
 			}
