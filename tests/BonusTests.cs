@@ -186,4 +186,35 @@ public class BonusTests {
 		Assert.Equal(game._potsPlaceholders[1].transform.position, game._potObject.transform.position);
 		Finish(game._scoreAmountTextObject.GetComponent<tk2dTextMesh>());
 	}
+
+	static int Sum(List<BonusResultEntry> entries) {
+		return entries.Where(e => e.EntryType == BonusEntryType.DecimalValue).Sum(e => (int)e.EntryValue);
+	}
+
+	[Fact]
+	public void GeneratorsSplitEveryScoreIntoPrizesThatAddUpToIt() {
+		var cards = new List<int> { 25, 50, 75, 125 };
+		foreach (int denomination in new[] { 10, 25 }) {
+			for (int score = 75 / denomination * denomination + denomination; score < 625; score += denomination) {
+				for (int i = 0; i < 100; i++) {
+					var pinata = new LimitedLengthBonusResultsGenerator { MinimumLengthStrip = 20, isMinLengthStripRequest = true };
+					Assert.Equal(score, Sum(pinata.GenerateBonusResults(score, 60, denomination)));
+					var completion = new LimitedLengthBonusResultsGeneratorWithCompletionReward().GenerateBonusResults(score, 3, denomination);
+					Assert.Equal(score, Sum(completion));
+					// One prize a round, a fourth for the completion: three never comes (MoneyJar, RockPaperScissors).
+					Assert.NotEqual(3, completion.Count);
+					if (denomination == 25) {
+						Assert.Equal(score, Sum(new LimitedLengthWithLevelsBonusResultsGenerator().GenerateBonusResults(score, 11, 25)));
+						Assert.Equal(score, Sum(new UnlimitedLengthWithInventoryBonusResultsGenerator().GenerateBonusResult(score, cards)));
+					}
+				}
+			}
+		}
+	}
+
+	[Fact]
+	public void TheCardsGeneratorEndsOnAScoreItsValuesCannotMake() {
+		var entries = new UnlimitedLengthWithInventoryBonusResultsGenerator().GenerateBonusResult(80, new List<int> { 25, 50, 75, 125 });
+		Assert.Equal(75, Sum(entries));
+	}
 }
