@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MelriRia;
 using UnityEngine;
 
@@ -9,6 +10,8 @@ using UnityEngine;
 public static class FirstScene {
 	public const string LOBBY = "lobby";
 	public static readonly string[] MACHINES = { "machine_normal", "machine_classic", "machine_cascade" };
+	// A sample machine for each bonus game but the normal machine's (the pyramid).
+	public static readonly string[] BONUS_MACHINES = { "machine_cat", "machine_cookies", "machine_mythology", "machine_moneyjar", "machine_rps", "machine_sixcard", "machine_treasure", "machine_pinata", "machine_rainbows" };
 	// Not shipped in Resources/: version 1 is downloaded from the server as an asset bundle.
 	public const string DOWNLOADED_MACHINE = "machine_download";
 	// Locked below level 5, and not on the server yet: once unlocked, its download fails.
@@ -24,7 +27,7 @@ public static class FirstScene {
 		config.hasLobby = true;
 		config.collectHourDuration = 3f;
 		config.stages = new List<StageConfiguration> { new StageConfiguration { name = LOBBY } };
-		foreach (string machine in MACHINES)
+		foreach (string machine in MACHINES.Concat(BONUS_MACHINES))
 			config.stages.Add(new StageConfiguration { name = machine, requiredLevel = 1 });
 		config.stages.Add(new StageConfiguration { name = DOWNLOADED_MACHINE, version = 1, requiredLevel = 1 });
 		config.stages.Add(new StageConfiguration { name = LOCKED_MACHINE, version = 1, requiredLevel = 5 });
