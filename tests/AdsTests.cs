@@ -2,6 +2,7 @@ using System.Linq;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>Interstitials, sliding offers, more games, the loading screen, analytics and Facebook.</summary>
 public class AdsTests {
@@ -166,9 +167,5 @@ public class AdsTests {
 	static void Press(string name) {
 		Item(name).SimulateClick();
 		EngineHost.Run(0.5f);
-	}
-
-	static tk2dUIItem Item(string name) {
-		return EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name);
 	}
 }

@@ -6,6 +6,7 @@ using MelriRia;
 using MelriRia.Bonuses;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Each bonus game opened from its sample machine by a spin of bonus symbols (the spin service is
@@ -13,7 +14,6 @@ using Xunit;
 /// until it closes and the bonus win is shown.
 /// </summary>
 public class BonusTests {
-	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
 	class BonusOdds : IOddsService {
 		public void pollOdds(IPlayer player, int lines) { }
@@ -37,10 +37,6 @@ public class BonusTests {
 	ISpinResult result;
 	long balance;
 
-	static T Field<T>(object target, string name) {
-		return (T)target.GetType().GetField(name, ANY).GetValue(target);
-	}
-
 	int Score {
 		get { return Field<BonusWin>(machine, "m_BonusWin").getBonusScore(); }
 	}
@@ -62,7 +58,7 @@ public class BonusTests {
 	}
 
 	static void Click(string name) {
-		EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name).SimulateClick();
+		Item(name).SimulateClick();
 	}
 
 	static T WaitFor<T>(float limit) where T : Component {

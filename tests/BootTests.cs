@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriRia;
 using Xunit;
+using static GameHost;
 
 public class BootTests {
 	[Fact]
@@ -24,9 +25,5 @@ public class BootTests {
 		GameHost.Boot(data);
 
 		Assert.Equal(balance, Player().getBalance());
-	}
-
-	static Player Player() {
-		return (Player)typeof(AppEnvironment).GetField("player", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppEnvironment.instance);
 	}
 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class CoinStoreTests {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -131,9 +132,5 @@ public class CoinStoreTests {
 	static void Click(string name) {
 		EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name && i.enabled).SimulateClick();
 		EngineHost.Run(0.5f);
-	}
-
-	static Player Player() {
-		return (Player)typeof(AppEnvironment).GetField("player", Private).GetValue(AppEnvironment.instance);
 	}
 }

@@ -35,6 +35,20 @@ public static class GameHost {
 		return Path.Combine(Path.GetTempPath(), "slots-tests", Guid.NewGuid().ToString("N"));
 	}
 
+	/// <summary>The tk2d item on an active object of that name.</summary>
+	public static tk2dUIItem Item(string name) {
+		return EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name);
+	}
+
+	/// <summary>The player the game runs with.</summary>
+	public static MelriRia.Player Player() {
+		return Field<MelriRia.Player>(MelriRia.AppEnvironment.instance, "player");
+	}
+
+	public static T Field<T>(object target, string name) {
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+	}
+
 	/// <summary>The server's request lines so far.</summary>
 	public static List<string> ServerLog() {
 		lock (serverLog)

@@ -5,6 +5,7 @@ using System.Reflection;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 public class LobbyTests {
 	[Fact]
@@ -110,15 +111,7 @@ public class LobbyTests {
 		}
 	}
 
-	static tk2dUIItem Item(string name) {
-		return GameObject.Find(name).GetComponent<tk2dUIItem>();
-	}
-
 	static CollectComponent GetCollectComponent() {
 		return GameObject.Find("collectComponent").GetComponent<CollectComponent>();
-	}
-
-	static Player Player() {
-		return (Player)typeof(AppEnvironment).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppEnvironment.instance);
 	}
 }

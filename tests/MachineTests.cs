@@ -5,13 +5,13 @@ using System.Reflection;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The sample machines entered from the lobby and played through their GUI. Where a job needs a
 /// given outcome, the machine's spin service is handed fixed odds, as the server's odds would be.
 /// </summary>
 public class MachineTests {
-	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
 	/// <summary>Odds that give every column the named symbols with the given weights.</summary>
 	class FixedOdds : IOddsService {
@@ -46,10 +46,6 @@ public class MachineTests {
 	int results;
 	long won;
 
-	static T Field<T>(object target, string name) {
-		return (T)target.GetType().GetField(name, ANY).GetValue(target);
-	}
-
 	void Enter(string tag) {
 		GameHost.Boot();
 		// The boot's interstitial and sale promo, if open, are closed first.
@@ -73,10 +69,6 @@ public class MachineTests {
 
 	static void Press(string name) {
 		Assert.True(Item(name).SimulateClick(), name + " takes no press");
-	}
-
-	static tk2dUIItem Item(string name) {
-		return EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name);
 	}
 
 	static string Text(string name) {
