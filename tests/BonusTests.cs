@@ -61,16 +61,6 @@ public class BonusTests {
 		Item(name).SimulateClick();
 	}
 
-	static T WaitFor<T>(float limit) where T : Component {
-		for (float waited = 0; waited < limit; waited += 0.1f) {
-			T found = UnityEngine.Object.FindObjectOfType<T>();
-			if (found != null)
-				return found;
-			EngineHost.Run(0.1f);
-		}
-		throw new Exception(typeof(T).Name + " did not open");
-	}
-
 	/// <summary>Until the game closes: presses the item the pick gives, if any, then runs half a second.</summary>
 	static void Play(Component game, Func<Component> pick) {
 		for (float t = 0; game != null; t += 0.5f) {

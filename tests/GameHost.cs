@@ -40,6 +40,17 @@ public static class GameHost {
 		return EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dUIItem>()).First(i => i.gameObject.name == name);
 	}
 
+	/// <summary>Runs frames until a view of that name is open, then gives its component.</summary>
+	public static T WaitFor<T>(float limit = 10f) where T : Component {
+		for (float waited = 0; waited < limit; waited += 0.1f) {
+			T found = UnityEngine.Object.FindObjectOfType<T>();
+			if (found != null)
+				return found;
+			EngineHost.Run(0.1f);
+		}
+		throw new Exception(typeof(T).Name + " did not open");
+	}
+
 	/// <summary>The player the game runs with.</summary>
 	public static MelriRia.Player Player() {
 		return Field<MelriRia.Player>(MelriRia.AppEnvironment.instance, "player");

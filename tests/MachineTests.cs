@@ -97,17 +97,6 @@ public class MachineTests {
 		}
 	}
 
-	/// <summary>Runs frames until a view of that name is open, then gives its component.</summary>
-	static T WaitFor<T>(float limit = 10f) where T : Component {
-		for (float waited = 0; waited < limit; waited += 0.1f) {
-			T found = UnityEngine.Object.FindObjectOfType<T>();
-			if (found != null)
-				return found;
-			EngineHost.Run(0.1f);
-		}
-		throw new Exception(typeof(T).Name + " did not open");
-	}
-
 	[Fact]
 	public void ASpinOnTheNormalMachineTakesBetTimesLinesPaysTheWinAndEnds() {
 		Enter("normal");
