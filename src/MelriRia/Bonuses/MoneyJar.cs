@@ -14,7 +14,6 @@ namespace MelriRia.Bonuses
 	{
 		private const int NUMBER_OF_JARS = 4;
 		private const int NUMBER_OF_GUESSES_FOR_BONUS = 3;
-		private const int NUMBER_OF_RESULT_ENTRIES = 50;
 
 	
 		#region Play Sounds
