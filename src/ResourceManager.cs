@@ -308,6 +308,7 @@ public class ResourceManager : MonoBehaviour {
             }
 
             this.bundleDictionary[name] = task.assetBundle;
+            onDownloadCompleted(name, new DownloadCompletionInfo { stageName = name, localDownload = true, result = DownloadCompletionResult.DownloadSucceeded });
         }
 	}
 	

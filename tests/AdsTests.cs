@@ -142,7 +142,7 @@ public class AdsTests {
 	}
 
 	[Fact]
-	public void TheRatingWindowOpensWhenTheFifthBigWinCloses() {
+	public void TheRatingWindowOpensWhenTheFifthBigWinClosesAndItsButtonLetsTheMachineSpinAgain() {
 		GameHost.Boot();
 		Press("Close");
 		Press("machine_normal");
@@ -156,6 +156,11 @@ public class AdsTests {
 		}
 
 		Assert.NotNull(GameObject.Find("RateWindow(Clone)"));
+		Press("RateClose");
+		Assert.Null(GameObject.Find("RateWindow(Clone)"));
+		int spins = GameHost.ServerLog().Count(l => l.Contains("event_tag=SPIN&"));
+		Press("Spin");
+		Assert.True(GameHost.ServerLog().Count(l => l.Contains("event_tag=SPIN&")) > spins);
 	}
 
 	/// <summary>A win as the machine's director hands it on after a spin.</summary>

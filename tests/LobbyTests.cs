@@ -26,8 +26,9 @@ public class LobbyTests {
 	}
 
 	[Fact]
-	public void TheDownloadableMachineDownloadsWithProgressThenOpens() {
-		GameHost.Boot();
+	public void TheDownloadableMachineDownloadsWithProgressThenOpensAndAfterARestartOpensFromTheCacheOnOneClick() {
+		string data = GameHost.NewDataPath();
+		GameHost.Boot(data);
 		// A remote download opens its machine only when no screen is open over the lobby.
 		Item("PromoClose").SimulateClick();
 		Item("Close").SimulateClick();
@@ -45,6 +46,13 @@ public class LobbyTests {
 		Assert.Null(GameObject.Find("LobbyGUI"));
 		Assert.NotNull(GameObject.Find("MachineGUI"));
 		Assert.Empty(EngineHost.Exceptions);
+
+		GameHost.Boot(data);
+		int downloads = GameHost.ServerLog().Count(line => line.StartsWith("GET bundles/"));
+		Assert.True(Item("machine_download").SimulateClick());
+		EngineHost.Run(2f);
+		Assert.NotNull(GameObject.Find("MachineGUI"));
+		Assert.Equal(downloads, GameHost.ServerLog().Count(line => line.StartsWith("GET bundles/")));
 	}
 
 	[Fact]

@@ -127,6 +127,36 @@ public class SettingsAndDialogTests {
 	}
 
 	[Fact]
+	public void OnlyADebugBuildShowsTheDebugMenuWhoseBonusToggleBringsABonusGameThatSkipBonusEnds() {
+		Boot();
+		Click("machine_normal");
+		EngineHost.Run(2f);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Machine>());
+		Assert.Null(UnityEngine.Object.FindObjectOfType<DebugMenu>());
+
+		Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", "1");
+		try {
+			Boot();
+			Click("machine_normal");
+			EngineHost.Run(2f);
+		} finally {
+			Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", null);
+		}
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Machine>().GetComponentInChildren<DebugMenu>());
+		Click("ForceBonus");
+		for (int spin = 0; spin < 5 && UnityEngine.Object.FindObjectOfType<AbstractPresetScoreBonus>() == null; spin++) {
+			GameHost.Item("Spin").SimulateClick();
+			EngineHost.Run(6f);
+		}
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<AbstractPresetScoreBonus>());
+		Click("SkipBonus");
+		EngineHost.Run(1f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<AbstractPresetScoreBonus>());
+		Assert.NotNull(GameObject.Find("WinBonusScreen(Clone)"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheDebugMenuForcesSymbolsAndChangesCoinsAndScore() {
 		Boot();
 		var settings = new GameObject("machine").AddComponent<MachineSettings>();

@@ -380,15 +380,20 @@ namespace MelriRia
 			}
 			if(m_MachineSettings.MACHINE_TYPE == MachineType.CASCADE)
 			{
-				m_SpinService = new CascadingSpinService(m_MachineSettings, m_MachineData);
+				m_SpinService = Debug.isDebugBuild ? new DebugCascadingSpinService(m_MachineSettings, m_MachineData) : new CascadingSpinService(m_MachineSettings, m_MachineData);
 			}
 			else
 			{
-				m_SpinService = new SpinService(m_MachineSettings, m_MachineData);
+				m_SpinService = Debug.isDebugBuild ? new DebugSpinService(m_MachineSettings, m_MachineData) : new SpinService(m_MachineSettings, m_MachineData);
 			}
 			m_ColumnAmounts = m_MachineSettings.MACHINE_TABLE_DIMENSIONS;
 			m_MachineDirector = MachineView.Create(m_MachineSettings);
 			m_MachineDirector.transform.parent = transform;
+			if (Debug.isDebugBuild)
+			{
+				m_DebugMenu = DebugMenu.Create((IDebugSpinService)m_SpinService, m_Player, closeBonusScreen, m_MachineSettings.MACHINE_TAG);
+				m_DebugMenu.transform.parent = transform;
+			}
 
 			if (m_MachineSettings.MACHINE_TYPE == MachineType.CLASSIC)
 			{

@@ -143,13 +143,16 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
-		// Like Unity, reaches the object's MonoBehaviours (enabled or not) only while the object is active.
+		// Like Unity, reaches the object's MonoBehaviours (enabled or not) only while the object is active; a method
+		// whose parameter can't take the value is passed over for one without parameters.
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (Component c in components.ToArray()) {
 				if (!(c is MonoBehaviour mb)) continue;
-				MethodInfo m = EngineHost.FindMethod(mb.GetType(), methodName, 1) ?? EngineHost.FindMethod(mb.GetType(), methodName, 0);
+				MethodInfo m = EngineHost.FindMethod(mb.GetType(), methodName, 1);
+				if (m != null && value != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(value)) m = null;
+				m = m ?? EngineHost.FindMethod(mb.GetType(), methodName, 0);
 				if (m == null) continue;
 				received = true;
 				EngineHost.Invoke(mb, m, m.GetParameters().Length == 1 ? new object[] { value } : null);

@@ -60,6 +60,9 @@ namespace UnityEngine {
 
 	// Writes to standard output (warnings and errors prefixed with their LogType).
 	public static class Debug {
+		// A development build: GAME_DEBUG_BUILD=1; a release build otherwise.
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1"; } }
+
 		public static void Log(object message) { EngineHost.Log(Text(message), LogType.Log, null); }
 
 		public static void LogWarning(object message) { EngineHost.Log(Text(message), LogType.Warning, null); }

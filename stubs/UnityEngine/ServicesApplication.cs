@@ -33,6 +33,7 @@ namespace UnityEngine {
 
 		public static void OpenURL(string url) {
 			EngineHost.OpenedUrls.Add(url);
+			Console.WriteLine("OpenURL " + url);
 		}
 
 		// No scenes are built: the host reads the request.

@@ -7,6 +7,9 @@ public class tk2dUIItem : MonoBehaviour {
 	public event Action OnDown;
 	public event Action OnUp;
 	public event Action<tk2dUIItem> OnClickUIItem;
+	// A view without a script of its own names the object and the method a click sends as a message.
+	public GameObject sendMessageTarget;
+	public string SendMessageOnClickMethodName = "";
 
 	[NonSerialized] bool isPressed;
 
@@ -32,7 +35,7 @@ public class tk2dUIItem : MonoBehaviour {
 		return true;
 	}
 
-	// Host: finger up; a press still held (not ended by Exit) fires OnUp, OnClick, OnClickUIItem.
+	// Host: finger up; a press still held (not ended by Exit) fires OnUp, OnClick, OnClickUIItem, then the click message.
 	public bool SimulateUp() {
 		if (!isPressed) {
 			return false;
@@ -46,6 +49,9 @@ public class tk2dUIItem : MonoBehaviour {
 		}
 		if (OnClickUIItem != null) {
 			OnClickUIItem(this);
+		}
+		if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0) {
+			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.RequireReceiver);
 		}
 		return true;
 	}
