@@ -259,26 +259,27 @@ public class ColorTweenProperty : AbstractTweenProperty, IGenericProperty {
 	}
 }
 
-public class FloatTweenProperty : AbstractTweenProperty, IGenericProperty {
+// A named float or int property of the target, set through its setter each tick.
+public abstract class NumberTweenProperty<T> : AbstractTweenProperty, IGenericProperty where T : System.Numerics.INumber<T> {
 	public string propertyName { get; private set; }
-	Action<float> _setter;
-	float _originalEndValue;
-	float _startValue;
-	float _diffValue;
+	protected Action<T> _setter;
+	T _originalEndValue;
+	protected T _startValue;
+	protected T _diffValue;
 
-	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(isRelative) {
+	protected NumberTweenProperty(string propertyName, T endValue, bool isRelative) : base(isRelative) {
 		this.propertyName = propertyName;
 		_originalEndValue = endValue;
 	}
 
 	public override bool validateTarget(object target) {
-		_setter = GoTweenUtils.setterForProperty<Action<float>>(target, propertyName);
+		_setter = GoTweenUtils.setterForProperty<Action<T>>(target, propertyName);
 		return _setter != null;
 	}
 
 	public override void prepareForUse() {
-		float current = GoTweenUtils.getterForProperty<Func<float>>(_ownerTween.target, propertyName)();
-		float end = _originalEndValue;
+		T current = GoTweenUtils.getterForProperty<Func<T>>(_ownerTween.target, propertyName)();
+		T end = _originalEndValue;
 		if (_ownerTween.isFrom) {
 			_startValue = end;
 			end = current;
@@ -287,40 +288,18 @@ public class FloatTweenProperty : AbstractTweenProperty, IGenericProperty {
 		}
 		_diffValue = _isRelative && !_ownerTween.isFrom ? end : end - _startValue;
 	}
+}
+
+public class FloatTweenProperty : NumberTweenProperty<float> {
+	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
 
 	public override void tick(float totalElapsedTime) {
 		_setter(_startValue + _diffValue * easedTime(totalElapsedTime));
 	}
 }
 
-public class IntTweenProperty : AbstractTweenProperty, IGenericProperty {
-	public string propertyName { get; private set; }
-	Action<int> _setter;
-	int _originalEndValue;
-	int _startValue;
-	int _diffValue;
-
-	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(isRelative) {
-		this.propertyName = propertyName;
-		_originalEndValue = endValue;
-	}
-
-	public override bool validateTarget(object target) {
-		_setter = GoTweenUtils.setterForProperty<Action<int>>(target, propertyName);
-		return _setter != null;
-	}
-
-	public override void prepareForUse() {
-		int current = GoTweenUtils.getterForProperty<Func<int>>(_ownerTween.target, propertyName)();
-		int end = _originalEndValue;
-		if (_ownerTween.isFrom) {
-			_startValue = end;
-			end = current;
-		} else {
-			_startValue = current;
-		}
-		_diffValue = _isRelative && !_ownerTween.isFrom ? end : end - _startValue;
-	}
+public class IntTweenProperty : NumberTweenProperty<int> {
+	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
 
 	public override void tick(float totalElapsedTime) {
 		_setter((int)Math.Round(_startValue + _diffValue * (double)easedTime(totalElapsedTime)));
