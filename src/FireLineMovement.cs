@@ -42,13 +42,14 @@ public class FireLineMovement : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Resets the segment counter and the list of star clones, then copies the points. A null array
-	/// leaves no points, so startMoving will throw.
+	/// Resets the segment counter, the finished flag and the list of star clones, then copies the
+	/// points. A null array leaves no points, so startMoving will throw.
 	/// </summary>
 	public void SetMovementPoints(Vector3[] i_Segments)
 	{
 
         m_CurrentSegment = 1;
+        isFinished = false;
         m_ShootingStars = new List<GameObject>();
 		m_ArrayOfPovoies = new List<Vector3>();
 		if (i_Segments != null){
@@ -73,13 +74,17 @@ public class FireLineMovement : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Starts a new chain from the current segment. isFinished is never set in the shown code, so
-	/// this check always passes.
+	/// Stops the running segment and starts a new chain from the next one, once. isFinished is set
+	/// here and when the last segment starts, so a call after that does nothing.
 	/// </summary>
 	public void FinishMovementNow()
 	{
         if (!isFinished)
         {
+            isFinished = true;
+            GameObject runningStar = m_ShootingStars[m_ShootingStars.Count - 1];
+            Go.killAllTweensWithTarget(runningStar.transform);
+            runningStar.particleSystem.Stop();
             startMovementChain(m_CurrentSegment);
         }
 	}
@@ -119,8 +124,7 @@ public class FireLineMovement : MonoBehaviour {
     
 
     /// <summary>
-    /// A clone is made before the range check, so an out-of-range call still leaves one clone that
-    /// is never added to the list.
+    /// A clone is made before the range check; an out-of-range call destroys it again.
     /// </summary>
     private void moveToNextPosition(int startSegment)
     {
@@ -133,6 +137,7 @@ public class FireLineMovement : MonoBehaviour {
         if (startSegment == m_ArrayOfPovoies.Count-1)
         {
             Debug.Log("tried to draw a segment past the end");
+            GameObject.Destroy(m_ShootingStar);
             return;
         }
 
@@ -140,6 +145,7 @@ public class FireLineMovement : MonoBehaviour {
         // jumps to the end. Only this segment raises onAnimationComplete.
         if (startSegment >= m_ArrayOfPovoies.Count-2)
         {
+            isFinished = true;
             m_ShootingStar.transform.position = (Vector3)m_ArrayOfPovoies[startSegment];
             m_ShootingStars.Add(m_ShootingStar);
             

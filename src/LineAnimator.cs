@@ -83,6 +83,8 @@ public class LineAnimator
             }
 
             m_FireLinesObjects.Clear();
+            m_AnimationsCompleted = 0;
+            f_isDuringLineAnimation = false;
             
             VectorLine.Destroy(m_SquaresLines);
             m_SquaresLines.Clear();
@@ -279,8 +281,8 @@ public class LineAnimator
         }
 
         /// <summary>
-        /// Fires onAnimationComplete only once every animation started since the last completion
-        /// has reported in, then resets the count. clearLine does not reset this counter.
+        /// Fires onAnimationComplete once every animation shown since the last clearLine has
+        /// reported in; clearLine resets the count.
         /// </summary>
         private void onAnimationCompletion()
         {
@@ -292,7 +294,6 @@ public class LineAnimator
                     onAnimationComplete();
                 }
                 f_isDuringLineAnimation = false;
-                m_AnimationsCompleted = 0;
             }
         }
 

@@ -174,6 +174,27 @@ public class MachineTests {
 	}
 
 	[Fact]
+	public void ASpinPressedWhileTheWinLinesAnimateRunsOneStarALineAndEndsTheirAnimation() {
+		Enter("normal");
+		LineAnimator lines = Field<LineAnimator>(Field<SpinDirector>(Field<MachineView>(machine, "m_MachineDirector"), "spinDirector"), "m_lineAnimator");
+		// Three of a kind on every line: 25 small wins, whose fire lines run as the spin ends.
+		Odds(new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1));
+		Press("Spin");
+		RunUntilSpinEnds();
+		Assert.True(lines.f_isDuringLineAnimation);
+
+		Odds(new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1));
+		Press("Spin");
+		EngineHost.Run(0.2f);
+		Assert.Equal(25, UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.isPlaying && p.name.StartsWith("Effect_LineDraw_trail")));
+		RunUntilSpinEnds();
+
+		Assert.Empty(lastResult.lineWinsList);
+		Assert.False(lines.f_isDuringLineAnimation);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void BackReturnsToTheLobby() {
 		Enter("normal");
 
