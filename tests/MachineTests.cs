@@ -359,4 +359,24 @@ public class MachineTests {
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void ACascadingSpinPaysTheSackOfItsOpeningSpinOnTheStepThatEndsIt() {
+		Enter("cascade");
+		var odds = new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1);
+		odds.sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = 0, minWinAmount = 1, maxWinAmount = 1 };
+		Odds(odds);
+		// The opening spin wins on every line and cascades once; the refill wins nothing.
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => odds.odds = new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1).odds;
+		long before = player.getBalance();
+
+		Press("Spin");
+		// The display shows the 25 lines one by one.
+		RunUntilSpinEnds(60f);
+
+		Assert.Equal(2, results);
+		Assert.Equal(25, lastResult.flyingSackWinAmount);
+		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 }

@@ -92,7 +92,7 @@ public class CascadingSpinService : ISpinService
 		ResultSet resultSet = new ResultSet (machineSettings.HEIGHT_CONFIGURATION);
 		resultSet.setActualAndVisibleSymbols (symbolsGenerator.generate (columns, rows, odds, machineSettings.HEIGHT_CONFIGURATION));
 		// The sack win is generated here but only paid by the second calculate() call, on the step
-		// that ends the sequence. A cascade refill builds a new ResultSet without setting it.
+		// that ends the sequence. A cascade refill builds a new ResultSet and carries it over.
 		resultSet.flyingSackWinAmountBeforeMult = sackGenerator.GenerateSackWin (oddService.getSackOdds (), spinsFromLastSack);
 		return resultSet;
 	}
@@ -251,6 +251,7 @@ public class CascadingSpinService : ISpinService
 
 			resultSet = new ResultSet(machineSettings.HEIGHT_CONFIGURATION);
 			resultSet.setActualAndVisualBySymbolTypes(symbolTypes);
+			resultSet.flyingSackWinAmountBeforeMult = lastResultSet.flyingSackWinAmountBeforeMult;
 		}
 
 		// The first pass uses a sack amount of 0 so that a cascade step pays line wins only.
