@@ -10,6 +10,7 @@ namespace MelriRia.GUI {
 		public tk2dTextMesh balanceLabel;
 		
 		private long currentBalance;
+		private long targetBalance;
 		
 		public long balance {
 			get{
@@ -38,20 +39,22 @@ namespace MelriRia.GUI {
 		}
 		
 		public void setImmediate(long balance){
+			this.targetBalance = balance;
 			this.balance = balance;
 		}
 		
 		/// <summary>
-		/// The change is added to the shown value, so an unfinished rise is restarted from where it
-		/// is.
+		/// The change is added to the balance the last set or rise aims at, so an unfinished rise
+		/// goes on from where it is to the sum.
 		/// </summary>
 		public void addToDisplayedBalance(long change){
-			this.setBalance(this.currentBalance + change, 1f);
+			this.setBalance(this.targetBalance + change, 1f);
 		}
 		
 		public void setBalance(long balance, float riseAnimationDuration){
 			// Stops any running rise first so two tweens never write the label together.
 			Go.killAllTweensWithTarget(this);
+			this.targetBalance = balance;
 			
 			if(balance <= this.currentBalance){
 				this.balance = balance;
