@@ -42,7 +42,7 @@ namespace MelriRia
 			// second at -30, so newer screens draw in front.
 			float offset = SCREEN_START_Z + (SCREEN_OFFSET_Z * _screenStack.Count);
 
-			screen.transform.localPosition = new Vector3 (screen.transform.position.x, screen.transform.position.y, offset);
+			screen.transform.localPosition = new Vector3 (screen.transform.localPosition.x, screen.transform.localPosition.y, offset);
 
 			// Every screen's close pops the top of the stack, so screens must close in reverse
 			// push order for the count and depths to stay right.
