@@ -372,7 +372,7 @@ public class Reel : UnityEngine.MonoBehaviour {
             if (null != symbol && symbol.tag != "resultSymbol")
             {
                 // Pooled when below zero on y or above the first result symbol.
-                Vector3 local2GlobalPos = t.TransformPoint(t.position);
+                Vector3 local2GlobalPos = t.position;
                 if (local2GlobalPos.y < 0 || t.position.y > symbolList[0].transform.position.y)
                 {
                     symbolsPool.DestroySymbol(t.gameObject);
