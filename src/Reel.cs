@@ -285,7 +285,7 @@ public class Reel : UnityEngine.MonoBehaviour {
                     graphicsNode = tk2dSprite.AddComponent(graphicsObject, spriteCollection, symbol.sprite.GetSpriteIdByName(tallSpriteName));
 	                graphicsObject.transform.position = symbol.sprite.transform.position + new Vector3(widthOffset, heightOffset, zOffset);
 
-                    bool isInResult = (symbolIndex - symbolHeight - 1) <= symbolList.Count;
+                    bool isInResult = (symbolIndex - symbolHeight + 1) <= symbolList.Count;
                     if (isInResult)
                     {
                         graphicsObject.transform.tag = "tallResultSymbol";
