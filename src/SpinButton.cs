@@ -111,6 +111,7 @@ public class SpinButton : MonoBehaviour
 
     public virtual void SetButtonText(string text)
     {
+        updateTextualPositions();
         headText.SetText(text);
         switch (text)
         {
