@@ -257,10 +257,11 @@ namespace MelriRia
 		
 		private void openStage(string stageName)
 		{
-			// Guards against a second launch once a stage replacement is under way; the flag is
-			// never cleared here because the lobby is replaced.
+			// Guards against a second launch once a launch has begun; the flag is never cleared here
+			// because the lobby is replaced.
 			if( !isReplacingStage )
 			{
+				isReplacingStage = true;
 				// UI input is off during the launch animation so no further presses arrive.
 				lobbyGUI.SetUIStatus(false);
 				lobbyGUI.runStageLaunchAnimationSequence(stageName, delegate() {
@@ -273,7 +274,6 @@ namespace MelriRia
 					}
 					
 					AppEnvironment.instance.ReplaceStage(stageName, StageOpenTriggerType.OpenedFromAnotherStage);
-					isReplacingStage = true;
 				});
 			}
 		}
