@@ -27,14 +27,14 @@ public class CoinScoreTextScript : MonoBehaviour {
 		PositionTweenProperty move = new PositionTweenProperty (new Vector3 (0, 150, 0), true, true);
 		config.addTweenProperty (move);
 		
-		// restore easetype back to default
-		config.setEaseType (GoEaseType.Linear);
 		// Destruction happens on the fly tween, which outlasts the 1.5-second fade, so the text is
 		// fully transparent before removal.
 		GoTween flyTween = new GoTween(gameObject.transform, 2, config, tween => {
 			// destroy
 			DestroyObject(gameObject);
 		});
+		// restore easetype back to default, once the tween has taken ExpoOut
+		config.setEaseType (GoEaseType.Linear);
 		
 		// Start the Tween
 		Go.addTween(flyTween);
@@ -49,11 +49,11 @@ public class CoinScoreTextScript : MonoBehaviour {
 		ColorTweenProperty scoreOpacity = new ColorTweenProperty ("color", new Color (1f, 1f, 1f, 0f));
 		config.addTweenProperty(scoreOpacity);
 
-		config.setEaseType (GoEaseType.Linear);
-
 		GoTween fadeTween = new GoTween (scoreText, 1.5f, config, (tween) => {
 		// Nothing
 		});
+
+		config.setEaseType (GoEaseType.Linear);
 		
 		// Start the Tween
 		Go.addTween(fadeTween);

@@ -14,8 +14,12 @@ public class LocalisedText : MonoBehaviour
 		// The text set in the editor is kept as the lookup key for translation.
 		_englishText = localisedMesh.text;
 		TranslateText();
-		ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
 		_myScaler = this.GetComponent<ScaledText>();
+	}
+	
+	void OnEnable()
+	{
+		ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
 	}
 	
 	void HandleOnChangeLanguage (object sender, System.EventArgs e)
@@ -25,8 +29,8 @@ public class LocalisedText : MonoBehaviour
 	
 	void OnDisable()
 	{
-		// Unsubscribing here but subscribing in Start means a disabled and re-enabled object no
-		// longer follows language changes.
+		// OnEnable subscribes again, so a disabled and re-enabled object still follows language
+		// changes.
 		ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
 	}
 

@@ -13,9 +13,10 @@ public class ScaledText : MonoBehaviour
 	void Start()
 	{
 		_originalScale = textToScale.scale;
-		this._lastTextToScale = textToScale.text;
 		// Bounds are recentred on this object, keeping the size set in the inspector.
 		this.originalBounds = new Bounds(this.transform.position, this.originalBounds.size); //realigns the bounds to the parent transform
+		// The starting text is scaled too; ScaleText records it as the last text.
+		ScaleText();
 	}
 	
 	#region below is code to display the boundry

@@ -137,7 +137,7 @@ public class SpinResultsCalcualtor
                                     result.hasJackpot = true;
                                     // The multiplier is halved: a multiplier of 2 pays the whole
                                     // jackpot, 1 pays half; the result is cast to int.
-                                    int jackpotWin = (int)(jackpot * (winMultiplier / 2.0f));
+                                    int jackpotWin = (int)(jackpot * winMultiplier / 2);
                                     result.jackpotWin = jackpotWin;
                                     result.winAmount = result.winAmount + jackpotWin;
                                     break;

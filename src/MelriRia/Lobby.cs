@@ -45,13 +45,9 @@ namespace MelriRia
 						
 			// An interstitial counts as an open overlay from show until close, keyed by the ad
 			// manager's ToString.
-			AdManager.instance.onInterstitialShow += delegate () {
-				nextLaunchURLs.Add(AdManager.instance.ToString());
-			};
+			AdManager.instance.onInterstitialShow += onInterstitialShow;
 
-			AdManager.instance.onInterstitialClosed += delegate () {
-				nextLaunchURLs.Remove(AdManager.instance.ToString());
-			};
+			AdManager.instance.onInterstitialClosed += onInterstitialClosed;
 			
 			AdManager.instance.preFetchMoreGames( this.player );
 			AdManager.instance.onShowNetworkInterstital += onShowInterstital;
@@ -104,6 +100,16 @@ namespace MelriRia
 			};
 			
 			AnalyticsManager.sharedManager().logEvent("Opened Settings");
+		}
+
+		private void onInterstitialShow()
+		{
+			nextLaunchURLs.Add(AdManager.instance.ToString());
+		}
+
+		private void onInterstitialClosed()
+		{
+			nextLaunchURLs.Remove(AdManager.instance.ToString());
 		}
 
 		private void onShowInterstital (Texture2D texture, InterstitialData ad)
@@ -313,6 +319,8 @@ namespace MelriRia
 			{
 				AdManager.instance.onShowNetworkInterstital -= onShowInterstital;
 				AdManager.instance.onSalePromoDisplay -= onSalePromoDisplay;
+				AdManager.instance.onInterstitialShow -= onInterstitialShow;
+				AdManager.instance.onInterstitialClosed -= onInterstitialClosed;
 			}
 			AppEnvironment.instance.onCollectChange -= collectChange;
 			AppEnvironment.instance.onSpecialGift -= onSpecialGift;

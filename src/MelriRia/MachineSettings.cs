@@ -116,9 +116,9 @@ namespace MelriRia {
       }
       else{
         string settingsPath = string.Format("Assets/Content/{0}/MachineSettings.xml", _machineTag);
-        StreamReader reader = new StreamReader(settingsPath);
-        this.data = (MachineSettingsData)serializer.Deserialize(reader);
-        reader.Close();
+        using(StreamReader reader = new StreamReader(settingsPath)) {
+          this.data = (MachineSettingsData)serializer.Deserialize(reader);
+        }
       }
       // hasJackpot and machineType are not serialized fields of HeightConfiguration, so they must
       // be copied in after every load or getFullSymbolDimensionList sees defaults.

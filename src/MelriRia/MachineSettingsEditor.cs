@@ -49,11 +49,11 @@ namespace MelriRia {
 			string settingsPath = string.Format("Assets/Content/{0}/MachineSettings.xml", machineTag);
 			Debug.Log(string.Format("Loading machine settings from {0}", settingsPath));
 			XmlSerializer serializer = new XmlSerializer(typeof(MachineSettingsData));
-			// Throws if the file does not exist; the stream is not closed on a deserialization
-			// error.
-			StreamReader reader = new StreamReader(settingsPath);
-			machineSettingsData = (MachineSettingsData)serializer.Deserialize(reader);
-			reader.Close();
+			// Throws if the file does not exist; the stream is closed on a deserialization error
+			// too.
+			using(StreamReader reader = new StreamReader(settingsPath)) {
+				machineSettingsData = (MachineSettingsData)serializer.Deserialize(reader);
+			}
 		}
 	}
 }

@@ -106,8 +106,8 @@ namespace MelriRia
 			double newNeeded = oldNeeded;
 			
 			if (newNeeded <= getScore()) {
-				// Score is stored through an int cast, which truncates to the int range.
-				gameData.score = (int)Math.Max(0, (getScore () - oldNeeded));
+				// The leftover is stored as a long, as the score is kept.
+				gameData.score = (long)Math.Max(0, (getScore () - oldNeeded));
 				
 				addLevel (1);
 			}	

@@ -145,6 +145,7 @@ namespace MelriRia {
             // string arrays with this set.
             ResultSet resultSet = new ResultSet(symbolsConfiguration);
             resultSet.flyingSackWinAmountBeforeMult = flyingSackWinAmountBeforeMult;
+            resultSet.setSymbolStrip(symbolStrip);
             resultSet.setActualSymbols(actualSymbolsItemIds);
             resultSet.setVisualSymbols(visualSymbolsItemIds);
             

@@ -92,7 +92,7 @@ namespace MelriRia {
 
 			if (scalesIn) {
 				var config = new GoTweenConfig();
-				var scaleTween = new ScaleTweenProperty(transform.localScale, false);
+				var scaleTween = new ScaleTweenProperty(objectToAnimate.transform.localScale, false);
 				config.addTweenProperty(scaleTween);
 				config.setEaseType(GoEaseType.ExpoIn);
 				var tween = new GoTween(objectToAnimate.transform, 0.5f, config, finishTween => {

@@ -88,9 +88,8 @@ namespace MelriRia
                 _persistentData._lastScrollAreaPosition = scroll.Value;
                 setScrollArrows(scroll.Value);
             };
-            // Initial arrows assume the area starts at the left edge, even when a stored position
-            // was restored in Awake.
-            setScrollArrows(0.0f);
+            // Initial arrows follow the position restored in Awake.
+            setScrollArrows(_persistentData._lastScrollAreaPosition);
         }
 
         /// <summary>
