@@ -110,6 +110,20 @@ public class MachineTests {
 		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
 		Assert.Equal(player.getBalance().ToString("N0"), Text("Balance"));
 		Assert.Equal("SPIN", Text("SpinText"));
+
+		// A spin pressed while the win lines of 25 small wins animate runs one star a line and ends their animation.
+		LineAnimator lines = Field<LineAnimator>(Field<SpinDirector>(Field<MachineView>(machine, "m_MachineDirector"), "spinDirector"), "m_lineAnimator");
+		Odds(new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1));
+		Press("Spin");
+		RunUntilSpinEnds();
+		Assert.True(lines.f_isDuringLineAnimation);
+		Odds(new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1));
+		Press("Spin");
+		EngineHost.Run(0.2f);
+		Assert.Equal(25, UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.isPlaying && p.name.StartsWith("Effect_LineDraw_trail")));
+		RunUntilSpinEnds();
+		Assert.Empty(lastResult.lineWinsList);
+		Assert.False(lines.f_isDuringLineAnimation);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -170,27 +184,6 @@ public class MachineTests {
 		float stopped = RunUntilSpinEnds();
 
 		Assert.True(stopped < full - 0.5f, "stopped " + stopped + " s, full " + full + " s");
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void ASpinPressedWhileTheWinLinesAnimateRunsOneStarALineAndEndsTheirAnimation() {
-		Enter("normal");
-		LineAnimator lines = Field<LineAnimator>(Field<SpinDirector>(Field<MachineView>(machine, "m_MachineDirector"), "spinDirector"), "m_lineAnimator");
-		// Three of a kind on every line: 25 small wins, whose fire lines run as the spin ends.
-		Odds(new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1));
-		Press("Spin");
-		RunUntilSpinEnds();
-		Assert.True(lines.f_isDuringLineAnimation);
-
-		Odds(new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1));
-		Press("Spin");
-		EngineHost.Run(0.2f);
-		Assert.Equal(25, UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.isPlaying && p.name.StartsWith("Effect_LineDraw_trail")));
-		RunUntilSpinEnds();
-
-		Assert.Empty(lastResult.lineWinsList);
-		Assert.False(lines.f_isDuringLineAnimation);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -350,32 +343,30 @@ public class MachineTests {
 		Enter("cascade");
 		long before = player.getBalance();
 
+		// A spin that wins on every line cascades once, the refill wins nothing, and that last step pays the opening spin's sack.
+		var service = Field<ISpinService>(machine, "m_SpinService");
+		object serverOdds = Field<IOddsService>(service, "oddService");
+		var odds = new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1);
+		odds.sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = 0, minWinAmount = 1, maxWinAmount = 1 };
+		Odds(odds);
+		MachineView.OnDisplayResult refill = r => odds.odds = new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1).odds;
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += refill;
+		Press("Spin");
+		// The display shows the 25 lines one by one.
+		RunUntilSpinEnds(60f);
+		Assert.Equal(2, results);
+		Assert.Equal(25, lastResult.flyingSackWinAmount);
+		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
+		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult -= refill;
+		service.GetType().GetMethod("setOddsService").Invoke(service, new[] { serverOdds });
+
 		for (int spin = 0; spin < 4; spin++) {
 			long start = player.getBalance();
 			Press("Spin");
 			RunUntilSpinEnds();
 			Assert.Equal(start - 25 + lastResult.winAmount, player.getBalance());
 		}
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
-	[Fact]
-	public void ACascadingSpinPaysTheSackOfItsOpeningSpinOnTheStepThatEndsIt() {
-		Enter("cascade");
-		var odds = new FixedOdds(3, OddsData.SYMBOLS.NORMAL_8, 1);
-		odds.sack = new FlyingSackData { probability = 0, minIntervalBetweenSacks = 0, minWinAmount = 1, maxWinAmount = 1 };
-		Odds(odds);
-		// The opening spin wins on every line and cascades once; the refill wins nothing.
-		Field<MachineView>(machine, "m_MachineDirector").onDisplayResult += r => odds.odds = new FixedOdds(1, OddsData.SYMBOLS.NORMAL_8, 1).odds;
-		long before = player.getBalance();
-
-		Press("Spin");
-		// The display shows the 25 lines one by one.
-		RunUntilSpinEnds(60f);
-
-		Assert.Equal(2, results);
-		Assert.Equal(25, lastResult.flyingSackWinAmount);
-		Assert.Equal(before - 25 + lastResult.winAmount, player.getBalance());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
