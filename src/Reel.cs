@@ -285,7 +285,7 @@ public class Reel : UnityEngine.MonoBehaviour {
                     graphicsNode = tk2dSprite.AddComponent(graphicsObject, spriteCollection, symbol.sprite.GetSpriteIdByName(tallSpriteName));
 	                graphicsObject.transform.position = symbol.sprite.transform.position + new Vector3(widthOffset, heightOffset, zOffset);
 
-                    bool isInResult = (symbolIndex - symbolHeight - 1) <= symbolList.Count;
+                    bool isInResult = (symbolIndex - symbolHeight + 1) <= symbolList.Count;
                     if (isInResult)
                     {
                         graphicsObject.transform.tag = "tallResultSymbol";
@@ -372,7 +372,7 @@ public class Reel : UnityEngine.MonoBehaviour {
             if (null != symbol && symbol.tag != "resultSymbol")
             {
                 // Pooled when below zero on y or above the first result symbol.
-                Vector3 local2GlobalPos = t.TransformPoint(t.position);
+                Vector3 local2GlobalPos = t.position;
                 if (local2GlobalPos.y < 0 || t.position.y > symbolList[0].transform.position.y)
                 {
                     symbolsPool.DestroySymbol(t.gameObject);
