@@ -191,11 +191,18 @@ public class BonusTests {
 					Assert.NotEqual(3, completion.Count);
 					if (denomination == 25) {
 						Assert.Equal(score, Sum(new LimitedLengthWithLevelsBonusResultsGenerator().GenerateBonusResults(score, 11, 25)));
-						Assert.Equal(score, Sum(new UnlimitedLengthWithInventoryBonusResultsGenerator().GenerateBonusResult(score, cards)));
+						var cardEntries = new UnlimitedLengthWithInventoryBonusResultsGenerator().GenerateBonusResult(score, cards);
+						Assert.Equal(score, Sum(cardEntries));
+						// A reshuffle (AGAIN) is never the last card: nothing would follow it.
+						Assert.Equal(BonusEntryType.DecimalValue, cardEntries.Last().EntryType);
 					}
 				}
 			}
 		}
+		// A fixed strip of no entries still pays the score.
+		var empty = System.Threading.Tasks.Task.Run(() => new LimitedLengthBonusResultsGenerator { isFixedLengthStripRequest = true }.GenerateBonusResults(50, 0, 25));
+		Assert.True(empty.Wait(10000), "the generator did not end");
+		Assert.Equal(50, Sum(empty.Result));
 	}
 
 	[Fact]

@@ -145,6 +145,12 @@ namespace MelriRia
                 }
                 else
                 {
+                    // Only an empty strip falls short; it gets one entry to take up the win.
+                    if (finalStripLength == 0)
+                    {
+                        bonusResults.Add(new BonusResultEntry(BonusEntryType.DecimalValue, 0));
+                        finalStripLength = 1;
+                    }
                     while (fixAmt != 0)
                     {
                         for (int i = 0; i < finalStripLength; i++)
@@ -153,9 +159,8 @@ namespace MelriRia
                             bonusResults.RemoveAt(i);
                             bonusResults.Add(tempEntry);
 
-                            // With fixAmt negative, decrementing moves it away from zero, so this
-                            // loop relies on the inner break never being reached.
-                            fixAmt--;
+                            // fixAmt is negative here, so each added unit moves it up toward zero.
+                            fixAmt++;
                             if (fixAmt == 0)
                             {
                                 break;

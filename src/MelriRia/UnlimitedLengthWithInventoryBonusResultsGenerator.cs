@@ -23,8 +23,8 @@ namespace MelriRia
 
         /// <summary>
         /// Draws items without replacement until bonusWin is used up, as far as the items can make
-        /// it. An AGAIN entry refills the pool when it empties, or at random with chance 1 in
-        /// 2 * items.Count.
+        /// it. While some of it is left, an AGAIN entry refills the pool when it empties, or at
+        /// random with chance 1 in 2 * items.Count.
         /// </summary>
         public List<BonusResultEntry> GenerateBonusResult(int bonusWin, List<int> items)
         {
@@ -45,7 +45,8 @@ namespace MelriRia
                     bonusResults.Add(new BonusResultEntry(BonusEntryType.DecimalValue, randomValue));
                 }
 
-                if (options.Count == 0 || UnityEngine.Random.Range(0, items.Count * 2) == 0)
+                // No AGAIN once the score is used up: nothing would follow it.
+                if (countdown >= items.Min() && (options.Count == 0 || UnityEngine.Random.Range(0, items.Count * 2) == 0))
                 {
                     options = new List<int>(items);
                     bonusResults.Add(new BonusResultEntry(BonusEntryType.EnumValue, UnlimitedLengthEnum.AGAIN));
