@@ -299,10 +299,14 @@ public class LuckyRainbowsController : AbstractPresetScoreBonus
 			UpdatePotFillLevel();
 			
 			int coinValue = GetNextCoinValue();
-			// -1 signals that the results are used up. This coin adds no score and the round ends.
+			// -1 signals that the results are used up. This coin adds no score and the round ends;
+			// a coin landing after the end ends nothing again.
 			if (coinValue == -1)
 			{
-				GameOver();
+				if (_state != State.GameOver)
+				{
+					GameOver();
+				}
 				return;
 			}
 			SoundManager.sharedManager().playEffect(_coinCollected);
