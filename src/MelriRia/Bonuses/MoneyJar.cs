@@ -1006,12 +1006,14 @@ namespace MelriRia.Bonuses
 		private void moveJarToCenter (GameObject jar)
 		{
 			jarDragging = SoundManager.sharedManager ().PlayEffectLooped (JarDraggingSound);
+			// The next jar's slide can start before this one ends; each slide stops its own sound.
+			AudioSource dragging = jarDragging;
 			Vector3 target = jar.transform.parent.InverseTransformPoint (new Vector3 (jarCenterMarker.x, 0, 0));
 			Vector3 targetTranslation = new Vector3 (target.x, jar.transform.localPosition.y, jar.transform.localPosition.z);
 
 			GoTweenConfig config = new GoTweenConfig ().setEaseType (GoEaseType.Linear).addTweenProperty (new PositionTweenProperty (targetTranslation, false, true));
 			GoTween tween = new GoTween (jar.transform, 3, config, C => {
-				SoundManager.sharedManager ().StopEffectLooped (jarDragging);
+				SoundManager.sharedManager ().StopEffectLooped (dragging);
 			});
 			Go.addTween (tween);
 		}
@@ -1019,6 +1021,8 @@ namespace MelriRia.Bonuses
 		private void moveJarOutFromView (GameObject jar)
 		{
 			jarDragging = SoundManager.sharedManager ().PlayEffectLooped (JarDraggingSound);
+			// The next jar's slide can start before this one ends; each slide stops its own sound.
+			AudioSource dragging = jarDragging;
 			GoTweenConfig config = new GoTweenConfig ().setEaseType (GoEaseType.Linear);
 
 			Vector3 target = jar.transform.parent.InverseTransformPoint (new Vector3 (jarOutOfSiteMarker.x, 0, 0));
@@ -1027,7 +1031,7 @@ namespace MelriRia.Bonuses
 			config.addTweenProperty (new PositionTweenProperty (targetTranslation, false, true));
 
 			GoTween tween = new GoTween (jar.transform, 3, config, C => {
-				SoundManager.sharedManager ().StopEffectLooped (jarDragging);
+				SoundManager.sharedManager ().StopEffectLooped (dragging);
 			});
 
 			Go.addTween (tween);
