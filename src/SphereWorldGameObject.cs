@@ -38,8 +38,8 @@ public class SphereWorldGameObject: MonoBehaviour
 		if (LookAtCenterOfGravity) {
 			Vector3 temp = this.transform.eulerAngles;
 			float previousY = temp.y;
-			transform.LookAt (transform.position + ObjectCenterOfGravity.transform.position);
-			transform.eulerAngles = new Vector3 (transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
+			transform.LookAt (ObjectCenterOfGravity.transform.position);
+			transform.eulerAngles = new Vector3 (transform.eulerAngles.x, previousY, transform.eulerAngles.z);
 		}
 	}
 }

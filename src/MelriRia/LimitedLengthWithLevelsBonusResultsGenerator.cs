@@ -136,8 +136,8 @@ namespace MelriRia
             for (int i = startPos; i < endPos; i++)
             {
                 T temp = array[i];
-                // The exclusive upper bound means endPos itself never swaps.
-                int randomizedPosition = UnityEngine.Random.Range(i, endPos);
+                // endPos is the last index to shuffle, so the exclusive upper bound is endPos + 1.
+                int randomizedPosition = UnityEngine.Random.Range(i, endPos + 1);
                 array[i] = array[randomizedPosition];
                 array[randomizedPosition] = temp;
             }

@@ -87,6 +87,7 @@ public class Cookie : MonoBehaviour {
      * their original unrevealed state
      */
     public void Reset() {
+        wasRevealed = false;
         cookieButton.enabled = true;
 
         cookieText.gameObject.SetActive(false);

@@ -160,9 +160,9 @@ public class PyramidBonus : AbstractPresetScoreBonus
                 });
 
             SoundManager.sharedManager().playEffect(brickCrack);
-            // Random.Range with ints excludes the upper bound, so the last clip is never chosen
-            // here; index 0 is also used for the top-layer win.
-            SoundManager.sharedManager().playEffect(brickWin[UnityEngine.Random.Range(0, brickWin.Length - 1)]);
+            // Random.Range with ints excludes the upper bound, so any clip can be chosen here;
+            // index 0 is also used for the top-layer win.
+            SoundManager.sharedManager().playEffect(brickWin[UnityEngine.Random.Range(0, brickWin.Length)]);
         }
         else
         {
