@@ -55,12 +55,12 @@ public class Cat : MonoBehaviour {
         PositionTweenProperty move = new PositionTweenProperty(new Vector3(0, 100, 0), true, true);
         config.addTweenProperty(move);
 
-        // restore easetype back to default
-        config.setEaseType(default(GoEaseType));
-
         GoTween scoreTween = new GoTween(scoreText.transform, 2, config, tween => {
             scoreText.gameObject.SetActive(false);
         });
+
+        // restore easetype back to default, once the tween has taken ExpoOut
+        config.setEaseType(default(GoEaseType));
 
         // Start the Tween
         Go.addTween(scoreTween);
