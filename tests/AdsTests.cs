@@ -139,6 +139,35 @@ public class AdsTests {
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("placement=Level%20Up"));
 		Press("Close");
 		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+
+		// A server that says to show no ads: the boot's interstitial is asked for before its answer, a level up's is not shown.
+		GameHost.Reply("getShouldDisplayAds.php", "{\"shouldDisplayAds\":false}");
+		GameHost.Boot();
+		Press("Close");
+		Press("machine_normal");
+		EngineHost.Run(2f);
+		Win(new LevelUp(400));
+		EngineHost.Run(3f);
+		Press("Close");
+		EngineHost.Run(1f);
+		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+	}
+
+	[Fact]
+	public void AnAdManagerMadeAfreshAfterTheOldOneIsDestroyedStillFallsBackFromChartboost() {
+		GameHost.Boot();
+		Press("Close");
+		EngineHost.Exceptions.Clear();
+
+		// As a scene load does: the manager is destroyed, and the next use makes a new one.
+		Object.Destroy(AdManager.instance.gameObject);
+		EngineHost.Run(0.1f);
+		AdManager.instance.setPlayer(Player());
+		AdManager.instance.ShowInterstitial("Level Up", false);
+		EngineHost.Run(1f);
+
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Contains(GameHost.ServerLog(), l => l.StartsWith("POST getinterstitial.php") && l.Contains("placement=Level%20Up"));
 	}
 
 	[Fact]

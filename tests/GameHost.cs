@@ -16,6 +16,7 @@ using Xunit;
 /// </summary>
 public static class GameHost {
 	static readonly List<string> serverLog = new List<string>();
+	static readonly string serverData = Path.Combine(Path.GetTempPath(), "slots-tests", "server-" + Guid.NewGuid().ToString("N"));
 	static Process server;
 
 	public static void Boot(string dataPath = null) {
@@ -60,6 +61,12 @@ public static class GameHost {
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 
+	/// <summary>Has the server stand-in give this text as its next reply to the endpoint.</summary>
+	public static void Reply(string endpoint, string text) {
+		Directory.CreateDirectory(Path.Combine(serverData, "replies"));
+		File.WriteAllText(Path.Combine(serverData, "replies", endpoint), text);
+	}
+
 	/// <summary>The server's request lines so far.</summary>
 	public static List<string> ServerLog() {
 		lock (serverLog)
@@ -78,6 +85,7 @@ public static class GameHost {
 			RedirectStandardOutput = true, UseShellExecute = false
 		};
 		start.Environment["GAME_SERVER_BUNDLES"] = Path.Combine(EngineHost.ResourcesPath, "..", "example", "bundles");
+		start.Environment["GAME_SERVER_DATA"] = serverData;
 		server = Process.Start(start);
 		var ready = new ManualResetEventSlim();
 		server.OutputDataReceived += (s, e) => {

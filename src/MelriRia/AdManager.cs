@@ -67,6 +67,10 @@ public class AdManager : MonoBehaviour
 
     Dictionary<AdNetworkId, ShowInterstitialDelegate> networkToDelegateDict = new Dictionary<AdNetworkId, ShowInterstitialDelegate>();
     Dictionary<string, InterstitialDisplayStatus> placemntToStatusDict = new Dictionary<string, InterstitialDisplayStatus>();
+    // The SDK's events are static, so the handlers are kept for OnDestroy to take off again.
+    Action<CBLocation> onChartboostClick, onChartboostDisplay, onChartboostDismiss;
+    Action<bool> onChartboostPause;
+    Action<CBLocation, CBImpressionError> onChartboostFail;
 
     List<MoreGamesTileData> moreGamesTiles;
     string moreGamesBackgroundUrl;
@@ -200,12 +204,12 @@ public class AdManager : MonoBehaviour
         // reach onAppLovinEventReceived.
         AppLovin.SetUnityAdListener(filename);
 
-        Chartboost.didClickInterstitial += (interstitial) =>
+        Chartboost.didClickInterstitial += onChartboostClick = (interstitial) =>
         {
             InterstitialManager.sharedManager().reportInterstitialClicked(player, interstitial.ToString(), InterstitialManager.InterstitialSource.CHARTBOOST);
         };
 
-        Chartboost.didDisplayInterstitial += (interstitial) =>
+        Chartboost.didDisplayInterstitial += onChartboostDisplay = (interstitial) =>
         {
             // Indexes the dictionary directly, so a display callback for a location never passed
             // through ShowInterstitialCoroutine throws KeyNotFoundException.
@@ -216,7 +220,7 @@ public class AdManager : MonoBehaviour
                 onInterstitialShow();
         };
 
-        Chartboost.didDismissInterstitial += (interstitial) =>
+        Chartboost.didDismissInterstitial += onChartboostDismiss = (interstitial) =>
         {
             AnalyticsManager.instance.logEvent("interstitial was dismissed");
             if (onInterstitialClosed != null)
@@ -224,7 +228,7 @@ public class AdManager : MonoBehaviour
         };
 
         // Chartboost notified - Unity pause event
-        Chartboost.onPause += (paused) =>
+        Chartboost.onPause += onChartboostPause = (paused) =>
         {
             if (paused)
                 PauseManager.sharedManager().Pause("chartboost");
@@ -232,7 +236,7 @@ public class AdManager : MonoBehaviour
                 PauseManager.sharedManager().UnPause("chartboost");
         };
 
-        Chartboost.didFailToLoadInterstitial += (cbLocation, error) => 
+        Chartboost.didFailToLoadInterstitial += onChartboostFail = (cbLocation, error) => 
         {
             // Same lookup rule as the display callback: a failed location must already have a
             // status entry, which only ShowInterstitialCoroutine creates.
@@ -643,7 +647,6 @@ public class AdManager : MonoBehaviour
                 if (jsonShowAds)
                 {
                     shouldDisplayAds = jsonShowAds.b;
-                    shouldDisplayAds = true; // For demo purpose only
                 }
             }
         });
@@ -904,6 +907,15 @@ public class AdManager : MonoBehaviour
 
     
     
+    void OnDestroy()
+    {
+        Chartboost.didClickInterstitial -= onChartboostClick;
+        Chartboost.didDisplayInterstitial -= onChartboostDisplay;
+        Chartboost.didDismissInterstitial -= onChartboostDismiss;
+        Chartboost.onPause -= onChartboostPause;
+        Chartboost.didFailToLoadInterstitial -= onChartboostFail;
+    }
+
     #region compatibility
     void OnDisable()
     {

@@ -20,6 +20,8 @@ static class Program
 
 	// The devices given their gift, kept across restarts (folder: GAME_SERVER_DATA, default .gameserver).
 	static readonly string giftedDevices = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver", "gifted-devices.txt");
+	// A reply set for the next call of an endpoint: the file replies/<endpoint> in the same folder, given once as it is.
+	static readonly string replies = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver", "replies");
 	static int slidingAdCount;
 
 	// Own data: the games this publisher advertises (app id, name, wide tile).
@@ -87,6 +89,10 @@ static class Program
 			contentType = "application/octet-stream";
 			reply = body == null ? new { error = "no such bundle" } : null;
 			status = body == null ? 404 : 200;
+		} else if (!endpoint.Contains('/') && File.Exists(Path.Combine(replies, endpoint))) {
+			body = File.ReadAllBytes(Path.Combine(replies, endpoint));
+			File.Delete(Path.Combine(replies, endpoint));
+			reply = null;
 		} else {
 			reply = Answer(endpoint, fields, ref status);
 		}
