@@ -142,8 +142,9 @@ namespace UnityEngine {
 			this.task = task;
 		}
 
+		// Like WWW.isDone: a poll waits (up to 10 s) for the load, so it lands on the first frame that looks and runs repeat.
 		public override bool isDone {
-			get { return task.IsCompleted; }
+			get { return task.Wait(TimeSpan.FromSeconds(10)); }
 		}
 
 		public AssetBundle assetBundle {
