@@ -201,7 +201,7 @@ public class ResourceManager : MonoBehaviour {
 
                     JSONObject obj = new JSONObject(versions.text);
                     
-                    if (obj)
+                    if (obj.GetField ("url"))
                     {
                         string downloadURL = obj.GetField ("url").str;
                         Debug.Log ("downloadURL=" + downloadURL);
@@ -212,6 +212,7 @@ public class ResourceManager : MonoBehaviour {
                     else
                     {
                         this.stageDownloads.Remove(stageName);
+                        onDownloadCompleted(stageName, new DownloadCompletionInfo { stageName = stageName, localDownload = false, result = DownloadCompletionResult.DownloadFailed });
                     }
                 },
                 delegate(WWW www) {
@@ -269,7 +270,7 @@ public class ResourceManager : MonoBehaviour {
             }
             
             
-            if (www.error != null)
+            if (www.error != null || www.assetBundle == null)
             {
                 if(!localDownload){
                     completionInfo.result = DownloadCompletionResult.DownloadFailed;
@@ -307,8 +308,9 @@ public class ResourceManager : MonoBehaviour {
                 yield return null;
             }
 
-            this.bundleDictionary[name] = task.assetBundle;
-            onDownloadCompleted(name, new DownloadCompletionInfo { stageName = name, localDownload = true, result = DownloadCompletionResult.DownloadSucceeded });
+            if (task.assetBundle != null)
+                this.bundleDictionary[name] = task.assetBundle;
+            onDownloadCompleted(name, new DownloadCompletionInfo { stageName = name, localDownload = true, result = task.assetBundle != null ? DownloadCompletionResult.DownloadSucceeded : DownloadCompletionResult.DownloadFailed });
         }
 	}
 	

@@ -53,6 +53,14 @@ public class LobbyTests {
 		EngineHost.Run(2f);
 		Assert.NotNull(GameObject.Find("MachineGUI"));
 		Assert.Equal(downloads, GameHost.ServerLog().Count(line => line.StartsWith("GET bundles/")));
+
+		// The cached stage's file is gone: its load fails, and the lobby says so.
+		System.IO.File.Delete(System.IO.Path.Combine(data, "machine_download.unity3d"));
+		GameHost.Boot(data);
+		EngineHost.Exceptions.Clear();
+		Assert.True(Item("machine_download").SimulateClick());
+		WaitFor<LobbyDownloadFailedPopup>();
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -71,6 +79,14 @@ public class LobbyTests {
 		Assert.True(Item("machine_normal").enabled);
 		Assert.Null(GameObject.Find("NormalDownload"));
 		Assert.NotNull(GameObject.Find("LobbyGUI"));
+
+		// An answer to getupdates.php that does not parse fails the download the same way.
+		GameHost.Reply("getupdates.php", "not json");
+		Assert.True(Item("machine_normal").SimulateClick());
+		EngineHost.Run(0.5f);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(LobbyDownloadFailedPopup)).Length);
+		EngineHost.Run(2.5f);
+		Assert.True(Item("machine_normal").enabled);
 	}
 
 	[Fact]
