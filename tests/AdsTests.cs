@@ -99,6 +99,20 @@ public class AdsTests {
 	}
 
 	[Fact]
+	public void AnImageWhoseDownloadFailsIsHandedOnButNotKeptSoTheNextLoadAsksAgain() {
+		GameHost.Boot();
+		int loaded = 0;
+
+		for (int i = 0; i < 2; i++) {
+			CachingManager.instance.LoadImageFromCacheOrWeb("http://game-server.example/img/gone.jpg", null, (texture, sender) => loaded++);
+			EngineHost.Run(0.5f);
+		}
+
+		Assert.Equal(2, loaded);
+		Assert.Equal(2, GameHost.ServerLog().Count(l => l == "GET img/gone.jpg -> 404"));
+	}
+
+	[Fact]
 	public void AnalyticsEventsReachFlurryAndTheServerWithTheStandardReport() {
 		FlurryAgent.Events.Clear();
 		GameHost.Boot();

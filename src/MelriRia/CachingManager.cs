@@ -86,6 +86,11 @@ namespace MelriRia {
 				WWW downloader = new WWW(imageURL);
 				yield return downloader;
 				Texture2D texture = downloader.texture;
+				// A failed download is handed on but not cached, so a later load tries again.
+				if(downloader.error != null) {
+					completeAllPending(texture, imageURL);
+					yield break;
+				}
 				// The downloaded texture is always re-encoded as PNG before it is written to disk,
 				// whatever format the server sent.
 				byte[] imageBytes = texture.EncodeToPNG();
