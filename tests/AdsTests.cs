@@ -123,6 +123,17 @@ public class AdsTests {
 		string shown = GameHost.ServerLog().Single(l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("device_id=" + device));
 		foreach (string field in new[] { "balance=6000", "platform=Android", "level=2", "app_id=slots", "app_version=1.285", "stage_name=lobby", "source=MELRIRIA" })
 			Assert.Contains(field, shown);
+
+		// An unhandled exception of a derived type is reported too.
+		try {
+			throw new System.InvalidOperationException("unhandled");
+		} catch (System.Exception e) {
+			typeof(AnalyticsManager).GetMethod("HandleAppDomainExceptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(AnalyticsManager.sharedManager(), new object[] { null, new System.UnhandledExceptionEventArgs(e, false) });
+		}
+		EngineHost.Run(0.5f);
+		Assert.Contains(FlurryAgent.Events, e => e.Key == "ERROR_EVENT" && e.Value["Message"] == "unhandled");
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=ERROR_EVENT") && l.Contains("Message=unhandled"));
 	}
 
 	[Fact]

@@ -10,6 +10,8 @@ namespace MelriRia
 		public static AnalyticsManager instance;
 
 		private bool disabled = false;
+		// Set while reportEvent reports its own failure, so a report that fails the same way is not sent again without end.
+		private bool reportingFailure = false;
 
 		private IPlayer player;
 
@@ -43,7 +45,7 @@ namespace MelriRia
 
 		private void HandleAppDomainExceptions (object sender, UnhandledExceptionEventArgs args)
 		{
-			if(args == null || args.ExceptionObject == null || args.ExceptionObject.GetType () != typeof(System.Exception)) return;
+			if(args == null || args.ExceptionObject == null || !(args.ExceptionObject is System.Exception)) return;
 			try
 			{
 				var e = (Exception)args.ExceptionObject;
@@ -144,11 +146,14 @@ namespace MelriRia
 				}
 			}
 			catch(Exception e){
+				if(reportingFailure) return;
+				reportingFailure = true;
 				Dictionary<string,string> parameters2 = new Dictionary<string, string>();
 				parameters2.Add("message",e.Message);
 				flurry.logEvent("reportEvent crash AnalyticsManager", parameters2);
 				Debug.LogException(e);
 				reportException(e,false);
+				reportingFailure = false;
 			}
 		}
 
