@@ -130,6 +130,16 @@ public class LobbyTests {
 			Assert.Equal(6000, Player().getBalance());
 			Assert.Equal(2, Player().getLevel());
 			Assert.Equal("en", SmartLocalization.LanguageManager.Instance.LoadedLanguage);
+
+			// An answer that does not parse counts as no gift.
+			EngineHost.Exceptions.Clear();
+			GameHost.Reply("specialgift.php", "not json");
+			EngineHost.SendApplicationPause(true);
+			EngineHost.SendApplicationPause(false);
+			EngineHost.Run(1f);
+			Assert.Equal(3, GameHost.ServerLog().Count(line => line.StartsWith("POST specialgift.php deviceid=" + Player().getDeviceId())));
+			Assert.Equal(6000, Player().getBalance());
+			Assert.Empty(EngineHost.Exceptions);
 		} finally {
 			CultureInfo.CurrentUICulture = system;
 		}

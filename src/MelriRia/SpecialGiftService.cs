@@ -26,8 +26,8 @@ namespace MelriRia {
 				
 				JSONObject jsonObject = new JSONObject(www.text);
 				
-				// The callback is skipped when parsing fails, so a caller waiting on it is never
-				// notified.
+				// A reply that does not parse gives an object with no fields, which counts as no gift,
+				// so the caller is still notified.
 				if (jsonObject)
 				{
 					var specialGiftCoinsJson = jsonObject.GetField ("coinsgift");
@@ -35,8 +35,8 @@ namespace MelriRia {
 					var specialGiftTextJson = jsonObject.GetField ("gifttext");
 					var hasSpecialGiftJson = jsonObject.GetField("isgift");
 					
-					// Throws if isgift is missing from the response.
-					if(hasSpecialGiftJson.b)
+					// A missing isgift means no gift.
+					if(hasSpecialGiftJson && hasSpecialGiftJson.b)
 					{
 						int specialGiftCoins = 0;
 						int specialGiftLevel = 0;
