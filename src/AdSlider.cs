@@ -73,6 +73,7 @@ public class AdSlider : MonoBehaviour {
 		if(isIconHidden)
 		{
 			isIconHidden = false;
+			btn_icon.gameObject.SetActive(true);
 			// Moving the centre half a width left of the edge leaves the whole sprite visible
 			// against the right edge.
 			Vector3 slideInTarget = new Vector3(slideInPos.x - spriteBounds.extents.x,transform.position.y,transform.position.z);

@@ -36,6 +36,13 @@ public class AdsTests {
 
 		Assert.StartsWith(Store, EngineHost.OpenedUrls.Single());
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=SLIDING_OFFER_CLICKED"));
+
+		// Slid out, then shown again: it can be pressed again.
+		EngineHost.Run(1f);
+		slider.GetComponent<AdSlider>().ShowSlider(2f);
+		EngineHost.Run(2f);
+		Press("Icon");
+		Assert.Equal(2, EngineHost.OpenedUrls.Count);
 	}
 
 	[Fact]
