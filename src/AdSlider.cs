@@ -23,9 +23,8 @@ public class AdSlider : MonoBehaviour {
 
 	public void loadAd(Texture2D texture, AdData adData, Action onImageClicked)
 	{
-		// The callback is added rather than assigned, so each loadAd call keeps the handlers from
-		// earlier calls.
-		this.OnImageClicked += onImageClicked;
+		// The callback is assigned, so a second loadAd call replaces the first one's.
+		this.OnImageClicked = onImageClicked;
 		BoxCollider boxCollider = s_icon.GetComponent<BoxCollider>();
 		boxCollider.size = new Vector2(texture.width, texture.height);
 		SpriteRenderer sr = s_icon.GetComponent<SpriteRenderer>();
@@ -39,6 +38,7 @@ public class AdSlider : MonoBehaviour {
 		                                 Camera.main.ViewportToWorldPoint(new Vector3(0f,0.5f,0)).y, 
 		                                 transform.position.z);
 
+		btn_icon.OnClick -= onIconPressed;
 		btn_icon.OnClick += onIconPressed;
 	}
 

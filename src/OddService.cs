@@ -383,10 +383,9 @@ public class OddService : IOddsService
                 Debug.LogError("failed getting contants!");
             }
 
-            // The odds id is taken even when probabilities were missing, so the id can change
-            // while the table stays as it was.
+            // The odds id is taken only with the probabilities, so it names the table in use.
             JSONObject oddsId = response.GetField("odds_id");
-            if (oddsId) {
+            if (oddsId && probabilities) {
                 _oddsId = oddsId.str;
             }
         }

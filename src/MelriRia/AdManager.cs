@@ -46,6 +46,7 @@ public class AdManager : MonoBehaviour
     public const int SLIDING_AD_INTERVAL_REQUEST_SECONDS = 120;
     
     private bool isShowingSlidingAds;
+    private IEnumerator slidingAdTimer;
 
     private IPlayer player;
 
@@ -665,7 +666,7 @@ public class AdManager : MonoBehaviour
     void StartShowingSlidingOffers()
     {
         isShowingSlidingAds = true;
-        Coroutine coroutine = StartCoroutine(SlidingAdAppearanceTimer());
+        Coroutine coroutine = StartCoroutine(slidingAdTimer = SlidingAdAppearanceTimer());
     }
 
     public void PauseShowingSlidingOffers()
@@ -681,7 +682,7 @@ public class AdManager : MonoBehaviour
     void StopShowingSlidingOffers()
     {
         this.isShowingSlidingAds = false;
-        StopCoroutine(SlidingAdAppearanceTimer());
+        StopCoroutine(slidingAdTimer);
     }
 
     IEnumerator SlidingAdAppearanceTimer()
@@ -702,7 +703,7 @@ public class AdManager : MonoBehaviour
     {
         Debug.Log("loading image for slider: " + ad.ImageURL);
         this.slidingData = ad;
-        CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, this, (texture, sender) =>
+        CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, ad, (texture, sender) =>
         {
             Coroutine coroutine = StartCoroutine(displaySliderAdRutine(texture, sender));
         });
@@ -710,9 +711,9 @@ public class AdManager : MonoBehaviour
 
     IEnumerator displaySliderAdRutine(Texture2D texture, object sender)
     {
-        // Reads the shared field, so if a second slider ad is fetched before this texture arrives,
-        // the newer ad's data is shown with this texture.
-        AdData ad = this.slidingData;
+        // The ad comes back as the load's sender, so a second slider ad fetched before this texture
+        // arrives keeps its own data.
+        AdData ad = (AdData)sender;
 
         GameObject slidingAdPrefab = ResourceManager.sharedManager.LoadPrefab("IconSlider", resourceRequestTag);
         GameObject adInstanceGameObject = (GameObject)Instantiate(slidingAdPrefab);
@@ -830,8 +831,8 @@ public class AdManager : MonoBehaviour
     {
         instance.fetchInterstitial(player, placement, (InterstitialData data) =>
         {
-            // With no image URL neither flag is set, so ShowInterstitialCoroutine keeps polling
-            // this placement.
+            // With no image URL the network counts as failed, so ShowInterstitialCoroutine tries
+            // the next one.
             if (!string.IsNullOrEmpty(data.ImageURL))
             {                
                 displayAd(data);
@@ -839,6 +840,8 @@ public class AdManager : MonoBehaviour
                 // later through displayAd.
                 placemntToStatusDict[placement].isDisplayed = true;
             }
+            else
+                placemntToStatusDict[placement].failedToLoad = true;
         }, (InterstitialData data) =>
         {
             placemntToStatusDict[placement].failedToLoad = true;

@@ -59,10 +59,11 @@ namespace MelriRia
                 go.SetActive(true);
                 MoreGamesTile mgt = go.GetComponent<MoreGamesTile>();
                 mgt.tileData = gamesData[i];
-                // The tile is passed as sender, so a late image still lands on its own tile.
+                // The tile is passed as sender, so a late image still lands on its own tile, unless
+                // the tile was destroyed as one too many.
                 CachingManager.instance.LoadImageFromCacheOrWeb(gamesData[i].ImageURL, mgt, (Texture2D image, object sender) => {
                     MoreGamesTile smgt = (MoreGamesTile)sender;
-                    smgt.initialize(image);
+                    if (smgt) smgt.initialize(image);
                 });
                 // Pressing any tile also closes the screen.
                 mgt.onPressed.OnClick += onClose;
