@@ -18,6 +18,11 @@ public class AdsTests {
 
 		Assert.Equal(new[] { Store + "1001" }, EngineHost.OpenedUrls);
 		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+
+		// An answer that does not parse fails the game's own network, and the next one, AppLovin, is tried.
+		GameHost.Reply("getinterstitial.php", "not json");
+		GameHost.Boot();
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_CALLED") && l.Contains("device_id=" + Player().getDeviceId()) && l.Contains("source=APPLOVIN"));
 	}
 
 	[Fact]

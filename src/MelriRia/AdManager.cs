@@ -320,10 +320,10 @@ public class AdManager : MonoBehaviour
             if(json != null)
             {
                 JSONObject interstitials = json.GetField("interstitials");
-                // An empty list is treated as a failure only when onFailure is given; otherwise
-                // onSuccess receives data with no image URL, which ShowMelriRiaInterstitial does
-                // not display.
-                if (interstitials.Count > 0)
+                // An empty or missing list is treated as a failure only when onFailure is given;
+                // otherwise onSuccess receives data with no image URL, which ShowMelriRiaInterstitial
+                // does not display.
+                if (interstitials && interstitials.Count > 0)
                 {
                     JSONObject interstitial = interstitials[0];
                     JSONObject image_url = interstitial.GetField("interstitial_image_url");
