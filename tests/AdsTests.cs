@@ -23,6 +23,16 @@ public class AdsTests {
 		GameHost.Reply("getinterstitial.php", "not json");
 		GameHost.Boot();
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_CALLED") && l.Contains("device_id=" + Player().getDeviceId()) && l.Contains("source=APPLOVIN"));
+
+		// As a scene load does: the manager is destroyed, and the next use makes a new one, which still falls back from Chartboost.
+		EngineHost.Exceptions.Clear();
+		Object.Destroy(AdManager.instance.gameObject);
+		EngineHost.Run(0.1f);
+		AdManager.instance.setPlayer(Player());
+		AdManager.instance.ShowInterstitial("Level Up", false);
+		EngineHost.Run(1f);
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Contains(GameHost.ServerLog(), l => l.StartsWith("POST getinterstitial.php") && l.Contains("placement=Level%20Up"));
 	}
 
 	[Fact]
@@ -108,18 +118,13 @@ public class AdsTests {
 
 		Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
 		Assert.Equal(4, GameObject.Find("MoreGamesScreen(Clone)").GetComponentsInChildren<MoreGamesTile>().Length);
-	}
 
-	[Fact]
-	public void AnImageWhoseDownloadFailsIsHandedOnButNotKeptSoTheNextLoadAsksAgain() {
-		GameHost.Boot();
+		// An image whose download fails is handed on but not kept, so the next load asks again.
 		int loaded = 0;
-
 		for (int i = 0; i < 2; i++) {
 			CachingManager.instance.LoadImageFromCacheOrWeb("http://game-server.example/img/gone.jpg", null, (texture, sender) => loaded++);
 			EngineHost.Run(0.5f);
 		}
-
 		Assert.Equal(2, loaded);
 		Assert.Equal(2, GameHost.ServerLog().Count(l => l == "GET img/gone.jpg -> 404"));
 	}
@@ -188,23 +193,6 @@ public class AdsTests {
 		Press("Close");
 		EngineHost.Run(1f);
 		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
-	}
-
-	[Fact]
-	public void AnAdManagerMadeAfreshAfterTheOldOneIsDestroyedStillFallsBackFromChartboost() {
-		GameHost.Boot();
-		Press("Close");
-		EngineHost.Exceptions.Clear();
-
-		// As a scene load does: the manager is destroyed, and the next use makes a new one.
-		Object.Destroy(AdManager.instance.gameObject);
-		EngineHost.Run(0.1f);
-		AdManager.instance.setPlayer(Player());
-		AdManager.instance.ShowInterstitial("Level Up", false);
-		EngineHost.Run(1f);
-
-		Assert.Empty(EngineHost.Exceptions);
-		Assert.Contains(GameHost.ServerLog(), l => l.StartsWith("POST getinterstitial.php") && l.Contains("placement=Level%20Up"));
 	}
 
 	[Fact]
