@@ -18,6 +18,21 @@ public class AdsTests {
 
 		Assert.Equal(new[] { Store + "1001" }, EngineHost.OpenedUrls);
 		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+
+		// An answer that does not parse fails the game's own network, and the next one, AppLovin, is tried.
+		GameHost.Reply("getinterstitial.php", "not json");
+		GameHost.Boot();
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_CALLED") && l.Contains("device_id=" + Player().getDeviceId()) && l.Contains("source=APPLOVIN"));
+
+		// As a scene load does: the manager is destroyed, and the next use makes a new one, which still falls back from Chartboost.
+		EngineHost.Exceptions.Clear();
+		Object.Destroy(AdManager.instance.gameObject);
+		EngineHost.Run(0.1f);
+		AdManager.instance.setPlayer(Player());
+		AdManager.instance.ShowInterstitial("Level Up", false);
+		EngineHost.Run(1f);
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Contains(GameHost.ServerLog(), l => l.StartsWith("POST getinterstitial.php") && l.Contains("placement=Level%20Up"));
 	}
 
 	[Fact]
@@ -36,6 +51,13 @@ public class AdsTests {
 
 		Assert.StartsWith(Store, EngineHost.OpenedUrls.Single());
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=SLIDING_OFFER_CLICKED"));
+
+		// Slid out, then shown again: it can be pressed again.
+		EngineHost.Run(1f);
+		slider.GetComponent<AdSlider>().ShowSlider(2f);
+		EngineHost.Run(2f);
+		Press("Icon");
+		Assert.Equal(2, EngineHost.OpenedUrls.Count);
 	}
 
 	[Fact]
@@ -96,6 +118,15 @@ public class AdsTests {
 
 		Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
 		Assert.Equal(4, GameObject.Find("MoreGamesScreen(Clone)").GetComponentsInChildren<MoreGamesTile>().Length);
+
+		// An image whose download fails is handed on but not kept, so the next load asks again.
+		int loaded = 0;
+		for (int i = 0; i < 2; i++) {
+			CachingManager.instance.LoadImageFromCacheOrWeb("http://game-server.example/img/gone.jpg", null, (texture, sender) => loaded++);
+			EngineHost.Run(0.5f);
+		}
+		Assert.Equal(2, loaded);
+		Assert.Equal(2, GameHost.ServerLog().Count(l => l == "GET img/gone.jpg -> 404"));
 	}
 
 	[Fact]
@@ -109,6 +140,17 @@ public class AdsTests {
 		string shown = GameHost.ServerLog().Single(l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("device_id=" + device));
 		foreach (string field in new[] { "balance=6000", "platform=Android", "level=2", "app_id=slots", "app_version=1.285", "stage_name=lobby", "source=MELRIRIA" })
 			Assert.Contains(field, shown);
+
+		// An unhandled exception of a derived type is reported too.
+		try {
+			throw new System.InvalidOperationException("unhandled");
+		} catch (System.Exception e) {
+			typeof(AnalyticsManager).GetMethod("HandleAppDomainExceptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(AnalyticsManager.sharedManager(), new object[] { null, new System.UnhandledExceptionEventArgs(e, false) });
+		}
+		EngineHost.Run(0.5f);
+		Assert.Contains(FlurryAgent.Events, e => e.Key == "ERROR_EVENT" && e.Value["Message"] == "unhandled");
+		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=ERROR_EVENT") && l.Contains("Message=unhandled"));
 	}
 
 	[Fact]
@@ -138,6 +180,18 @@ public class AdsTests {
 		Assert.NotNull(GameObject.Find("InterstitialScreen(Clone)"));
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("placement=Level%20Up"));
 		Press("Close");
+		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+
+		// A server that says to show no ads: the boot's interstitial is asked for before its answer, a level up's is not shown.
+		GameHost.Reply("getShouldDisplayAds.php", "{\"shouldDisplayAds\":false}");
+		GameHost.Boot();
+		Press("Close");
+		Press("machine_normal");
+		EngineHost.Run(2f);
+		Win(new LevelUp(400));
+		EngineHost.Run(3f);
+		Press("Close");
+		EngineHost.Run(1f);
 		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
 	}
 

@@ -46,6 +46,7 @@ public class AdManager : MonoBehaviour
     public const int SLIDING_AD_INTERVAL_REQUEST_SECONDS = 120;
     
     private bool isShowingSlidingAds;
+    private IEnumerator slidingAdTimer;
 
     private IPlayer player;
 
@@ -67,6 +68,10 @@ public class AdManager : MonoBehaviour
 
     Dictionary<AdNetworkId, ShowInterstitialDelegate> networkToDelegateDict = new Dictionary<AdNetworkId, ShowInterstitialDelegate>();
     Dictionary<string, InterstitialDisplayStatus> placemntToStatusDict = new Dictionary<string, InterstitialDisplayStatus>();
+    // The SDK's events are static, so the handlers are kept for OnDestroy to take off again.
+    Action<CBLocation> onChartboostClick, onChartboostDisplay, onChartboostDismiss;
+    Action<bool> onChartboostPause;
+    Action<CBLocation, CBImpressionError> onChartboostFail;
 
     List<MoreGamesTileData> moreGamesTiles;
     string moreGamesBackgroundUrl;
@@ -200,12 +205,12 @@ public class AdManager : MonoBehaviour
         // reach onAppLovinEventReceived.
         AppLovin.SetUnityAdListener(filename);
 
-        Chartboost.didClickInterstitial += (interstitial) =>
+        Chartboost.didClickInterstitial += onChartboostClick = (interstitial) =>
         {
             InterstitialManager.sharedManager().reportInterstitialClicked(player, interstitial.ToString(), InterstitialManager.InterstitialSource.CHARTBOOST);
         };
 
-        Chartboost.didDisplayInterstitial += (interstitial) =>
+        Chartboost.didDisplayInterstitial += onChartboostDisplay = (interstitial) =>
         {
             // Indexes the dictionary directly, so a display callback for a location never passed
             // through ShowInterstitialCoroutine throws KeyNotFoundException.
@@ -216,7 +221,7 @@ public class AdManager : MonoBehaviour
                 onInterstitialShow();
         };
 
-        Chartboost.didDismissInterstitial += (interstitial) =>
+        Chartboost.didDismissInterstitial += onChartboostDismiss = (interstitial) =>
         {
             AnalyticsManager.instance.logEvent("interstitial was dismissed");
             if (onInterstitialClosed != null)
@@ -224,7 +229,7 @@ public class AdManager : MonoBehaviour
         };
 
         // Chartboost notified - Unity pause event
-        Chartboost.onPause += (paused) =>
+        Chartboost.onPause += onChartboostPause = (paused) =>
         {
             if (paused)
                 PauseManager.sharedManager().Pause("chartboost");
@@ -232,7 +237,7 @@ public class AdManager : MonoBehaviour
                 PauseManager.sharedManager().UnPause("chartboost");
         };
 
-        Chartboost.didFailToLoadInterstitial += (cbLocation, error) => 
+        Chartboost.didFailToLoadInterstitial += onChartboostFail = (cbLocation, error) => 
         {
             // Same lookup rule as the display callback: a failed location must already have a
             // status entry, which only ShowInterstitialCoroutine creates.
@@ -315,10 +320,10 @@ public class AdManager : MonoBehaviour
             if(json != null)
             {
                 JSONObject interstitials = json.GetField("interstitials");
-                // An empty list is treated as a failure only when onFailure is given; otherwise
-                // onSuccess receives data with no image URL, which ShowMelriRiaInterstitial does
-                // not display.
-                if (interstitials.Count > 0)
+                // An empty or missing list is treated as a failure only when onFailure is given;
+                // otherwise onSuccess receives data with no image URL, which ShowMelriRiaInterstitial
+                // does not display.
+                if (interstitials && interstitials.Count > 0)
                 {
                     JSONObject interstitial = interstitials[0];
                     JSONObject image_url = interstitial.GetField("interstitial_image_url");
@@ -643,7 +648,6 @@ public class AdManager : MonoBehaviour
                 if (jsonShowAds)
                 {
                     shouldDisplayAds = jsonShowAds.b;
-                    shouldDisplayAds = true; // For demo purpose only
                 }
             }
         });
@@ -662,7 +666,7 @@ public class AdManager : MonoBehaviour
     void StartShowingSlidingOffers()
     {
         isShowingSlidingAds = true;
-        Coroutine coroutine = StartCoroutine(SlidingAdAppearanceTimer());
+        Coroutine coroutine = StartCoroutine(slidingAdTimer = SlidingAdAppearanceTimer());
     }
 
     public void PauseShowingSlidingOffers()
@@ -678,7 +682,7 @@ public class AdManager : MonoBehaviour
     void StopShowingSlidingOffers()
     {
         this.isShowingSlidingAds = false;
-        StopCoroutine(SlidingAdAppearanceTimer());
+        StopCoroutine(slidingAdTimer);
     }
 
     IEnumerator SlidingAdAppearanceTimer()
@@ -699,7 +703,7 @@ public class AdManager : MonoBehaviour
     {
         Debug.Log("loading image for slider: " + ad.ImageURL);
         this.slidingData = ad;
-        CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, this, (texture, sender) =>
+        CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, ad, (texture, sender) =>
         {
             Coroutine coroutine = StartCoroutine(displaySliderAdRutine(texture, sender));
         });
@@ -707,9 +711,9 @@ public class AdManager : MonoBehaviour
 
     IEnumerator displaySliderAdRutine(Texture2D texture, object sender)
     {
-        // Reads the shared field, so if a second slider ad is fetched before this texture arrives,
-        // the newer ad's data is shown with this texture.
-        AdData ad = this.slidingData;
+        // The ad comes back as the load's sender, so a second slider ad fetched before this texture
+        // arrives keeps its own data.
+        AdData ad = (AdData)sender;
 
         GameObject slidingAdPrefab = ResourceManager.sharedManager.LoadPrefab("IconSlider", resourceRequestTag);
         GameObject adInstanceGameObject = (GameObject)Instantiate(slidingAdPrefab);
@@ -827,8 +831,8 @@ public class AdManager : MonoBehaviour
     {
         instance.fetchInterstitial(player, placement, (InterstitialData data) =>
         {
-            // With no image URL neither flag is set, so ShowInterstitialCoroutine keeps polling
-            // this placement.
+            // With no image URL the network counts as failed, so ShowInterstitialCoroutine tries
+            // the next one.
             if (!string.IsNullOrEmpty(data.ImageURL))
             {                
                 displayAd(data);
@@ -836,6 +840,8 @@ public class AdManager : MonoBehaviour
                 // later through displayAd.
                 placemntToStatusDict[placement].isDisplayed = true;
             }
+            else
+                placemntToStatusDict[placement].failedToLoad = true;
         }, (InterstitialData data) =>
         {
             placemntToStatusDict[placement].failedToLoad = true;
@@ -904,6 +910,15 @@ public class AdManager : MonoBehaviour
 
     
     
+    void OnDestroy()
+    {
+        Chartboost.didClickInterstitial -= onChartboostClick;
+        Chartboost.didDisplayInterstitial -= onChartboostDisplay;
+        Chartboost.didDismissInterstitial -= onChartboostDismiss;
+        Chartboost.onPause -= onChartboostPause;
+        Chartboost.didFailToLoadInterstitial -= onChartboostFail;
+    }
+
     #region compatibility
     void OnDisable()
     {
