@@ -167,15 +167,7 @@ public class AdsTests {
 
 	[Fact]
 	public void AfterALevelUpInAMachineTheGamesOwnInterstitialOpensBetweenSpins() {
-		GameHost.Boot();
-		Press("Close");
-		Press("machine_normal");
-		EngineHost.Run(2f);
-
-		Win(new LevelUp(400));
-		EngineHost.Run(3f);
-		Press("Close");
-		EngineHost.Run(1f);
+		LevelUpInAMachine();
 
 		Assert.NotNull(GameObject.Find("InterstitialScreen(Clone)"));
 		Assert.Contains(GameHost.ServerLog(), l => l.Contains("event_tag=INTERSTITIAL_SHOWN") && l.Contains("placement=Level%20Up"));
@@ -184,6 +176,12 @@ public class AdsTests {
 
 		// A server that says to show no ads: the boot's interstitial is asked for before its answer, a level up's is not shown.
 		GameHost.Reply("getShouldDisplayAds.php", "{\"shouldDisplayAds\":false}");
+		LevelUpInAMachine();
+		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
+	}
+
+	/// <summary>Boots, closes the boot's interstitial, enters the normal machine, levels up there and closes the level-up screen.</summary>
+	static void LevelUpInAMachine() {
 		GameHost.Boot();
 		Press("Close");
 		Press("machine_normal");
@@ -192,7 +190,6 @@ public class AdsTests {
 		EngineHost.Run(3f);
 		Press("Close");
 		EngineHost.Run(1f);
-		Assert.Null(GameObject.Find("InterstitialScreen(Clone)"));
 	}
 
 	[Fact]
