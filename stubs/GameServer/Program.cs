@@ -18,10 +18,12 @@ static class Program
 	const string Host = "game-server.example";
 	const string Base = "http://" + Host + "/";
 
-	// The devices given their gift, kept across restarts (folder: GAME_SERVER_DATA, default .gameserver).
-	static readonly string giftedDevices = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver", "gifted-devices.txt");
+	// The server's own folder: GAME_SERVER_DATA, default .gameserver.
+	static readonly string dataFolder = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver";
+	// The devices given their gift, kept across restarts.
+	static readonly string giftedDevices = Path.Combine(dataFolder, "gifted-devices.txt");
 	// A reply set for the next call of an endpoint: the file replies/<endpoint> in the same folder, given once as it is.
-	static readonly string replies = Path.Combine(Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? ".gameserver", "replies");
+	static readonly string replies = Path.Combine(dataFolder, "replies");
 	static int slidingAdCount;
 
 	// Own data: the games this publisher advertises (app id, name, wide tile).
@@ -90,8 +92,9 @@ static class Program
 			reply = body == null ? new { error = "no such bundle" } : null;
 			status = body == null ? 404 : 200;
 		} else if (!endpoint.Contains('/') && File.Exists(Path.Combine(replies, endpoint))) {
-			body = File.ReadAllBytes(Path.Combine(replies, endpoint));
-			File.Delete(Path.Combine(replies, endpoint));
+			string set = Path.Combine(replies, endpoint);
+			body = File.ReadAllBytes(set);
+			File.Delete(set);
 			reply = null;
 		} else {
 			reply = Answer(endpoint, fields, ref status);
