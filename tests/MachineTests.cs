@@ -8,7 +8,7 @@ using Xunit;
 using static GameHost;
 
 /// <summary>
-/// The sample machines entered from the lobby and played through their GUI. Where a job needs a
+/// The sample machines entered from the lobby and played through their GUI. Where a test needs a
 /// given outcome, the machine's spin service is handed fixed odds, as the server's odds would be.
 /// </summary>
 public class MachineTests {

@@ -193,7 +193,7 @@ public class SettingsAndDialogTests {
 		return Enumerable.Range(0, 20).Sum(i => service.getResultSet(5, 3).visualSymbols.Count(column => column.Contains((int)OddsData.SYMBOLS.SCATTER)));
 	}
 
-	// Boots; what the boot itself logs is not this job's path.
+	// Boots; the exceptions the boot itself logs are not what these tests check.
 	static void Boot(string data = null) {
 		GameHost.Boot(data);
 		EngineHost.Exceptions.Clear();

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the machine jobs rest on, with the sample NORMAL machine's settings: pay table and
+/// The rules the machine tests rest on, with the sample NORMAL machine's settings: pay table and
 /// lines, special symbols, levels and the bets they unlock.
 /// </summary>
 public class SpinRulesTests {

@@ -26,10 +26,10 @@ namespace UnityEngine {
 			public float due;
 		}
 
-		// Hook that ENGINE-SERVICES may implement in its own part of this class (e.g. to clear its caches on Reset).
+		// Hook that another part of this class may implement (ServicesHost.cs: clears the services' caches on Reset).
 		static partial void OnReset();
 
-		// Hook run each frame after FixedUpdate (ENGINE-SERVICES: 2D contacts).
+		// Hook run each frame after FixedUpdate (ServicesPhysics.cs: 2D contacts).
 		static partial void OnFixedStep();
 
 		// The scene's root objects (prefabs excluded), in creation order.
