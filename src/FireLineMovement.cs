@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class FireLineMovement : MonoBehaviour {
 	
-	private List<Vector3> m_ArrayOfPovoies = new List<Vector3>();
+	private List<Vector3> m_Points = new List<Vector3>();
 	public GameObject p_SelfReferance;
     public GameObject o_TrailParticleObject;
 	
@@ -51,10 +51,10 @@ public class FireLineMovement : MonoBehaviour {
         m_CurrentSegment = 1;
         isFinished = false;
         m_ShootingStars = new List<GameObject>();
-		m_ArrayOfPovoies = new List<Vector3>();
+		m_Points = new List<Vector3>();
 		if (i_Segments != null){
 			foreach (Vector3 point in i_Segments){
-				m_ArrayOfPovoies.Add(point);	
+				m_Points.Add(point);	
 			}
 		} 
 	}
@@ -101,7 +101,7 @@ public class FireLineMovement : MonoBehaviour {
 	/// </summary>
 	public void startMoving()
     {
-        if (m_ArrayOfPovoies.Count < 2)
+        if (m_Points.Count < 2)
         {
             throw new System.ArgumentException("Segment must have at least two points");
         }
@@ -128,36 +128,36 @@ public class FireLineMovement : MonoBehaviour {
     /// </summary>
     private void moveToNextPosition(int startSegment)
     {
-        GameObject m_ShootingStar;
+        GameObject shootingStar;
         GoTween tweenX = null;
 
-        m_ShootingStar = (GameObject)Instantiate(p_SelfReferance);
-        m_ShootingStar.particleSystem.Stop();
+        shootingStar = (GameObject)Instantiate(p_SelfReferance);
+        shootingStar.particleSystem.Stop();
 	
-        if (startSegment == m_ArrayOfPovoies.Count-1)
+        if (startSegment == m_Points.Count-1)
         {
             Debug.Log("tried to draw a segment past the end");
-            GameObject.Destroy(m_ShootingStar);
+            GameObject.Destroy(shootingStar);
             return;
         }
 
         // The last segment, the one ending at the final point, is run in 0.001 s, so the star
         // jumps to the end. Only this segment raises onAnimationComplete.
-        if (startSegment >= m_ArrayOfPovoies.Count-2)
+        if (startSegment >= m_Points.Count-2)
         {
             isFinished = true;
-            m_ShootingStar.transform.position = (Vector3)m_ArrayOfPovoies[startSegment];
-            m_ShootingStars.Add(m_ShootingStar);
+            shootingStar.transform.position = m_Points[startSegment];
+            m_ShootingStars.Add(shootingStar);
             
-            m_ShootingStar.particleSystem.Play();
+            shootingStar.particleSystem.Play();
 
             GoTweenConfig configX = new GoTweenConfig();
             // The tween id is the segment index. The callback uses it to find this segment's star,
             // which relies on the stars list holding one entry per segment in order.
             configX.id = startSegment;
-            configX.addTweenProperty(new PositionTweenProperty(m_ArrayOfPovoies[startSegment + 1]))
+            configX.addTweenProperty(new PositionTweenProperty(m_Points[startSegment + 1]))
                 .setEaseType(GoEaseType.Linear);
-            tweenX = new GoTween(m_ShootingStar.transform, 0.001f, configX, 
+            tweenX = new GoTween(shootingStar.transform, 0.001f, configX, 
                 delegate(AbstractGoTween a)
                 {
                     m_CurrentSegment++;
@@ -168,21 +168,21 @@ public class FireLineMovement : MonoBehaviour {
         }
         else
         {
-            Vector3 firstPoint = (Vector3)m_ArrayOfPovoies[startSegment];
-            Vector3 secondPoint = (Vector3)m_ArrayOfPovoies[startSegment + 1];
+            Vector3 firstPoint = m_Points[startSegment];
+            Vector3 secondPoint = m_Points[startSegment + 1];
 
-            m_ShootingStars.Add(m_ShootingStar);
+            m_ShootingStars.Add(shootingStar);
 
-            m_ShootingStar.transform.position = firstPoint;
+            shootingStar.transform.position = firstPoint;
 
            
            
-            m_ShootingStar.particleSystem.Play();
+            shootingStar.particleSystem.Play();
 
             GoTweenConfig configX = new GoTweenConfig();
             configX.id = startSegment;
             configX.addTweenProperty(new PositionTweenProperty(secondPoint)).setEaseType(GoEaseType.Linear);
-            tweenX = new GoTween(m_ShootingStar.transform, m_SegmentMovementSpeed, configX, 
+            tweenX = new GoTween(shootingStar.transform, m_SegmentMovementSpeed, configX, 
                 delegate(AbstractGoTween a)
                 {
                     m_ShootingStars[a.id].particleSystem.Stop();
