@@ -311,11 +311,10 @@ public class LineAnimator
         public void ShootCoinsFromClassicMachine(float duration, MonoBehaviour caller, bool withSound)
         {
             m_IsWithSound = withSound;
-            var ienumerator = translateCoinFall(duration);
-            Coroutine cor = caller.StartCoroutine(ienumerator);
+            caller.StartCoroutine(coinFallCoroutine(duration));
         }
 
-        private IEnumerator translateCoinFall(float duration)
+        private IEnumerator coinFallCoroutine(float duration)
         {
             GameObject coin = GameObject.Find("coin_fall");
 			Animator coinAnimator = coin.GetComponent<Animator>();
@@ -356,11 +355,10 @@ public class LineAnimator
 
         public void BlinkPayTable(float duration, MonoBehaviour caller)
         {
-            var ienumerator = translatePayTableBlink(duration);
-            Coroutine cor = caller.StartCoroutine(ienumerator);
+            caller.StartCoroutine(payTableBlinkCoroutine(duration));
         }
 
-        private IEnumerator translatePayTableBlink(float duration)
+        private IEnumerator payTableBlinkCoroutine(float duration)
         {
             GameObject payTableSprite = GameObject.Find("fg_pay_table");
             SpriteRenderer payTableRenderer = payTableSprite.GetComponent<SpriteRenderer>();
@@ -371,20 +369,20 @@ public class LineAnimator
             float blinkDuration = 0.5f;                                               
             for (int i = 0; i < numOfBlinks; i++)
             {
-                GoTweenConfig tweenUnconfig = new GoTweenConfig();
-                GoTweenConfig tweenUnconfigEaseType = tweenUnconfig.setEaseType(GoEaseType.Linear);                
-                ColorTweenProperty nullColor = new ColorTweenProperty("color", new Color(1, 1, 1, 0));
-                GoTweenConfig nullConfig = tweenUnconfig.addTweenProperty(nullColor);
-                GoTween tweenConf = new GoTween(payTableRenderer.material, blinkDuration, tweenUnconfig);
-                Go.addTween(tweenConf);
+                GoTweenConfig fadeOutConfig = new GoTweenConfig();
+                fadeOutConfig.setEaseType(GoEaseType.Linear);                
+                ColorTweenProperty transparentColor = new ColorTweenProperty("color", new Color(1, 1, 1, 0));
+                fadeOutConfig.addTweenProperty(transparentColor);
+                GoTween fadeOutTween = new GoTween(payTableRenderer.material, blinkDuration, fadeOutConfig);
+                Go.addTween(fadeOutTween);
                 yield return new WaitForSeconds(blinkDuration);
 
-                GoTweenConfig tweenConfig = new GoTweenConfig();
-                GoTweenConfig tweenConfigEaseType = tweenConfig.setEaseType(GoEaseType.Linear);                
-                ColorTweenProperty color = new ColorTweenProperty("color", new Color(1, 1, 1, 1));
-                GoTweenConfig config = tweenConfig.addTweenProperty(color);
-                GoTween tween = new GoTween(payTableRenderer.material, blinkDuration, tweenConfig);
-                Go.addTween(tween);
+                GoTweenConfig fadeInConfig = new GoTweenConfig();
+                fadeInConfig.setEaseType(GoEaseType.Linear);                
+                ColorTweenProperty opaqueColor = new ColorTweenProperty("color", new Color(1, 1, 1, 1));
+                fadeInConfig.addTweenProperty(opaqueColor);
+                GoTween fadeInTween = new GoTween(payTableRenderer.material, blinkDuration, fadeInConfig);
+                Go.addTween(fadeInTween);
                 yield return new WaitForSeconds(blinkDuration);
             }
         }
