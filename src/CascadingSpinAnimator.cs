@@ -118,7 +118,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 					// -300.
 					float distance = -1 * (reel.yDistanceBetweenSymbols * symbolsOnReelCount);
 					
-					tweenFlow.insert(orderRelativeToSpin * STARTING_SYMBOL_DELAY, this.tweenSymbolUp(newSymbol, distance, this.play_bloop_sound));
+					tweenFlow.insert(orderRelativeToSpin * STARTING_SYMBOL_DELAY, this.tweenSymbolDown(newSymbol, distance, this.play_bloop_sound));
 
 				newSymbols.Add(newSymbol);
 			}
@@ -176,19 +176,19 @@ public class CascadingSpinAnimator : ISpinAnimator
 		{
 			Reel reel = this.reelSystem.reelsList[reelIndex];
 				
-			for (int additionalIndex = 0; additionalIndex < reel.symbolList.Count; additionalIndex++)
+			for (int positionIndex = 0; positionIndex < reel.symbolList.Count; positionIndex++)
 			{
-				Symbol symbol = reel.symbolList[additionalIndex];
+				Symbol symbol = reel.symbolList[positionIndex];
 				// does this symbol need to collapse?
 				if (!winningSymbols.Contains(symbol))
 				{
 					int numberOfWinningSymbolsAboveThisSymbol = 0;
 						
 					// check symbols above this one, and see if the total number of winning ones is greater than zero
-					for (int moveablePositionIndex = additionalIndex; moveablePositionIndex < reel.symbolList.Count; moveablePositionIndex++)
+					for (int moveablePositionIndex = positionIndex; moveablePositionIndex < reel.symbolList.Count; moveablePositionIndex++)
 					{
-						Symbol wSymbol = reel.symbolList[moveablePositionIndex];
-						if (winningSymbols.Contains(wSymbol))
+						Symbol symbolAbove = reel.symbolList[moveablePositionIndex];
+						if (winningSymbols.Contains(symbolAbove))
 						{
 							numberOfWinningSymbolsAboveThisSymbol++;
 						}
@@ -211,7 +211,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 						// Determine the physics, away from Actual prefab						
 						float distance = -1 * ((numberOfWinningSymbolsAboveThisSymbol)  * reel.yDistanceBetweenSymbols);
 						
-						tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolUp(newSymbol, distance, this.play_bloop_sound));
+						tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolDown(newSymbol, distance, this.play_bloop_sound));
 							
 						//disapear symbol
 						symbol.gameObject.SetActive(false);
@@ -270,7 +270,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 						
 					float distanceMove = -1 * (numberToDrop  * reel.yDistanceBetweenSymbols);
 
-					tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolUp(newSymbol, distanceMove, this.play_bloop_sound));
+					tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolDown(newSymbol, distanceMove, this.play_bloop_sound));
 				}
 			}
 		}
@@ -382,7 +382,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 		return this._isAnimatingReels;
 	}
 
-	private GoTween tweenSymbolUp (Symbol toTween, float distanceToMove, Action tweenCompletionHandler) 
+	private GoTween tweenSymbolDown (Symbol toTween, float distanceToMove, Action tweenCompletionHandler) 
 	{
 		GoTweenConfig config = new GoTweenConfig(); 
 		config.setEaseType(GoEaseType.ExpoIn); 
@@ -394,22 +394,16 @@ public class CascadingSpinAnimator : ISpinAnimator
 		const float SPEED = 1000.0f;
 			
 		// Duration scales with distance at 1000 units per second, so a 300-unit drop takes 0.3 s.
-		float result = Mathf.Abs(distanceToMove) / SPEED;
+		float duration = Mathf.Abs(distanceToMove) / SPEED;
 			
-		GoTween go = new GoTween(toTween.gameObject.transform, result, config, (x) =>
+		return new GoTween(toTween.gameObject.transform, duration, config, (x) =>
 		{
 			tweenCompletionHandler();
 		});
-					
-		return go;
 	}
 
-	private GoTween tweenSymbolUp(Symbol toTween, float distanceToMove)
+	private GoTween tweenSymbolDown(Symbol toTween, float distanceToMove)
 	{
-		Symbol captureToTween = toTween;
-		float captureDistanceToMove = distanceToMove;
-		Action tweenCompletionHandler = () => { };
-
-		return this.tweenSymbolUp(captureToTween, captureDistanceToMove, tweenCompletionHandler);
+		return this.tweenSymbolDown(toTween, distanceToMove, () => { });
 	}
 }	

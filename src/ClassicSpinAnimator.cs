@@ -11,9 +11,8 @@ public partial class ClassicSpinAnimator : MonoBehaviour, ISpinAnimator {
     private bool _isAnimatingSpin;
 
     public ClassicSpinAnimator(ReelSystem reelSystem, MachineTableDimensions tableDimensions) {
-        var numOfReels = tableDimensions.numOfColumns;
         // One chain slot per reel column, left empty here.
-        animatorPerReel = new GoTweenChain[numOfReels];
+        animatorPerReel = new GoTweenChain[tableDimensions.numOfColumns];
         this.reelSystem = reelSystem;
         f_isAnimatingSpin = false;
     }
