@@ -5,7 +5,7 @@ using MelriRia;
 public class CameraAdjuster : MonoBehaviour {
 
 	public bool is_iPad= false;
-	float mult = 0.92f;
+	float iPadPixelsPerMeter = 0.92f;
 
 	void  Awake() {
 		tk2dCamera cam = GetComponent<tk2dCamera>();
@@ -16,7 +16,7 @@ public class CameraAdjuster : MonoBehaviour {
 
 		    Debug.Log("setup for iPad");
 
-            cam.CameraSettings.orthographicPixelsPerMeter = mult;
+            cam.CameraSettings.orthographicPixelsPerMeter = iPadPixelsPerMeter;
 
         } else {
 

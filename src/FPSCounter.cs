@@ -4,7 +4,7 @@ using UnityEngine;
 public class FPSCounter : MonoBehaviour
 {
 	string _updateString = string.Empty;
-	float count;
+	float fps;
 	
 	public tk2dTextMesh textMesh;
 	
@@ -17,8 +17,8 @@ public class FPSCounter : MonoBehaviour
 				yield return new WaitForSeconds(.1F);
 				
 				// This is one frame's rate, not an average.
-				count = 1 / Time.deltaTime;
-				_updateString = "FPS: " + Mathf.Round(count);
+				fps = 1 / Time.deltaTime;
+				_updateString = "FPS: " + Mathf.Round(fps);
 			}
 			else {
 				_updateString = "Pause";

@@ -7,14 +7,14 @@ public class InterstitialData
         AdURL = string.Empty;
 	}
 	
-	string imageData;
+	string imageUrl;
 	string adUrl;
-	string extra_id;
+	string placementName;
 	
 	public string ImageURL
 	{
-		set{imageData = value;}
-		get{return imageData;}
+		set{imageUrl = value;}
+		get{return imageUrl;}
 	}
 	public string AdURL
 	{
@@ -23,7 +23,7 @@ public class InterstitialData
 	}
     public string placement
     {
-        set{extra_id = value;}
-        get{return extra_id;}
+        set{placementName = value;}
+        get{return placementName;}
     }
 }

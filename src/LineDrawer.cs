@@ -55,17 +55,17 @@ public class LineDrawer
     {
         // The other two corners take their z from bottomRight, so the square lies flat in that
         // plane.
-        UnityEngine.Vector3 rightCorner = new UnityEngine.Vector3(bottomRight.x, topLeft.y, bottomRight.z);
+        UnityEngine.Vector3 topRight = new UnityEngine.Vector3(bottomRight.x, topLeft.y, bottomRight.z);
         UnityEngine.Vector3 bottomLeft = new UnityEngine.Vector3(topLeft.x, bottomRight.y, bottomRight.z);
         // When animated, a fireball travels the sides and no line object exists, so callers get
         // null back.
         if (animateSquare)
         {
-            animateSquareSides(bottomLeft, topLeft, rightCorner, bottomRight);
+            animateSquareSides(bottomLeft, topLeft, topRight, bottomRight);
             return null;
         }
         // The first corner is repeated at the end to close the outline.
-        return DrawLine(new UnityEngine.Vector3[]{bottomLeft, topLeft, rightCorner, bottomRight, bottomLeft}, i_Color, i_Width);
+        return DrawLine(new UnityEngine.Vector3[]{bottomLeft, topLeft, topRight, bottomRight, bottomLeft}, i_Color, i_Width);
     }
 
     public FireLineMovement startLineAnimation(UnityEngine.Vector3[] points, UnityEngine.Color color, float animationDuration)

@@ -9,15 +9,15 @@ public class LionCoin : MonoBehaviour
 	/// Counts frames, not seconds, so the 30-frame delay lasts a different time at different frame
 	/// rates.
 	/// </summary>
-	private float _timer = 0;
+	private float _frameCounter = 0;
 	
 	public Action<GameObject> onCoinHit;
 	
 	
 	void Update()
 	{
-		_timer++;
-		if (_timer > 30f)
+		_frameCounter++;
+		if (_frameCounter > 30f)
 		{
 			_enableHit = true;
 		}

@@ -33,7 +33,7 @@ public class LuckyRainbowsController : AbstractPresetScoreBonus
 		private PotScript _potScript;
 		private tk2dTextMesh _scoreText;
 		private int _currentBonusScore = 0;
-		private int _potFillLevel = 0;
+		private int _coinsCollected = 0;
 		private int _coinsGeneratedCounter = 0;
 		private int _selectedRainbowIndex = INITIAL_RANIBOW_INDEX;
 		
@@ -193,15 +193,15 @@ public class LuckyRainbowsController : AbstractPresetScoreBonus
 		private void UpdatePotFillLevel()
 		{
 			int fillLevel = 0;
-			if ((_potFillLevel >= 1) && (_potFillLevel <= 7))
+			if ((_coinsCollected >= 1) && (_coinsCollected <= 7))
 			{
 				fillLevel = 1;
 			}
-			else if ((_potFillLevel >= 8) && (_potFillLevel <= 15))
+			else if ((_coinsCollected >= 8) && (_coinsCollected <= 15))
 			{
 				fillLevel = 2;
 			}
-			else if (_potFillLevel >= 16)
+			else if (_coinsCollected >= 16)
 			{
 				fillLevel = 3;
 			}
@@ -294,7 +294,7 @@ public class LuckyRainbowsController : AbstractPresetScoreBonus
 		{
 			// The fill level rises even for the coin that ends the game, so the pot sprite can
 			// change on that final catch.
-			_potFillLevel++;
+			_coinsCollected++;
 			
 			UpdatePotFillLevel();
 			
