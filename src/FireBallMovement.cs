@@ -50,18 +50,18 @@ public class FireBallMovement : MonoBehaviour {
 	/// The setter checks the current value rather than the incoming one. Awake writes the field
 	/// directly, so this property is only read here.
 	/// </summary>
-	private float Speed {
+	private float LegDuration {
 		get {
-			return m_Speed;
+			return m_LegDuration;
 		} set {
-			if (m_Speed <= 0){
+			if (m_LegDuration <= 0){
 				throw new System.ArgumentException("Speed cannot be negative");
 			}
-			m_Speed = value;
+			m_LegDuration = value;
 		}
 	}
 	
-	private float m_Speed;
+	private float m_LegDuration;
 	private string m_ResourceRequestTag = string.Empty;
 	
 	public void setResourceRequestTag(string resourceRequestTag)
@@ -73,7 +73,7 @@ public class FireBallMovement : MonoBehaviour {
 	{
 		m_FireParticle = particleSystem; 
 		// Duration in seconds of each leg, so one full lap takes 0.8 s.
-		m_Speed = 0.2f;
+		m_LegDuration = 0.2f;
 	}
 	
 	// Use this for initialization
@@ -93,7 +93,7 @@ public class FireBallMovement : MonoBehaviour {
         PositionTweenProperty positionTweenX = new PositionTweenProperty(m_UpperLeftCorner);
         configX.addTweenProperty(positionTweenX);
         configX.setEaseType(GoEaseType.Linear);
-        GoTween tweenX = new GoTween(this.transform, this.Speed, configX, 
+        GoTween tweenX = new GoTween(this.transform, this.LegDuration, configX, 
             delegate(AbstractGoTween tween)
             {
                 this.moveUpRight();
@@ -110,7 +110,7 @@ public class FireBallMovement : MonoBehaviour {
         configX.setEaseType(GoEaseType.SineIn)
             .addTweenProperty(new PositionTweenProperty(m_UpperRightCorner))
             .setEaseType(GoEaseType.Linear);
-        GoTween tweenX = new GoTween(this.transform, this.Speed, configX, 
+        GoTween tweenX = new GoTween(this.transform, this.LegDuration, configX, 
             delegate(AbstractGoTween tween)
             {
                 this.moveDownRight();
@@ -127,7 +127,7 @@ public class FireBallMovement : MonoBehaviour {
         PositionTweenProperty positionTweenY = new PositionTweenProperty(m_LowerRightCorner);
         configY.addTweenProperty(positionTweenY);
         configY.setEaseType(GoEaseType.Linear);
-        GoTween tweenY = new GoTween(this.transform, this.Speed, configY, 
+        GoTween tweenY = new GoTween(this.transform, this.LegDuration, configY, 
             delegate(AbstractGoTween tween)
             {
                 this.moveDownLeft();
@@ -147,7 +147,7 @@ public class FireBallMovement : MonoBehaviour {
         configLeft.setEaseType(GoEaseType.SineIn)
             .addTweenProperty(new PositionTweenProperty(m_LowerLeftCorner))
             .setEaseType(GoEaseType.Linear);
-        GoTween tweenLeft = new GoTween(this.transform, this.Speed, configLeft, 
+        GoTween tweenLeft = new GoTween(this.transform, this.LegDuration, configLeft, 
             delegate(AbstractGoTween tween) { }
         );
         Go.addTween(tweenLeft);

@@ -15,7 +15,7 @@ public class FireLineMovement : MonoBehaviour {
 	
 	private Color m_LineColor;
 	
-	private float m_SegmentMovementSpeed;
+	private float m_SegmentDuration;
 	private ParticleSystem m_FireParticle;
 	
 
@@ -68,9 +68,9 @@ public class FireLineMovement : MonoBehaviour {
 		m_LineColor = i_Color;
 	}
 	
-	public void SetMovementSpeedPerSegment(float i_Speed)
+	public void SetMovementDurationPerSegment(float i_Duration)
 	{
-		m_SegmentMovementSpeed = i_Speed;
+		m_SegmentDuration = i_Duration;
 	}
 	
 	/// <summary>
@@ -182,7 +182,7 @@ public class FireLineMovement : MonoBehaviour {
             GoTweenConfig configX = new GoTweenConfig();
             configX.id = startSegment;
             configX.addTweenProperty(new PositionTweenProperty(secondPoint)).setEaseType(GoEaseType.Linear);
-            tweenX = new GoTween(shootingStar.transform, m_SegmentMovementSpeed, configX, 
+            tweenX = new GoTween(shootingStar.transform, m_SegmentDuration, configX, 
                 delegate(AbstractGoTween a)
                 {
                     m_ShootingStars[a.id].particleSystem.Stop();

@@ -80,7 +80,7 @@ public class LineDrawer
 		// Subscribed before startMoving, so a completion raised during the start is not missed.
 		flm.onAnimationComplete += fireLineAnimationOnEnd;
         flm.SetMovementPoints(points);
-        flm.SetMovementSpeedPerSegment(animationTimePerSegment);
+        flm.SetMovementDurationPerSegment(animationTimePerSegment);
         flm.SetColor(color);
         flm.startMoving();
 
