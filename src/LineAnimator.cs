@@ -244,7 +244,7 @@ public class LineAnimator
         return k_LineWidth;
 		}
 
-        private void startLineAnimation(int lineIndex, List<UnityEngine.Vector2> lineIndexes, float duration )
+        private void startLineAnimation(int lineIndex, List<UnityEngine.Vector2> winningSymbols, float duration )
         {
             m_SquareZOffsetCounter -= 0.001f;
 			Color color = m_LineDefinitions.m_LineColors[lineIndex];
