@@ -18,7 +18,7 @@ namespace MelriRia
 		private DebugMenu m_DebugMenu;
 		private int m_CurrentBetIndex;
 		private bool m_IsRequestingSpin;
-		private bool m_IsStopSpinAvailableForClickingPer;
+		private bool m_IsStopSpinPerformed;
 		private bool m_IsStopSpinAvailableForClicking;
 		private long m_RoundWinnings;
 		private long m_FlyingSackWinnings;
@@ -32,7 +32,7 @@ namespace MelriRia
 		private Queue<ScreenLauncher> m_PauseLaunchers = new Queue<ScreenLauncher>();
 		public MachineGUI machineGUI;
 		public Dictionary<Vector2, GameObject> StickyWildSymbols;
-		private MachineTableDimensions m_ColumnAmounts;
+		private MachineTableDimensions m_TableDimensions;
 		static System.Action<Screen> onRateWasPromptedLauncher;
 		static private CoinStoreScreen.OnCoinStoreClosed onSalePromoClosedAction;
 		static private ServerRequest.OnCompletion onEnterMachineRequestComplete;
@@ -167,17 +167,17 @@ namespace MelriRia
 			AdManager.instance.PauseShowingSlidingOffers();
 			yield return new WaitForSeconds(2);
 			
-			GameObject m_BonusPrefab = ResourceManager.sharedManager.LoadPrefab("bonus", m_MachineSettings.MACHINE_TAG);
+			GameObject bonusPrefab = ResourceManager.sharedManager.LoadPrefab("bonus", m_MachineSettings.MACHINE_TAG);
 			
-			GameObject m_BonusScreenGameObject = (GameObject)Instantiate(m_BonusPrefab);
+			GameObject bonusScreenGameObject = (GameObject)Instantiate(bonusPrefab);
 			
-			IPresetScoreBonus m_BonusScreenScript = m_BonusScreenGameObject.GetComponent<AbstractPresetScoreBonus>();
+			IPresetScoreBonus bonusScreenScript = bonusScreenGameObject.GetComponent<AbstractPresetScoreBonus>();
 			
-			m_BonusScreen = m_BonusScreenGameObject.GetComponent<Screen>();
-			m_BonusScreenScript.ShouldShowInstructions = false;
+			m_BonusScreen = bonusScreenGameObject.GetComponent<Screen>();
+			bonusScreenScript.ShouldShowInstructions = false;
 			if (m_Player.hasSeenBonus() == false)
 			{
-				m_BonusScreenScript.ShouldShowInstructions = true;
+				bonusScreenScript.ShouldShowInstructions = true;
 				m_Player.setHasSeenBonus(true);
 			}
 			m_IsBonusInProgress = true;
@@ -185,9 +185,9 @@ namespace MelriRia
 			{
 				m_DebugMenu.SkipBonusButtonState(true);
 			}
-			m_BonusScreenScript.SetResourceRequestTag(this.m_MachineSettings.MACHINE_TAG);
-			m_BonusScreenScript.SetBonusDenominator(m_MachineSettings.LOWEST_BONUS_DENOMINATION);
-			m_BonusScreenScript.StartBonus(m_BonusWin.getBonusScore(), onBonusEnded);
+			bonusScreenScript.SetResourceRequestTag(this.m_MachineSettings.MACHINE_TAG);
+			bonusScreenScript.SetBonusDenominator(m_MachineSettings.LOWEST_BONUS_DENOMINATION);
+			bonusScreenScript.StartBonus(m_BonusWin.getBonusScore(), onBonusEnded);
 		}
 
 		private void onBonusEnded()        
@@ -344,7 +344,7 @@ namespace MelriRia
 
 		private void onStopSpinAvailableToPerform()
 		{
-			m_IsStopSpinAvailableForClickingPer = false;
+			m_IsStopSpinPerformed = false;
 		}
 		
 		private void spinStarted()
@@ -386,7 +386,7 @@ namespace MelriRia
 			{
 				m_SpinService = Debug.isDebugBuild ? new DebugSpinService(m_MachineSettings, m_MachineData) : new SpinService(m_MachineSettings, m_MachineData);
 			}
-			m_ColumnAmounts = m_MachineSettings.MACHINE_TABLE_DIMENSIONS;
+			m_TableDimensions = m_MachineSettings.MACHINE_TABLE_DIMENSIONS;
 			m_MachineDirector = MachineView.Create(m_MachineSettings);
 			m_MachineDirector.transform.parent = transform;
 			if (Debug.isDebugBuild)
@@ -679,8 +679,8 @@ namespace MelriRia
 
 		private void infoPressed()
 		{
-			GameObject m_InfoScreenPrefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", m_MachineSettings.MACHINE_TAG);
-			UnityEngine.Object m_InfoScreen = Instantiate(m_InfoScreenPrefab);
+			GameObject infoScreenPrefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", m_MachineSettings.MACHINE_TAG);
+			UnityEngine.Object m_InfoScreen = Instantiate(infoScreenPrefab);
 			AnalyticsManager.sharedManager().logEvent("Info Pressed");
 		}
 
@@ -916,10 +916,10 @@ namespace MelriRia
 			}
 			Debug.Log("Spin stopped");
 			machineGUI.DisableSpinButton();
-			m_IsStopSpinAvailableForClickingPer = true;
+			m_IsStopSpinPerformed = true;
 			if(reel == eReel.All)
 			{
-				for(int i=0;i<m_ColumnAmounts.numOfColumns;i++)
+				for(int i=0;i<m_TableDimensions.numOfColumns;i++)
 				{
 					m_MachineDirector.StopReelMovement(i);
 				}
@@ -937,16 +937,16 @@ namespace MelriRia
 		{
 			if(m_IsStopSpinAvailableForClicking)
 			{
-				if (m_IsRequestingSpin && m_IsStopSpinAvailableForClickingPer)
+				if (m_IsRequestingSpin && m_IsStopSpinPerformed)
 				{
 					if(!IsOKToSpin())
 					{
 						return;
 					}
 				}
-				if (m_IsRequestingSpin && !m_IsStopSpinAvailableForClickingPer && m_ShouldSpinAgain)
+				if (m_IsRequestingSpin && !m_IsStopSpinPerformed && m_ShouldSpinAgain)
 				{
-					m_IsStopSpinAvailableForClickingPer = true;
+					m_IsStopSpinPerformed = true;
 					StopAutoSpin();
 					if(m_IsStopSpinAvailableForClicking)
 					{
@@ -957,7 +957,7 @@ namespace MelriRia
 					}
 					
 				}
-				else if(m_IsStopSpinAvailableForClicking && m_IsRequestingSpin && !m_IsStopSpinAvailableForClickingPer && !m_ShouldSpinAgain)
+				else if(m_IsStopSpinAvailableForClicking && m_IsRequestingSpin && !m_IsStopSpinPerformed && !m_ShouldSpinAgain)
 				{
 					StopSpin(eReel.All);
 				}
@@ -974,7 +974,7 @@ namespace MelriRia
 				}
 				if (m_IsRequestingSpin && m_ShouldSpinAgain)
 				{
-					m_IsStopSpinAvailableForClickingPer = true;
+					m_IsStopSpinPerformed = true;
 					StopAutoSpin();
 				}
 				else
@@ -995,7 +995,7 @@ namespace MelriRia
 			int totalBetToPay = getBet() * getLines();
 			if (m_Player.canBet(totalBetToPay) == true)
 			{
-				m_IsStopSpinAvailableForClickingPer = false;
+				m_IsStopSpinPerformed = false;
 				if(m_IsStopSpinAvailableForClicking && !m_ShouldSpinAgain)
 				{
 					if(m_MachineSettings.MACHINE_TYPE == MachineType.NORMAL || m_MachineSettings.MACHINE_TYPE == MachineType.CLASSIC)
@@ -1081,11 +1081,11 @@ namespace MelriRia
 			{
 				if(m_IsRequestingSpin && !m_ShouldSpinAgain)
 				{
-					if(!m_IsStopSpinAvailableForClickingPer && !m_MachineDirector.IsSpinAnimationInProgress())
+					if(!m_IsStopSpinPerformed && !m_MachineDirector.IsSpinAnimationInProgress())
 					{
 						machineGUI.DisableSpinButton();
 					}
-					else if(!m_IsStopSpinAvailableForClickingPer)
+					else if(!m_IsStopSpinPerformed)
 					{
 						if(m_MachineDirector.IsSpinAnimationInProgress())
 						{
