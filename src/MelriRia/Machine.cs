@@ -53,7 +53,7 @@ namespace MelriRia
 			if(win.getWinType() == WIN_TYPE.SCATTER)
 			{
 				m_MachineDirector.Pause();
-				Coroutine scatterCoroutine = StartCoroutine(DisplayScatter(win.getWinAmount()));
+				StartCoroutine(DisplayScatter(win.getWinAmount()));
 				var analyticsData = new Dictionary<string, string>() {
 					{"free_spins", win.getWinAmount().ToString()}
 				};
@@ -65,7 +65,7 @@ namespace MelriRia
 			{
 				m_MachineDirector.Pause();
 				m_BonusWin = (BonusWin)win;
-				Coroutine bonusCoroutine = StartCoroutine(DisplayBonus());
+				StartCoroutine(DisplayBonus());
 				var analyticsData = new Dictionary<string, string>() {
 					{"score", m_BonusWin.getBonusScore().ToString()}
 				};
@@ -89,7 +89,7 @@ namespace MelriRia
 			{
 				m_MachineDirector.Pause();
 				var bigWin = (BigWin)win;
-				Coroutine winDisplayCoroutine = StartCoroutine(DisplayBigWin(bigWin));
+				StartCoroutine(DisplayBigWin(bigWin));
 				var analyticsData = new Dictionary<string, string>() {
 					{"win", bigWin.getWinAmount().ToString()}
 				};
@@ -330,10 +330,10 @@ namespace MelriRia
 						{
 							for(int j = 0; j < reelList[i].symbolList.Count; j++)
 							{
-								if(spinService.getLastResultSet().actualSymbols[i][j] == 10) // 10 is the id of wild
+								if(spinService.getLastResultSet().actualSymbols[i][j] == (int)OddsData.SYMBOLS.WILD)
 								{
 									List<string> spriteNames = m_MachineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
-									reelList[i].symbolList[j].setSymbol(10, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
+									reelList[i].symbolList[j].setSymbol((int)OddsData.SYMBOLS.WILD, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
 								}
 							}
 						}
@@ -522,7 +522,7 @@ namespace MelriRia
 					m_MachineDirector.Pause ();
 
 					launcher.Launch (() => {
-						ScreenLauncher poppedLauncher = m_PauseLaunchers.Dequeue ();
+						m_PauseLaunchers.Dequeue ();
 						onPauseSpot();
 					});
 				}
@@ -680,7 +680,7 @@ namespace MelriRia
 		private void infoPressed()
 		{
 			GameObject infoScreenPrefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", m_MachineSettings.MACHINE_TAG);
-			UnityEngine.Object m_InfoScreen = Instantiate(infoScreenPrefab);
+			Instantiate(infoScreenPrefab);
 			AnalyticsManager.sharedManager().logEvent("Info Pressed");
 		}
 
@@ -718,7 +718,7 @@ namespace MelriRia
 
 		private void pressCoinStore()
 		{
-			var coinStore = openCoinStore();
+			openCoinStore();
 		}
 
 
@@ -760,12 +760,12 @@ namespace MelriRia
 								{
 									continue;
 								}
-								else if(reelList[i].symbolList[j].symbolIndex == 10) // 10 is the id of wild
+								else if(reelList[i].symbolList[j].symbolIndex == (int)OddsData.SYMBOLS.WILD)
 								{
 									Symbol newSymbol = m_MachineDirector.getReelSystem().InstantiateSymbol(m_MachineSettings.MACHINE_TAG);
 									GameObject newObject = newSymbol.gameObject;
 									newObject.transform.position = reelList[i].symbolList[j].gameObject.transform.position + new Vector3(0, 0, -1);
-									newSymbol.setSymbol(10, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
+									newSymbol.setSymbol((int)OddsData.SYMBOLS.WILD, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
 									SymbolAnimator.StickyWildSpinEffect(newObject);
 									SymbolAnimator.AddStickyWildLightEffect(newObject, m_MachineSettings.MACHINE_TAG);
 									StickyWildSymbols.Add(new Vector2(i,j), newObject);
@@ -841,7 +841,7 @@ namespace MelriRia
 		
 		private void openSettings()
 		{
-			SettingsScreen script = SettingsScreen.Create(m_MachineSettings.MACHINE_TAG, m_Player.getDeviceId(), gameObject);
+			SettingsScreen.Create(m_MachineSettings.MACHINE_TAG, m_Player.getDeviceId(), gameObject);
 			AnalyticsManager.sharedManager().logEvent("Opened Settings");
 		}
 
@@ -863,8 +863,7 @@ namespace MelriRia
 				List<int> list = new List<int> ();
 				
 				for (int i=0; i<possibleBets.list.Count; i++) {
-					int n = (int)possibleBets [i].n;
-					list.Add (n);
+					list.Add ((int)possibleBets [i].n);
 				}
 			}));			
 		}

@@ -91,8 +91,7 @@ namespace MelriRia {
       return 1 < data.heightConfiguration.wildDimensions.height;
     }
     public void Serialize(){
-      Type _type = typeof(MachineSettingsData);
-      XmlSerializer serializer = new XmlSerializer(_type);
+      XmlSerializer serializer = new XmlSerializer(typeof(MachineSettingsData));
       // Path is relative to the working directory, so this only works where the project's Assets
       // folder is reachable, i.e. in the editor.
       string settingsPath = string.Format("Assets/Content/{0}/MachineSettings.xml", _machineTag);
@@ -101,8 +100,7 @@ namespace MelriRia {
       writer.Close();
     }
     public void Deserialize(){
-      Type _type = typeof(MachineSettingsData);
-      XmlSerializer serializer = new XmlSerializer(_type);
+      XmlSerializer serializer = new XmlSerializer(typeof(MachineSettingsData));
       // At runtime the XML comes from the resource manager; if it is missing, data keeps its
       // previous value and the height setup below is skipped.
       if(Application.isPlaying){
@@ -110,8 +108,7 @@ namespace MelriRia {
         if(res == null){
           return;
         }
-        string data_string = res.text;
-        StringReader reader = new StringReader(data_string);
+        StringReader reader = new StringReader(res.text);
         this.data = (MachineSettingsData)serializer.Deserialize(reader);
       }
       else{

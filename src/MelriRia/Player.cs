@@ -101,11 +101,9 @@ namespace MelriRia
 		/// with 1000 needed leaves 500 and adds a level.
 		/// </summary>
 		public void levelUp() {
-			int replaceLevel = getLevel ();
-			double oldNeeded = LevelComponent.getLevelUpNeededScore (replaceLevel);
-			double newNeeded = oldNeeded;
+			double oldNeeded = LevelComponent.getLevelUpNeededScore (getLevel ());
 			
-			if (newNeeded <= getScore()) {
+			if (oldNeeded <= getScore()) {
 				// The leftover is stored as a long, as the score is kept.
 				gameData.score = (long)Math.Max(0, (getScore () - oldNeeded));
 				

@@ -71,8 +71,7 @@ namespace MelriRia {
 			Dictionary<string, string> report = new Dictionary<string, string>();
 			report.Add(BALANCE, player.getBalance().ToString());
 			report.Add(DEVICE_ID, player.getDeviceId());
-			string platform = Tools.getPlatformName();
-			report.Add(PLATFORM, platform);
+			report.Add(PLATFORM, Tools.getPlatformName());
 			report.Add(LEVEL, player.getLevel().ToString());
 			report.Add(APP_ID, GameConfig.data.APP_ID);
 			report.Add(APP_VERSION, GameConfig.data.APP_VERSION);

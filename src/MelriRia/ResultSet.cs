@@ -112,8 +112,7 @@ namespace MelriRia {
                 symbolIds[col] = new string[symbols[col].Length];
                 for(int row = 0; row < symbols[col].Length; row++)
                 {
-                    string symbolId = this.symbolsConfiguration.getDefaultIdentifierForType((OddsData.SYMBOLS)(symbols[col][row]));
-                    symbolIds[col][row] = symbolId;
+                    symbolIds[col][row] = this.symbolsConfiguration.getDefaultIdentifierForType((OddsData.SYMBOLS)(symbols[col][row]));
                 }
             }
             this.setActualSymbols(symbolIds);

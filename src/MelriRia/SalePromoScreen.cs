@@ -51,7 +51,7 @@ namespace MelriRia {
     public void loadImage(Texture2D texture){
       SpriteRenderer spriteRenderer = backgroundSprite.GetComponent<SpriteRenderer>();
       // Pixels-per-unit of 1 makes the sprite one world unit per texture pixel before resizing.
-      spriteRenderer.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, (float)texture.height), new Vector2(0.5f, 0.5f), 1f);
+      spriteRenderer.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1f);
       // Only these two app ids stretch the image to cover the screen.
       if (GameConfig.data.APP_ID == "casinoslots" || GameConfig.data.APP_ID == "egyptslots") {
         ResizeSpriteToFillScreen (backgroundSprite, Camera.main, 1, 1);
@@ -81,7 +81,7 @@ namespace MelriRia {
       // Visible world height is derived from the tk2d camera's pixels-per-meter and the 1.204
       // factor, not from the Unity camera alone.
       float worldScreenHeight = (float)(theCamera.orthographicSize * 2.0) / fixmultiplier / ppm;
-      float worldScreenWidth = (float)(worldScreenHeight / UnityEngine.Screen.height * UnityEngine.Screen.width);
+      float worldScreenWidth = worldScreenHeight / UnityEngine.Screen.height * UnityEngine.Screen.width;
 
       if (fitToScreenWidth != 0)
       {
@@ -92,7 +92,7 @@ namespace MelriRia {
 
       if (fitToScreenHeight != 0)
       {
-        Vector2 newScale = new Vector2(theSprite.transform.localScale.x, worldScreenHeight / (float)SpriteHeight / fitToScreenHeight);  //set scale based on height - keep x consistant
+        Vector2 newScale = new Vector2(theSprite.transform.localScale.x, worldScreenHeight / SpriteHeight / fitToScreenHeight);  //set scale based on height - keep x consistant
         theSprite.transform.localScale = newScale;
       }
     }

@@ -69,7 +69,7 @@ namespace MelriRia
 
 		private void onScreenClosed ()
 		{
-			object screen = _screenStack.Pop ();
+			_screenStack.Pop ();
 		}
 
 		/// <summary>

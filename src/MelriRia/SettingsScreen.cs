@@ -103,7 +103,7 @@ namespace MelriRia
 		void onPaytable ()
 		{
 			GameObject soundSettingsPrefab = ResourceManager.sharedManager.LoadPrefab ("InfoScreen", this._resourceRequestTag);
-			var soundSettings = UnityEngine.Object.Instantiate (soundSettingsPrefab);
+			UnityEngine.Object.Instantiate (soundSettingsPrefab);
 
 			AnalyticsManager.sharedManager ().logEvent ("Info Pressed");
 		}

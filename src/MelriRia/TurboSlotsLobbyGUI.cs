@@ -51,7 +51,6 @@ namespace MelriRia
             }
             _persistentData = go.GetComponent<TurboSlotsLobbyPersistentData>();
 
-            var position = 0f;
             // Each machine button is keyed by its machineName; two children with the same name
             // make Add throw here.
             var buttons = TurboSlotsLobbyMachineButtonsHost.GetComponentsInChildren<TurboSlotsLobbyMachineButton>();
@@ -69,8 +68,7 @@ namespace MelriRia
 
             // Restores the scroll without raising OnScroll, so the stored value is not overwritten
             // during setup.
-            position = _persistentData._lastScrollAreaPosition;
-            scrollableArea.SetScrollPercentWithoutEvent(position);
+            scrollableArea.SetScrollPercentWithoutEvent(_persistentData._lastScrollAreaPosition);
         }
 
         void Start()
