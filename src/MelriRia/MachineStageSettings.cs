@@ -63,12 +63,12 @@ namespace MelriRia
 			"collapse_sound"
 		};
 
-		private List<string> _fenceSounds = new List<string> ()
+		private List<string> _classicRequiredSounds = new List<string> ()
 		{
 			"coin_flow_on_win",
 		};
 
-		private List<string> _cloudOpenFreeGameTransitionPrefabs = new List<string> ()
+		private List<string> _flyingSackPrefabs = new List<string> ()
 		{
 			"flyingSackScreen"
 		};
@@ -87,7 +87,7 @@ namespace MelriRia
 				// Settings are deserialised on every read so the flags reflect the current data.
 				settings.Deserialize ();
 				if (settings.ENABLE_FLYING_SACK) {
-					list.AddRange (this._cloudOpenFreeGameTransitionPrefabs);
+					list.AddRange (this._flyingSackPrefabs);
 				}
 					return list;
 			}
@@ -109,7 +109,7 @@ namespace MelriRia
 					list.AddRange (this._cascadeRequiredSounds);
 				}
 				if (settings.MACHINE_TYPE == MachineType.CLASSIC) {
-					list.AddRange (this._fenceSounds );
+					list.AddRange (this._classicRequiredSounds );
 				}
 
 				if(settings.HAS_REAL_SPIN_SOUND){

@@ -13,16 +13,16 @@ namespace MelriRia
 		
 		}		
 		
-		string imageData;
+		string imageUrl;
 		string gameUrl;
 		bool wide;
-		string extra_id;
+		string appId;
 	
 		
 		public string ImageURL
 		{
-			set{imageData = value;}
-			get{return imageData;}
+			set{imageUrl = value;}
+			get{return imageUrl;}
 		}
 		public string GameURL
 		{
@@ -36,8 +36,8 @@ namespace MelriRia
 		}
         public string app_id
         {
-            set{extra_id = value;}
-            get{return extra_id;}
+            set{appId = value;}
+            get{return appId;}
         }
 	}
 }

@@ -101,11 +101,11 @@ namespace MelriRia
 		/// with 1000 needed leaves 500 and adds a level.
 		/// </summary>
 		public void levelUp() {
-			double oldNeeded = LevelComponent.getLevelUpNeededScore (getLevel ());
+			double neededScore = LevelComponent.getLevelUpNeededScore (getLevel ());
 			
-			if (oldNeeded <= getScore()) {
+			if (neededScore <= getScore()) {
 				// The leftover is stored as a long, as the score is kept.
-				gameData.score = (long)Math.Max(0, (getScore () - oldNeeded));
+				gameData.score = (long)Math.Max(0, (getScore () - neededScore));
 				
 				addLevel (1);
 			}	

@@ -123,15 +123,15 @@ namespace MelriRia {
         /// Copies each column into a new int array, giving a deep copy of the jagged array.
         /// </summary>
         int[][] getConvertedSymbols(int[][] symbols){
-            ArrayList reSymbolsA = new ArrayList();
+            ArrayList convertedColumns = new ArrayList();
             for(int i = 0; i < symbols.Length; i++){
-                ArrayList reSymbolsB = new ArrayList();
+                ArrayList convertedColumn = new ArrayList();
                 for(int j = 0; j < symbols[i].Length; j++){
-                    reSymbolsB.Add(symbols[i][j]);
+                    convertedColumn.Add(symbols[i][j]);
                 }
-                reSymbolsA.Add(reSymbolsB.ToArray(typeof(int)));
+                convertedColumns.Add(convertedColumn.ToArray(typeof(int)));
             }
-            return (int[][])reSymbolsA.ToArray(typeof(int[]));
+            return (int[][])convertedColumns.ToArray(typeof(int[]));
         }
         
         /// <summary>

@@ -102,8 +102,8 @@ namespace MelriRia
 
 		void onPaytable ()
 		{
-			GameObject soundSettingsPrefab = ResourceManager.sharedManager.LoadPrefab ("InfoScreen", this._resourceRequestTag);
-			UnityEngine.Object.Instantiate (soundSettingsPrefab);
+			GameObject infoScreenPrefab = ResourceManager.sharedManager.LoadPrefab ("InfoScreen", this._resourceRequestTag);
+			UnityEngine.Object.Instantiate (infoScreenPrefab);
 
 			AnalyticsManager.sharedManager ().logEvent ("Info Pressed");
 		}

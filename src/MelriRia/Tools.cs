@@ -138,18 +138,18 @@ namespace MelriRia
 		/// </summary>
 		public static void ShootCoinsAt (Vector3 from, Vector3 to, float duration, int numberOfCoins, MonoBehaviour target)
 		{
-			float speed = 0.1f * duration;
-			float flightDuration = duration - speed;
+			float flightTime = 0.1f * duration;
+			float launchesDuration = duration - flightTime;
 			// Zero coins gives a division by zero here, but no coins are spawned.
-			float delayBetweenCoins = flightDuration / numberOfCoins;
+			float delayBetweenCoins = launchesDuration / numberOfCoins;
 
 			ShootingCoinsData data = new ShootingCoinsData ();
 			data.delayBetweenCoins = delayBetweenCoins;
-			data.duration = flightDuration;
+			data.duration = launchesDuration;
 			data.numberOfCoins = numberOfCoins;
 			data.shootFrom = from;
 			data.shootTo = to;
-			data.speed = speed;
+			data.flightTime = flightTime;
 
 			_shootCoinsAt(data);
 		}
@@ -161,7 +161,7 @@ namespace MelriRia
 			private float _duration;
 			private Vector3 _shootFrom;
 			private Vector3 _shootTo;
-			private float _speed;
+			private float _flightTime;
 
 			public ShootingCoinsData ()
 			{
@@ -212,12 +212,12 @@ namespace MelriRia
 				}
 			}
 
-			public float speed {
+			public float flightTime {
 				get {
-					return _speed;
+					return _flightTime;
 				}
 				set {
-					_speed = value;
+					_flightTime = value;
 				}
 			}
 		}
@@ -230,7 +230,7 @@ namespace MelriRia
 				GameObject tempCoin = (GameObject)(UnityEngine.Object.Instantiate (prefab));
 				// The first coin already waits one gap, because the delay grows before it is
 				// passed.
-				_shootCoinAt (data.shootFrom, data.shootTo, data.speed, delay += data.delayBetweenCoins, tempCoin);
+				_shootCoinAt (data.shootFrom, data.shootTo, data.flightTime, delay += data.delayBetweenCoins, tempCoin);
 			}
 		}
 
@@ -255,7 +255,7 @@ namespace MelriRia
 			return 0;
 		}
 
-		private static void _shootCoinAt (Vector3 from, Vector3 to, float speed, float delay, GameObject coin)
+		private static void _shootCoinAt (Vector3 from, Vector3 to, float flightTime, float delay, GameObject coin)
 		{
 			// The coin stays hidden at its start point until its delayed tween begins.
 			coin.SetActive (false);
@@ -267,7 +267,7 @@ namespace MelriRia
 			coinTweenConfig.setEaseType (GoEaseType.SineOut);
 
 			// positional tween on the transform
-			GoTween tween = new GoTween (coin.transform, speed, coinTweenConfig, null);
+			GoTween tween = new GoTween (coin.transform, flightTime, coinTweenConfig, null);
 			tween.setOnStartHandler ((obj) => 
 			{
 				coin.SetActive (true);

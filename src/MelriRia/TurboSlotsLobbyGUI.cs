@@ -56,14 +56,14 @@ namespace MelriRia
             var buttons = TurboSlotsLobbyMachineButtonsHost.GetComponentsInChildren<TurboSlotsLobbyMachineButton>();
             foreach (var btn in buttons)
             {
-                var scoreName = btn.machineName;
-                _machines.Add(scoreName, btn);
+                var machineName = btn.machineName;
+                _machines.Add(machineName, btn);
                 // Wraps the call in a lambda so the handler reads OnMachinePress when pressed, not
                 // when subscribed.
                 btn.onMachinePress += name => OnMachinePress(name);
                 // Buttons must be initialised before setLevel runs, since updateLockState reads
                 // the stage configuration.
-                btn.init(_machineLockedPopupPrefab, GameConfig.data.getStageConfiguration(scoreName));
+                btn.init(_machineLockedPopupPrefab, GameConfig.data.getStageConfiguration(machineName));
             }
 
             // Restores the scroll without raising OnScroll, so the stored value is not overwritten

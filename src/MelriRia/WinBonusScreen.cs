@@ -21,11 +21,11 @@ namespace MelriRia {
 		public static WinBonusScreen Create(string resourceRequestTag, GameObject parent) {
 			var bonusWinPrefab 	= ResourceManager.sharedManager.LoadPrefab ("WinBonusScreen", resourceRequestTag);
 			
-			GameObject bigWinObject = (GameObject) GameObject.Instantiate (bonusWinPrefab);
+			GameObject bonusWinObject = (GameObject) GameObject.Instantiate (bonusWinPrefab);
 			
-			WinBonusScreen component = bigWinObject.GetComponent<WinBonusScreen> ();
+			WinBonusScreen component = bonusWinObject.GetComponent<WinBonusScreen> ();
 			component.Construct (resourceRequestTag);
-			bigWinObject.transform.parent = parent.transform;
+			bonusWinObject.transform.parent = parent.transform;
 			
 			return component;
 		}

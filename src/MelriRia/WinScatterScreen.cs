@@ -22,11 +22,11 @@ namespace MelriRia {
 		public static WinScatterScreen Create(string resourceRequestTag, GameObject parent, bool hasScatterSound) {
 			var freeSpinsPrefab = ResourceManager.sharedManager.LoadPrefab ("WinScatterScreen", resourceRequestTag);
 			
-			GameObject bigWinObject = (GameObject) GameObject.Instantiate (freeSpinsPrefab);
+			GameObject scatterWinObject = (GameObject) GameObject.Instantiate (freeSpinsPrefab);
 			
-			WinScatterScreen component = bigWinObject.GetComponent<WinScatterScreen> ();
+			WinScatterScreen component = scatterWinObject.GetComponent<WinScatterScreen> ();
 			component.Construct (resourceRequestTag, hasScatterSound);
-			bigWinObject.transform.parent = parent.transform;
+			scatterWinObject.transform.parent = parent.transform;
 			
 			return component;
 		}
