@@ -209,11 +209,11 @@ namespace MelriRia
         }
 
         /// <summary>
-        /// Despite its name, this overload starts the download sequence and disables the button.
+        /// Starts the button's download sequence, which disables the button.
         /// </summary>
         public override void onStageDownloadStarted(string stageName)
         {
-            _machines[stageName].onStageDownloadCompleted();
+            _machines[stageName].onStageDownloadStarted();
         }
 
         public override void SetUIStatus(bool enabled)

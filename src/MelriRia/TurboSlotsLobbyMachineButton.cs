@@ -108,7 +108,7 @@ namespace MelriRia
             _progress.FinishDownloadSequence();
         }
 
-        public void onStageDownloadCompleted()
+        public void onStageDownloadStarted()
         {
             button.enabled = false;
             _progress.StartDownloadSequence();
@@ -122,7 +122,7 @@ namespace MelriRia
             if (!isDownloading)
                 return;
 
-            onStageDownloadCompleted();
+            onStageDownloadStarted();
         }
     }
 }
