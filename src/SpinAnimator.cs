@@ -31,7 +31,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 	public SpinAnimator(MelriRia.ReelSystem reelSystem, MachineSettings machineSettings) {
 		this.machineTag = machineSettings.MACHINE_TAG;
 		this.machineTableDimension = machineSettings.GetMachineTableDimensions();
-		this.isSpinSoundPlayed = machineSettings.HAS_REAL_SPIN_SOUND;
+		this.isSpinSoundPlayed = machineSettings.HAS_REEL_SPIN_SOUND;
 		this.machineType = machineSettings.MACHINE_TYPE;
 		this.machineSettings = machineSettings;
 		int reelAmount = this.machineTableDimension.numOfColumns;

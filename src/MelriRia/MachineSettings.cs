@@ -77,7 +77,7 @@ namespace MelriRia {
     public List<int> GetPossibleBets(int level){
       return LevelComponent.getBetsUnlockedForLevel(level);
     }
-    public bool HAS_REAL_SPIN_SOUND{ get{ return data.hasReelSpinSound;} }
+    public bool HAS_REEL_SPIN_SOUND{ get{ return data.hasReelSpinSound;} }
     public bool HAS_SCATTER_SOUND{ get{ return data.hasScatterSound;} }
     public bool HAS_SPIN_START_SOUND{ get{ return data.hasSpinStartSound;} }
     /// <summary>

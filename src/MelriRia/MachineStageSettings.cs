@@ -112,7 +112,7 @@ namespace MelriRia
 					list.AddRange (this._classicRequiredSounds );
 				}
 
-				if(settings.HAS_REAL_SPIN_SOUND){
+				if(settings.HAS_REEL_SPIN_SOUND){
 					list.Add ("reel_spin_sound");
 				}
 
