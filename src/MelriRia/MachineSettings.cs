@@ -242,10 +242,10 @@ namespace MelriRia {
       for(int i = 0; i < regularSymbols.Length; i++){
         res[i] = regularSymbols[i].height;
       }
-      res[8] = scatterDimensions.height;
-      res[9] = bonusDimensions.height;
-      res[10] = wildDimensions.height;
-      res[11] = jackpotDimensions.height;
+      res[(int)OddsData.SYMBOLS.SCATTER] = scatterDimensions.height;
+      res[(int)OddsData.SYMBOLS.BONUS] = bonusDimensions.height;
+      res[(int)OddsData.SYMBOLS.WILD] = wildDimensions.height;
+      res[(int)OddsData.SYMBOLS.JACKPOT] = jackpotDimensions.height;
       return res;
     }
     /// <summary>
