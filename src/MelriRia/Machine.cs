@@ -18,7 +18,7 @@ namespace MelriRia
 		private DebugMenu m_DebugMenu;
 		private int m_CurrentBetIndex;
 		private bool m_IsRequestingSpin;
-		private bool m_IsStopSpinAvailableForClickingPer;
+		private bool m_IsStopSpinPerformed;
 		private bool m_IsStopSpinAvailableForClicking;
 		private long m_RoundWinnings;
 		private long m_FlyingSackWinnings;
@@ -32,7 +32,7 @@ namespace MelriRia
 		private Queue<ScreenLauncher> m_PauseLaunchers = new Queue<ScreenLauncher>();
 		public MachineGUI machineGUI;
 		public Dictionary<Vector2, GameObject> StickyWildSymbols;
-		private MachineTableDimensions m_ColumnAmounts;
+		private MachineTableDimensions m_TableDimensions;
 		static System.Action<Screen> onRateWasPromptedLauncher;
 		static private CoinStoreScreen.OnCoinStoreClosed onSalePromoClosedAction;
 		static private ServerRequest.OnCompletion onEnterMachineRequestComplete;
@@ -53,7 +53,7 @@ namespace MelriRia
 			if(win.getWinType() == WIN_TYPE.SCATTER)
 			{
 				m_MachineDirector.Pause();
-				Coroutine scatterCoroutine = StartCoroutine(DisplayScatter(win.getWinAmount()));
+				StartCoroutine(DisplayScatter(win.getWinAmount()));
 				var analyticsData = new Dictionary<string, string>() {
 					{"free_spins", win.getWinAmount().ToString()}
 				};
@@ -65,7 +65,7 @@ namespace MelriRia
 			{
 				m_MachineDirector.Pause();
 				m_BonusWin = (BonusWin)win;
-				Coroutine bonusCoroutine = StartCoroutine(DisplayBonus());
+				StartCoroutine(DisplayBonus());
 				var analyticsData = new Dictionary<string, string>() {
 					{"score", m_BonusWin.getBonusScore().ToString()}
 				};
@@ -89,7 +89,7 @@ namespace MelriRia
 			{
 				m_MachineDirector.Pause();
 				var bigWin = (BigWin)win;
-				Coroutine winDisplayCoroutine = StartCoroutine(DisplayBigWin(bigWin));
+				StartCoroutine(DisplayBigWin(bigWin));
 				var analyticsData = new Dictionary<string, string>() {
 					{"win", bigWin.getWinAmount().ToString()}
 				};
@@ -167,17 +167,17 @@ namespace MelriRia
 			AdManager.instance.PauseShowingSlidingOffers();
 			yield return new WaitForSeconds(2);
 			
-			GameObject m_BonusPrefab = ResourceManager.sharedManager.LoadPrefab("bonus", m_MachineSettings.MACHINE_TAG);
+			GameObject bonusPrefab = ResourceManager.sharedManager.LoadPrefab("bonus", m_MachineSettings.MACHINE_TAG);
 			
-			GameObject m_BonusScreenGameObject = (GameObject)Instantiate(m_BonusPrefab);
+			GameObject bonusScreenGameObject = (GameObject)Instantiate(bonusPrefab);
 			
-			IPresetScoreBonus m_BonusScreenScript = m_BonusScreenGameObject.GetComponent<AbstractPresetScoreBonus>();
+			IPresetScoreBonus bonusScreenScript = bonusScreenGameObject.GetComponent<AbstractPresetScoreBonus>();
 			
-			m_BonusScreen = m_BonusScreenGameObject.GetComponent<Screen>();
-			m_BonusScreenScript.ShouldShowInstructions = false;
+			m_BonusScreen = bonusScreenGameObject.GetComponent<Screen>();
+			bonusScreenScript.ShouldShowInstructions = false;
 			if (m_Player.hasSeenBonus() == false)
 			{
-				m_BonusScreenScript.ShouldShowInstructions = true;
+				bonusScreenScript.ShouldShowInstructions = true;
 				m_Player.setHasSeenBonus(true);
 			}
 			m_IsBonusInProgress = true;
@@ -185,9 +185,9 @@ namespace MelriRia
 			{
 				m_DebugMenu.SkipBonusButtonState(true);
 			}
-			m_BonusScreenScript.SetResourceRequestTag(this.m_MachineSettings.MACHINE_TAG);
-			m_BonusScreenScript.SetBonusDenominator(m_MachineSettings.LOWEST_BONUS_DENOMINATION);
-			m_BonusScreenScript.StartBonus(m_BonusWin.getBonusScore(), onBonusEnded);
+			bonusScreenScript.SetResourceRequestTag(this.m_MachineSettings.MACHINE_TAG);
+			bonusScreenScript.SetBonusDenominator(m_MachineSettings.LOWEST_BONUS_DENOMINATION);
+			bonusScreenScript.StartBonus(m_BonusWin.getBonusScore(), onBonusEnded);
 		}
 
 		private void onBonusEnded()        
@@ -330,10 +330,10 @@ namespace MelriRia
 						{
 							for(int j = 0; j < reelList[i].symbolList.Count; j++)
 							{
-								if(spinService.getLastResultSet().actualSymbols[i][j] == 10) // 10 is the id of wild
+								if(spinService.getLastResultSet().actualSymbols[i][j] == (int)OddsData.SYMBOLS.WILD)
 								{
 									List<string> spriteNames = m_MachineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
-									reelList[i].symbolList[j].setSymbol(10, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
+									reelList[i].symbolList[j].setSymbol((int)OddsData.SYMBOLS.WILD, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
 								}
 							}
 						}
@@ -344,7 +344,7 @@ namespace MelriRia
 
 		private void onStopSpinAvailableToPerform()
 		{
-			m_IsStopSpinAvailableForClickingPer = false;
+			m_IsStopSpinPerformed = false;
 		}
 		
 		private void spinStarted()
@@ -386,7 +386,7 @@ namespace MelriRia
 			{
 				m_SpinService = Debug.isDebugBuild ? new DebugSpinService(m_MachineSettings, m_MachineData) : new SpinService(m_MachineSettings, m_MachineData);
 			}
-			m_ColumnAmounts = m_MachineSettings.MACHINE_TABLE_DIMENSIONS;
+			m_TableDimensions = m_MachineSettings.MACHINE_TABLE_DIMENSIONS;
 			m_MachineDirector = MachineView.Create(m_MachineSettings);
 			m_MachineDirector.transform.parent = transform;
 			if (Debug.isDebugBuild)
@@ -522,7 +522,7 @@ namespace MelriRia
 					m_MachineDirector.Pause ();
 
 					launcher.Launch (() => {
-						ScreenLauncher poppedLauncher = m_PauseLaunchers.Dequeue ();
+						m_PauseLaunchers.Dequeue ();
 						onPauseSpot();
 					});
 				}
@@ -679,8 +679,8 @@ namespace MelriRia
 
 		private void infoPressed()
 		{
-			GameObject m_InfoScreenPrefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", m_MachineSettings.MACHINE_TAG);
-			UnityEngine.Object m_InfoScreen = Instantiate(m_InfoScreenPrefab);
+			GameObject infoScreenPrefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", m_MachineSettings.MACHINE_TAG);
+			Instantiate(infoScreenPrefab);
 			AnalyticsManager.sharedManager().logEvent("Info Pressed");
 		}
 
@@ -718,7 +718,7 @@ namespace MelriRia
 
 		private void pressCoinStore()
 		{
-			var coinStore = openCoinStore();
+			openCoinStore();
 		}
 
 
@@ -760,12 +760,12 @@ namespace MelriRia
 								{
 									continue;
 								}
-								else if(reelList[i].symbolList[j].symbolIndex == 10) // 10 is the id of wild
+								else if(reelList[i].symbolList[j].symbolIndex == (int)OddsData.SYMBOLS.WILD)
 								{
 									Symbol newSymbol = m_MachineDirector.getReelSystem().InstantiateSymbol(m_MachineSettings.MACHINE_TAG);
 									GameObject newObject = newSymbol.gameObject;
 									newObject.transform.position = reelList[i].symbolList[j].gameObject.transform.position + new Vector3(0, 0, -1);
-									newSymbol.setSymbol(10, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
+									newSymbol.setSymbol((int)OddsData.SYMBOLS.WILD, spriteNames, m_MachineSettings.HEIGHT_CONFIGURATION);
 									SymbolAnimator.StickyWildSpinEffect(newObject);
 									SymbolAnimator.AddStickyWildLightEffect(newObject, m_MachineSettings.MACHINE_TAG);
 									StickyWildSymbols.Add(new Vector2(i,j), newObject);
@@ -841,7 +841,7 @@ namespace MelriRia
 		
 		private void openSettings()
 		{
-			SettingsScreen script = SettingsScreen.Create(m_MachineSettings.MACHINE_TAG, m_Player.getDeviceId(), gameObject);
+			SettingsScreen.Create(m_MachineSettings.MACHINE_TAG, m_Player.getDeviceId(), gameObject);
 			AnalyticsManager.sharedManager().logEvent("Opened Settings");
 		}
 
@@ -863,8 +863,7 @@ namespace MelriRia
 				List<int> list = new List<int> ();
 				
 				for (int i=0; i<possibleBets.list.Count; i++) {
-					int n = (int)possibleBets [i].n;
-					list.Add (n);
+					list.Add ((int)possibleBets [i].n);
 				}
 			}));			
 		}
@@ -916,10 +915,10 @@ namespace MelriRia
 			}
 			Debug.Log("Spin stopped");
 			machineGUI.DisableSpinButton();
-			m_IsStopSpinAvailableForClickingPer = true;
+			m_IsStopSpinPerformed = true;
 			if(reel == eReel.All)
 			{
-				for(int i=0;i<m_ColumnAmounts.numOfColumns;i++)
+				for(int i=0;i<m_TableDimensions.numOfColumns;i++)
 				{
 					m_MachineDirector.StopReelMovement(i);
 				}
@@ -937,16 +936,16 @@ namespace MelriRia
 		{
 			if(m_IsStopSpinAvailableForClicking)
 			{
-				if (m_IsRequestingSpin && m_IsStopSpinAvailableForClickingPer)
+				if (m_IsRequestingSpin && m_IsStopSpinPerformed)
 				{
 					if(!IsOKToSpin())
 					{
 						return;
 					}
 				}
-				if (m_IsRequestingSpin && !m_IsStopSpinAvailableForClickingPer && m_ShouldSpinAgain)
+				if (m_IsRequestingSpin && !m_IsStopSpinPerformed && m_ShouldSpinAgain)
 				{
-					m_IsStopSpinAvailableForClickingPer = true;
+					m_IsStopSpinPerformed = true;
 					StopAutoSpin();
 					if(m_IsStopSpinAvailableForClicking)
 					{
@@ -957,7 +956,7 @@ namespace MelriRia
 					}
 					
 				}
-				else if(m_IsStopSpinAvailableForClicking && m_IsRequestingSpin && !m_IsStopSpinAvailableForClickingPer && !m_ShouldSpinAgain)
+				else if(m_IsStopSpinAvailableForClicking && m_IsRequestingSpin && !m_IsStopSpinPerformed && !m_ShouldSpinAgain)
 				{
 					StopSpin(eReel.All);
 				}
@@ -974,7 +973,7 @@ namespace MelriRia
 				}
 				if (m_IsRequestingSpin && m_ShouldSpinAgain)
 				{
-					m_IsStopSpinAvailableForClickingPer = true;
+					m_IsStopSpinPerformed = true;
 					StopAutoSpin();
 				}
 				else
@@ -995,7 +994,7 @@ namespace MelriRia
 			int totalBetToPay = getBet() * getLines();
 			if (m_Player.canBet(totalBetToPay) == true)
 			{
-				m_IsStopSpinAvailableForClickingPer = false;
+				m_IsStopSpinPerformed = false;
 				if(m_IsStopSpinAvailableForClicking && !m_ShouldSpinAgain)
 				{
 					if(m_MachineSettings.MACHINE_TYPE == MachineType.NORMAL || m_MachineSettings.MACHINE_TYPE == MachineType.CLASSIC)
@@ -1081,11 +1080,11 @@ namespace MelriRia
 			{
 				if(m_IsRequestingSpin && !m_ShouldSpinAgain)
 				{
-					if(!m_IsStopSpinAvailableForClickingPer && !m_MachineDirector.IsSpinAnimationInProgress())
+					if(!m_IsStopSpinPerformed && !m_MachineDirector.IsSpinAnimationInProgress())
 					{
 						machineGUI.DisableSpinButton();
 					}
-					else if(!m_IsStopSpinAvailableForClickingPer)
+					else if(!m_IsStopSpinPerformed)
 					{
 						if(m_MachineDirector.IsSpinAnimationInProgress())
 						{

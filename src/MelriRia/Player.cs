@@ -101,13 +101,11 @@ namespace MelriRia
 		/// with 1000 needed leaves 500 and adds a level.
 		/// </summary>
 		public void levelUp() {
-			int replaceLevel = getLevel ();
-			double oldNeeded = LevelComponent.getLevelUpNeededScore (replaceLevel);
-			double newNeeded = oldNeeded;
+			double neededScore = LevelComponent.getLevelUpNeededScore (getLevel ());
 			
-			if (newNeeded <= getScore()) {
+			if (neededScore <= getScore()) {
 				// The leftover is stored as a long, as the score is kept.
-				gameData.score = (long)Math.Max(0, (getScore () - oldNeeded));
+				gameData.score = (long)Math.Max(0, (getScore () - neededScore));
 				
 				addLevel (1);
 			}	

@@ -51,26 +51,24 @@ namespace MelriRia
             }
             _persistentData = go.GetComponent<TurboSlotsLobbyPersistentData>();
 
-            var position = 0f;
             // Each machine button is keyed by its machineName; two children with the same name
             // make Add throw here.
             var buttons = TurboSlotsLobbyMachineButtonsHost.GetComponentsInChildren<TurboSlotsLobbyMachineButton>();
             foreach (var btn in buttons)
             {
-                var scoreName = btn.machineName;
-                _machines.Add(scoreName, btn);
+                var machineName = btn.machineName;
+                _machines.Add(machineName, btn);
                 // Wraps the call in a lambda so the handler reads OnMachinePress when pressed, not
                 // when subscribed.
                 btn.onMachinePress += name => OnMachinePress(name);
                 // Buttons must be initialised before setLevel runs, since updateLockState reads
                 // the stage configuration.
-                btn.init(_machineLockedPopupPrefab, GameConfig.data.getStageConfiguration(scoreName));
+                btn.init(_machineLockedPopupPrefab, GameConfig.data.getStageConfiguration(machineName));
             }
 
             // Restores the scroll without raising OnScroll, so the stored value is not overwritten
             // during setup.
-            position = _persistentData._lastScrollAreaPosition;
-            scrollableArea.SetScrollPercentWithoutEvent(position);
+            scrollableArea.SetScrollPercentWithoutEvent(_persistentData._lastScrollAreaPosition);
         }
 
         void Start()
@@ -211,11 +209,11 @@ namespace MelriRia
         }
 
         /// <summary>
-        /// Despite its name, this overload starts the download sequence and disables the button.
+        /// Starts the button's download sequence, which disables the button.
         /// </summary>
         public override void onStageDownloadStarted(string stageName)
         {
-            _machines[stageName].onStageDownloadCompleted();
+            _machines[stageName].onStageDownloadStarted();
         }
 
         public override void SetUIStatus(bool enabled)
