@@ -24,7 +24,7 @@ public class CatBonus : AbstractPresetScoreBonus {
     private int m_LevelItemCount;
     private int m_Length;
 
-    private int wheel_len = 25;
+    private int scoreStep = 25;
 
     public AudioClip backgroundMusic;
     public AudioClip cashOut;
@@ -34,14 +34,14 @@ public class CatBonus : AbstractPresetScoreBonus {
 
     Cat[] cats;
 
-    private Screen eoCScreen;
+    private Screen screen;
 
     public tk2dTextMesh scoreText;
 
     private System.Action bonusDoneDelegate;
 
     private void Start() {
-        eoCScreen = GetComponent<Screen>();
+        screen = GetComponent<Screen>();
         cats = GetComponentsInChildren<Cat>();
 
         m_Length = cats.Length;
@@ -61,11 +61,11 @@ public class CatBonus : AbstractPresetScoreBonus {
         if (m_currentCount < m_LevelItemCount) {
             // Random pick then RemoveAt means each preset win is used exactly once, in random
             // order.
-            int cRand = UnityEngine.Random.Range(0, adjusted_results.Count);
-            int i = adjusted_results[cRand];
-            adjusted_results.RemoveAt(cRand);
-            addToScore(i);
-            cat.Display(true, i);
+            int resultIndex = UnityEngine.Random.Range(0, adjusted_results.Count);
+            int win = adjusted_results[resultIndex];
+            adjusted_results.RemoveAt(resultIndex);
+            addToScore(win);
+            cat.Display(true, win);
             SoundManager.sharedManager().playEffect(collectBall);
         }
         else {
@@ -104,14 +104,14 @@ public class CatBonus : AbstractPresetScoreBonus {
         SoundManager.sharedManager().crossOutBackgroundMusic();
         // bonusDoneDelegate is set only by StartBonus; Close must not complete before StartBonus
         // has run.
-        eoCScreen.Close(() => bonusDoneDelegate());
+        screen.Close(() => bonusDoneDelegate());
 
     }
 
     public void Display(int winAmount) {
-        // The total must split into steps of wheel_len, the machine's lowest bonus denomination;
+        // The total must split into steps of scoreStep, the machine's lowest bonus denomination;
         // any other total shows no results.
-        if ((winAmount % wheel_len) != 0) {
+        if ((winAmount % scoreStep) != 0) {
             Debug.Log("cant display bonus");
             return;
         }
@@ -121,7 +121,7 @@ public class CatBonus : AbstractPresetScoreBonus {
             BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength
             ) as LimitedLengthBonusResultsGenerator;
 
-        List<BonusResultEntry> results = generator.GenerateBonusResults(winAmount, 5, wheel_len);
+        List<BonusResultEntry> results = generator.GenerateBonusResults(winAmount, 5, scoreStep);
 
         foreach(BonusResultEntry entry in results) {
             adjusted_results.Add((int)entry.EntryValue);
@@ -156,7 +156,7 @@ public class CatBonus : AbstractPresetScoreBonus {
 
     public override void StartBonus(int scoreAmount, Action onBonusEnd) {
         this.bonusDoneDelegate = onBonusEnd;
-        wheel_len = LOWEST_BONUS_DENOMINATOR;
+        scoreStep = LOWEST_BONUS_DENOMINATOR;
         Display(scoreAmount);
     }
 }

@@ -39,7 +39,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
     private readonly int BAD_LUCK_MAX = 75;
     private readonly int GOOD_LUCK_MAX = 150;
 
-    private Screen fCScreen;
+    private Screen screen;
 
     // These are the results that the cookie bonus will return
     private Queue<CookieData> bonusGameResultAmounts;
@@ -48,7 +48,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
     // Use this for initialization
     void Start() {
-        fCScreen = GetComponent<Screen>();
+        screen = GetComponent<Screen>();
         SoundManager.sharedManager().crossInBackgroundMusic(backgroundMusic);
 
         cookies = new List<Cookie>();
@@ -216,7 +216,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         SoundManager.sharedManager().playEffect(cashOut);
         yield return (new WaitForSeconds(4));
         SoundManager.sharedManager().crossOutBackgroundMusic();
-        fCScreen.Close(
+        screen.Close(
             () => {                
                 onBonusEnd();               
             }
@@ -268,17 +268,17 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         resultsGenerator.m_LevelItemsAmount = 6; // Might be better to pass how many wins in total and max wins. For now its a hack ;)
         List<BonusResultEntry> results = resultsGenerator.GenerateBonusResults(scoreAmount, 10 + 1, 25);
 
-        Queue<CookieData> query = new Queue<CookieData>();
+        Queue<CookieData> resultQueue = new Queue<CookieData>();
 
         for(int i = 0; i < results.Count; i++) {
             // Any entry that is not a plain value becomes a VIP cookie.
             if (results[i].EntryType == BonusEntryType.DecimalValue) {
                 var cookieData = new CookieData((int)results[i].EntryValue, CookieType.SCORE);
-                query.Enqueue(cookieData);
+                resultQueue.Enqueue(cookieData);
             }
             else {
                 var cookieData = new CookieData(0, CookieType.VIP);
-                query.Enqueue(cookieData);
+                resultQueue.Enqueue(cookieData);
             }
 
 
@@ -288,11 +288,11 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         // END is always queued last, so the bonus closes after every preset result has been
         // revealed.
         var endCookieData = new CookieData(0, CookieType.END);
-        query.Enqueue(endCookieData);
+        resultQueue.Enqueue(endCookieData);
 
         // Uses += so repeated StartBonus calls would invoke every subscribed callback on close.
         this.onBonusEnd += onBonusEnd;
-        this.StartGameWithResult(query);
+        this.StartGameWithResult(resultQueue);
     }
 
 

@@ -148,7 +148,7 @@ namespace MelriRia.Bonuses
 		private int numberOfGuessesLions;
 
 
-		private int levelsRenered;
+		private int generatedEntryCount;
 
 
 		private bool[] winPositionInRound = new bool[NUMBER_OF_JARS];
@@ -190,7 +190,7 @@ namespace MelriRia.Bonuses
 
 			// Counts the entries before any round removes one. The later logic depends on this
 			// original count.
-			levelsRenered = bonusScoreEnties.Count;
+			generatedEntryCount = bonusScoreEnties.Count;
 
 			decideWhichRoundWillBeWon ();
 
@@ -245,25 +245,25 @@ namespace MelriRia.Bonuses
 		/// </summary>
 		private void decideWhichRoundWillBeWon ()
 		{
-			if (levelsRenered == NUMBER_OF_JARS) {
+			if (generatedEntryCount == NUMBER_OF_JARS) {
 				for (int i = 0; i < NUMBER_OF_JARS; ++i) {
 					winPositionInRound [i] = true;
 				}
-			} else if (levelsRenered == 1) {
-				int randomNumberbUsedInRandomness = random.Next () % 3;
+			} else if (generatedEntryCount == 1) {
+				int randomRound = random.Next () % 3;
 
 				for (int i = 0; i < NUMBER_OF_JARS; ++i) {
-					if (i == randomNumberbUsedInRandomness) {
+					if (i == randomRound) {
 						winPositionInRound [i] = true;
 					} else {
 						winPositionInRound [i] = false;
 					}
 				}
 			} else {
-				int randomNumberbUsedInRandomness = random.Next () % 3;
+				int randomRound = random.Next () % 3;
 
 				for (int i = 0; i < 3; ++i) {
-					if (i == randomNumberbUsedInRandomness) {
+					if (i == randomRound) {
 						winPositionInRound [i] = false;
 					} else {
 						winPositionInRound [i] = true;
@@ -427,10 +427,10 @@ namespace MelriRia.Bonuses
 			
 			} else {
 			
-				foreach (GameObject guy in currentSpwaningObjects) {
+				foreach (GameObject coin in currentSpwaningObjects) {
 					// On a loss the coins are parented to the jar so they slide out of view
 					// together with it.
-					guy.transform.parent = currentJar.transform;
+					coin.transform.parent = currentJar.transform;
 				}
 
 				StartCoroutine (onLevelComplete (false));
@@ -543,14 +543,14 @@ namespace MelriRia.Bonuses
 			// ceil(2) = 2, and the counter adds 1 every second coin.
 			if (scoreIncrementPerCoin == 0) {
 
-				float angleInRadians = (float)currentLevelsCoinNumber / totalCoinNumber;
+				float scorePerCoin = (float)currentLevelsCoinNumber / totalCoinNumber;
 
-				coinTimes = (int)Math.Ceiling (1 / angleInRadians);
+				coinTimes = (int)Math.Ceiling (1 / scorePerCoin);
 
 				scoreIncrementPerCoin = 1;
 			}
 
-			int indexOfArray = 0;
+			int coinsSinceStep = 0;
 
 
 			for (int i = 0; i < totalCoinNumber; ++i) {
@@ -561,13 +561,13 @@ namespace MelriRia.Bonuses
 
 				yield return new WaitForSeconds (timePerCoin);
 
-				indexOfArray++;
+				coinsSinceStep++;
 
 				if (i != totalCoinNumber - 1) {
-					if (indexOfArray == coinTimes) {
+					if (coinsSinceStep == coinTimes) {
 
 						o_RoundScoreText.text = (int.Parse (o_RoundScoreText.text) + scoreIncrementPerCoin).ToString ();
-						indexOfArray = 0;
+						coinsSinceStep = 0;
 					}
 				} else {
 
@@ -687,15 +687,15 @@ namespace MelriRia.Bonuses
 
 		private int getTheActualNumberOfCoinsToGenerate (int amountOfGoldToSpit)
 		{
-			float ratioOfCoelconsci = (float)(actualScoreAmount - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER) / (float)(BonusScoreGenerator.MAX_SCORE_MULTIPLYIER - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER);
+			float multiplierRatio = (float)(actualScoreAmount - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER) / (BonusScoreGenerator.MAX_SCORE_MULTIPLYIER - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER);
 
-			float bonusDomainOfCelconscience = ratioOfCoelconsci * amountOfGoldToSpit / actualScoreAmount;
+			float weightedRoundShare = multiplierRatio * amountOfGoldToSpit / actualScoreAmount;
 
 			// The visible coin count starts at 50 and grows with the bonus multiplier ratio and
 			// with this round's share of the total score. Example: a ratio of 0.5 and a share of
 			// 0.4 give 0.2 × 50 × 2 = 20, so 70 coins. It is the number of objects spawned, not
 			// the score value.
-			int coinAmountToCreate = minStackAmountOfCoins + (int)(bonusDomainOfCelconscience * (maxStackAmountOfCoins - minStackAmountOfCoins) * 2);
+			int coinAmountToCreate = minStackAmountOfCoins + (int)(weightedRoundShare * (maxStackAmountOfCoins - minStackAmountOfCoins) * 2);
 
 			return coinAmountToCreate;
 		}
@@ -739,46 +739,46 @@ namespace MelriRia.Bonuses
 
 		private void createGem (eGem gemType)
 		{
-			GameObject gem;
+			GameObject gemPref;
 
 			switch (gemType) {
 			
 			case eGem.Amethist:
-				gem = o_AmethystPref;
+				gemPref = o_AmethystPref;
 				break;
 
 			case eGem.Diamond:
-				gem = o_DiamondPref;
+				gemPref = o_DiamondPref;
 				break;
 
 			case eGem.Emerald:
-				gem = o_EmeraldPref;
+				gemPref = o_EmeraldPref;
 				break;
 
 			case eGem.Ruby:
-				gem = o_RubyPref;
+				gemPref = o_RubyPref;
 				break;
 
 			case eGem.Saphire:
-				gem = o_SaphirPref;
+				gemPref = o_SaphirPref;
 				break;
 
 			default:
-				gem = o_DiamondPref;
+				gemPref = o_DiamondPref;
 				break;
 			
 			}
 
-			GameObject g = (GameObject)Instantiate (gem);
+			GameObject gem = (GameObject)Instantiate (gemPref);
 
-			currentSpwaningObjects.Add (g);
+			currentSpwaningObjects.Add (gem);
 
-			g.GetComponent<LionCoin> ().onCoinHit += coinCollisionWithCoin;
+			gem.GetComponent<LionCoin> ().onCoinHit += coinCollisionWithCoin;
 
-			g.transform.position = o_coinSpawningPoint.transform.position;
+			gem.transform.position = o_coinSpawningPoint.transform.position;
 
 		
-			addForceToCoinGeneration (g);
+			addForceToCoinGeneration (gem);
 
 		}
 
@@ -853,7 +853,7 @@ namespace MelriRia.Bonuses
 
 		private List<eGem> createNumberOfGems (int amountOfGoldToSpit)
 		{
-			List<eGem> coinList = new List<eGem> ();
+			List<eGem> gemList = new List<eGem> ();
 
 			for (int i = 0; i < amountOfGoldToSpit; ++i) {
 
@@ -884,10 +884,10 @@ namespace MelriRia.Bonuses
 
 				}
 
-				coinList.Add (gem);
+				gemList.Add (gem);
 			}
 
-			return coinList;
+			return gemList;
 		}
 
 
@@ -901,10 +901,10 @@ namespace MelriRia.Bonuses
 			// 50 + Next(50, 101), which gives 100..150 coins.
 			if (winPositionInRound [(int)currentLevel]) {
 
-				BonusResultEntry entryNumber = bonusScoreEnties [0];
+				BonusResultEntry entry = bonusScoreEnties [0];
 
 				bonusScoreEnties.RemoveAt (0);
-				coinAmount = (int)entryNumber.EntryValue;
+				coinAmount = (int)entry.EntryValue;
 
 			} else {
 
@@ -977,16 +977,16 @@ namespace MelriRia.Bonuses
 			to.transform.renderer.material.color = new Color (to.transform.renderer.material.color.r, to.transform.renderer.material.color.g, to.transform.renderer.material.color.b, 0f);
 
 
-			Color tempColor = new Color (0, 0, 0, 1);
-			Color tempColor2 = new Color (0, 0, 0, -1);
+			Color fadeInColor = new Color (0, 0, 0, 1);
+			Color fadeOutColor = new Color (0, 0, 0, -1);
 
 
-			GoTweenConfig config = new GoTweenConfig ().setEaseType (GoEaseType.Linear).addTweenProperty (new ColorTweenProperty ("color", tempColor, true));
+			GoTweenConfig config = new GoTweenConfig ().setEaseType (GoEaseType.Linear).addTweenProperty (new ColorTweenProperty ("color", fadeInColor, true));
 			GoTween tween = new GoTween (to.transform.renderer.material, 2, config);
 
 			Go.addTween (tween);
 
-			GoTweenConfig config2 = new GoTweenConfig ().setEaseType (GoEaseType.Linear).addTweenProperty (new ColorTweenProperty ("color", tempColor2, true));
+			GoTweenConfig config2 = new GoTweenConfig ().setEaseType (GoEaseType.Linear).addTweenProperty (new ColorTweenProperty ("color", fadeOutColor, true));
 			GoTween tween2 = new GoTween (from.transform.renderer.material, 2, config2, C => {
 				from.SetActive (false);
 			});
