@@ -220,11 +220,11 @@ namespace MelriRia.Bonuses
 			// Clears every row up to and including the current one, leaving only the struck cloud,
 			// which descended earlier.
 			for (int i = 0; i <= m_currentCloudRowIndex; i++) {
-				var cloudRow= m_cloudRows[i].getAllClouds();
-				for(int j=0;j<cloudRow.Length;++j){
-					Cloud tempCloud= cloudRow[j];
-					if(tempCloud != cloud){
-						animateCloudDescendingMovement(tempCloud);
+				var rowClouds= m_cloudRows[i].getAllClouds();
+				for(int j=0;j<rowClouds.Length;++j){
+					Cloud rowCloud= rowClouds[j];
+					if(rowCloud != cloud){
+						animateCloudDescendingMovement(rowCloud);
 					}
 				}
 			}

@@ -17,7 +17,7 @@ namespace MelriRia.Bonuses
         public Sprite scissorSprite;
         public Animator bonusAnimator;
         private Action onEndClashAnimation;
-        private bool isOnWinAMoneyPrizate = false;
+        private bool clashPaidMoneyPrize = false;
         public AudioClip hitSound;
         public AudioClip backgroundSound;
         private int _displayedScoreProp = 0;
@@ -43,7 +43,7 @@ namespace MelriRia.Bonuses
         /// The machine's lowest bonus denomination once StartBonus runs; amounts must be a multiple
         /// of it, or Display logs and leaves moneyPrizes empty.
         /// </summary>
-        private int iterationLength = 25;
+        private int scoreStep = 25;
         private Action onBonusEnd;
         private int playerWins = 0;
         private int enemyWins = 0;
@@ -73,7 +73,7 @@ namespace MelriRia.Bonuses
                 UnityEngine.Object.Instantiate(InstructionsScreen);
             }
             this.onBonusEnd = onBonusEnd;
-            iterationLength = LOWEST_BONUS_DENOMINATOR;
+            scoreStep = LOWEST_BONUS_DENOMINATOR;
             Display(scoreAmount);
 
             var soundManager = SoundManager.sharedManager();
@@ -250,7 +250,7 @@ namespace MelriRia.Bonuses
 
             // Coins fly only on a clash that paid a money prize; the flag is reset at the start of
             // each choice.
-            if (isOnWinAMoneyPrizate)
+            if (clashPaidMoneyPrize)
             {
                 var startPosition = scoreBoard.transform.position - new Vector3(0, 200, 0);
 
@@ -339,7 +339,7 @@ namespace MelriRia.Bonuses
         private void onWeaponChoose(WeaponTypes weapon, GameObject button)
         {
             var chosenWeapon = weapon; 
-            isOnWinAMoneyPrizate = false;
+            clashPaidMoneyPrize = false;
 
             HideChooseWeaponText();
 
@@ -395,23 +395,23 @@ namespace MelriRia.Bonuses
                         moneyPrizes.RemoveAt(0);
 
                         addPlayerVictory();
-                        isOnWinAMoneyPrizate = true;
+                        clashPaidMoneyPrize = true;
 
                         enemyChosenWeapon = getVectoryWeaponFor(chosenWeapon);
                     }
                 }
 
-                bool showPlayerWinBaloon = false;
+                bool isGameOver = false;
                 // Decided before the animation runs, so the end check uses the counts including
                 // this clash.
                 if (playerWins == 3 || enemyWins == 3)
                 {
-                    showPlayerWinBaloon = true;
+                    isGameOver = true;
                 }
 
                 DisplayClash(chosenWeapon, enemyChosenWeapon, () =>
                 {
-                    if (showPlayerWinBaloon)
+                    if (isGameOver)
                     {
                         StartCoroutine(EndGame());
                     }
@@ -470,7 +470,7 @@ namespace MelriRia.Bonuses
 
         private void Display(int winAmount)
         {
-            if (winAmount % iterationLength != 0)
+            if (winAmount % scoreStep != 0)
             {
                 Debug.Log("cant display bonus");
                 return;
@@ -479,9 +479,9 @@ namespace MelriRia.Bonuses
             var generator = (LimitedLengthBonusResultsGeneratorWithCompletionReward)BonusResultsGeneratorFactory
                 .GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType
                     .LimitedLengthWithCompletionReward);
-            // Asks for three results sized by iterationLength; a fourth result means a completion
+            // Asks for three results sized by scoreStep; a fourth result means a completion
             // reward is included.
-            var bonusResults = generator.GenerateBonusResults(winAmount, 3, this.iterationLength);
+            var bonusResults = generator.GenerateBonusResults(winAmount, 3, this.scoreStep);
 
             if (bonusResults.Count == 4)
             {

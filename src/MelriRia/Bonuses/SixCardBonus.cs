@@ -311,17 +311,17 @@ namespace MelriRia.Bonuses
 			OnBonusEnd = onBonusEnd;
 			_animationsInProgressCount = 0;
 			Debug.Log("Display bonus score:" + scoreAmount);
-			List<int> list = new List<int>();
-			list.Add(SMALL_WIN);
-			list.Add(WIN);
-			list.Add(BIG_WIN);
-			list.Add(JACKPOT);
+			List<int> winValues = new List<int>();
+			winValues.Add(SMALL_WIN);
+			winValues.Add(WIN);
+			winValues.Add(BIG_WIN);
+			winValues.Add(JACKPOT);
 			// Splits scoreAmount into a sequence of the four win values and reshuffle markers.
-			List<BonusResultEntry> list2 = ((UnlimitedLengthWithInventoryBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory)).GenerateBonusResult(scoreAmount, list);
+			List<BonusResultEntry> resultEntries = ((UnlimitedLengthWithInventoryBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory)).GenerateBonusResult(scoreAmount, winValues);
 			Queue<CardData> queue = new Queue<CardData>();
-			for (int i = 0; i < list2.Count; i++)
+			for (int i = 0; i < resultEntries.Count; i++)
 			{
-				BonusResultEntry bonusResultEntry = list2[i];
+				BonusResultEntry bonusResultEntry = resultEntries[i];
 				if (BonusEntryType.DecimalValue == bonusResultEntry.EntryType)
 				{
 					queue.Enqueue(new CardData((int)bonusResultEntry.EntryValue, CardType.SCORE));

@@ -136,8 +136,8 @@ namespace MelriRia.Bonuses
 		{
 			// Cards and the possible-results list are reset only after every door has finished
 			// lowering.
-			foreach (ICard i in cards) {
-				i.Reset ();
+			foreach (ICard card in cards) {
+				card.Reset ();
 			}
 			setPossibleResults ();
 			Enable ();

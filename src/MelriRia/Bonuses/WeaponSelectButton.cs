@@ -9,13 +9,13 @@ namespace MelriRia.Bonuses {
 
         public WeaponTypes buttonWeapon;
 
-        tk2dUIItem uh;
+        tk2dUIItem uiItem;
 
         public System.Action<WeaponTypes, GameObject> onWeaponSelect;
 
     void Start () {
-            uh = GetComponent<tk2dUIItem>();
-            uh.OnClick += onClick;
+            uiItem = GetComponent<tk2dUIItem>();
+            uiItem.OnClick += onClick;
         }
 
         void onClick() {
@@ -26,11 +26,11 @@ namespace MelriRia.Bonuses {
         /// Switches off only the tk2dUIItem; the GameObject stays active.
         /// </summary>
         public void Disable() {
-            uh.enabled = false;
+            uiItem.enabled = false;
         }
 
         public void Enable() {
-            uh.enabled = true;
+            uiItem.enabled = true;
         }
     }
 }
