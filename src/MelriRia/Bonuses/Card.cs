@@ -48,15 +48,12 @@ namespace MelriRia.Bonuses
 
 		private void Start()
 		{
-			GameObject gameObject = cardText.gameObject;
-			gameObject.SetActive(false);
+			cardText.gameObject.SetActive(false);
 			cardButton.OnClick += OnCardClick;
 			Reset();
 			// Starts 1000 units above its place; FlyDown's relative -1000 move brings it back.
 			Transform transform = base.gameObject.transform;
-			Vector3 position = transform.position;
-			Vector3 position2 = position + new Vector3(0f, 1000f, 0f);
-			transform.position = position2;
+			transform.position = transform.position + new Vector3(0f, 1000f, 0f);
 			FlyDown(flyDelay);
 		}
 
@@ -92,8 +89,7 @@ namespace MelriRia.Bonuses
 			GoTweenConfig goTweenConfig = new GoTweenConfig();
 			goTweenConfig.setEaseType(GoEaseType.ExpoInOut);
 			goTweenConfig.delay = delay;
-			PositionTweenProperty value = new PositionTweenProperty(new Vector3(0f, 1000f, 0f), true, true);
-			goTweenConfig.addTweenProperty(value);
+			goTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0f, 1000f, 0f), true, true));
 			// Replaces ExpoInOut set above, so the move eases with SineIn.
 			goTweenConfig.setEaseType(GoEaseType.SineIn);
 			GoTween goTween = new GoTween(base.gameObject.transform, 0.5f, goTweenConfig, delegate(AbstractGoTween a)
@@ -116,8 +112,7 @@ namespace MelriRia.Bonuses
 			GoTweenConfig goTweenConfig = new GoTweenConfig();
 			goTweenConfig.setEaseType(GoEaseType.ExpoInOut);
 			goTweenConfig.delay = flyDelay;
-			PositionTweenProperty value = new PositionTweenProperty(new Vector3(0f, -1000f, 0f), true, true);
-			goTweenConfig.addTweenProperty(value);
+			goTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0f, -1000f, 0f), true, true));
 			goTweenConfig.setEaseType(GoEaseType.SineIn);
 			GoTween goTween = new GoTween(base.gameObject.transform, 0.5f, goTweenConfig, delegate
 			{

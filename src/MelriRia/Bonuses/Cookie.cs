@@ -51,9 +51,8 @@ public class Cookie : MonoBehaviour {
         cookieText.gameObject.SetActive(false);
         cookieButton.OnClick += OnCookieClick;
 
-        tk2dSprite e = ribbonSprite.GetComponent<tk2dSprite>();
         // The ribbon stays hidden until CrackOpen.
-        e.renderer.enabled = false;
+        ribbonSprite.GetComponent<tk2dSprite>().renderer.enabled = false;
     }
 
     public void OnCookieClick() {
@@ -91,8 +90,7 @@ public class Cookie : MonoBehaviour {
         cookieButton.enabled = true;
 
         cookieText.gameObject.SetActive(false);
-        tk2dSprite e = ribbonSprite.GetComponent<tk2dSprite>();
-        e.renderer.enabled = false;
+        ribbonSprite.GetComponent<tk2dSprite>().renderer.enabled = false;
     }
 
     private void switchToVipCookie(Action onCompletion) {
@@ -121,7 +119,7 @@ public class Cookie : MonoBehaviour {
             .setEaseType(GoEaseType.BounceOut);
 
         ScaleTweenProperty scalePropertyShow = new ScaleTweenProperty(originalScale);
-        var scaleTweenShow = reveal.addTweenProperty(scalePropertyShow);
+        reveal.addTweenProperty(scalePropertyShow);
 
         var scaleTweenShowCompleted = new GoTween(this.cookieButtonImage.transform, 0.5f, reveal,
             tween => {
@@ -167,8 +165,7 @@ public class Cookie : MonoBehaviour {
         }
 
 
-        tk2dSprite e = ribbonSprite.GetComponent<tk2dSprite>();
-        e.renderer.enabled = true;
+        ribbonSprite.GetComponent<tk2dSprite>().renderer.enabled = true;
 
         cookieText.text = score;
 

@@ -35,7 +35,7 @@ namespace MelriRia.Bonuses
 
 		private void Start ()
 		{
-			cardButton.OnClick = (Action)Delegate.Combine (cardButton.OnClick, new Action (OnCardClick));
+			cardButton.OnClick += OnCardClick;
 			// Stores the closed-door position that displayReset restores.
 			originPosition = doorSprite.transform.localPosition;
 			Reset ();
@@ -146,23 +146,19 @@ namespace MelriRia.Bonuses
 			this.onAnimationEnd = onAnimationEnd;
 			wasRevealed = true;
 			cardButton.enabled = false;
-			string cardText = string.Empty;
+			string winText = string.Empty;
 			DisplaySound displaySound = DisplaySound.None;
-			GameObject go = againParticles.gameObject;
-			go.SetActive (false);
+			againParticles.gameObject.SetActive (false);
 			// A positive winAmount shows the number. AGAIN cards show no text and turn on the
 			// again particles. END and zero-score cards show no text and play no extra sound.
 			if (0 < treasureData.winAmount) {
-				int winAmount = treasureData.winAmount;
-				string text = winAmount.ToString ();
-				cardText = text;
+				winText = treasureData.winAmount.ToString ();
 				displaySound = DisplaySound.Coins;
 			} else if (treasureData.type == TreasureType.AGAIN) {
 				displaySound = DisplaySound.Again;
-				GameObject go2 = againParticles.gameObject;
-				go2.SetActive (true);
+				againParticles.gameObject.SetActive (true);
 			}
-			StartCoroutine (DisplayRoutine (cardText, sprite, displaySound));
+			StartCoroutine (DisplayRoutine (winText, sprite, displaySound));
 		}
 
 		private IEnumerator DisplayRoutine (string text, Sprite sprite, DisplaySound sound)

@@ -144,8 +144,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         var spriteForResult = getSpriteForResult(cookieData, cookie.isLeft);
 
         // Ribbon sprite is chosen before CrackOpen, which makes it visible.
-        var s = cookie.ribbonSprite.GetComponent<tk2dSprite>();
-        s.SetSprite(spriteForResult);
+        cookie.ribbonSprite.GetComponent<tk2dSprite>().SetSprite(spriteForResult);
 
         // disable pressing until not revealed
         cookie.cookieButton.enabled = false;
@@ -163,8 +162,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
                 this.End();
             }
             else {
-                var winAmount = cookieData.winAmount;
-                this.addToScore(winAmount);
+                this.addToScore(cookieData.winAmount);
             }
 
         });
@@ -209,7 +207,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
     private void End() {
         Disable();
         // Disabling first stops further taps from dequeuing results while the end sequence plays.
-        var t = StartCoroutine(EndRoutine());
+        StartCoroutine(EndRoutine());
     }
 
     IEnumerator EndRoutine() {
@@ -273,12 +271,10 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         for(int i = 0; i < results.Count; i++) {
             // Any entry that is not a plain value becomes a VIP cookie.
             if (results[i].EntryType == BonusEntryType.DecimalValue) {
-                var cookieData = new CookieData((int)results[i].EntryValue, CookieType.SCORE);
-                resultQueue.Enqueue(cookieData);
+                resultQueue.Enqueue(new CookieData((int)results[i].EntryValue, CookieType.SCORE));
             }
             else {
-                var cookieData = new CookieData(0, CookieType.VIP);
-                resultQueue.Enqueue(cookieData);
+                resultQueue.Enqueue(new CookieData(0, CookieType.VIP));
             }
 
 
@@ -287,8 +283,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
         // END is always queued last, so the bonus closes after every preset result has been
         // revealed.
-        var endCookieData = new CookieData(0, CookieType.END);
-        resultQueue.Enqueue(endCookieData);
+        resultQueue.Enqueue(new CookieData(0, CookieType.END));
 
         // Uses += so repeated StartBonus calls would invoke every subscribed callback on close.
         this.onBonusEnd += onBonusEnd;

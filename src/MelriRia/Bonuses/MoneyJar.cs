@@ -695,9 +695,7 @@ namespace MelriRia.Bonuses
 			// with this round's share of the total score. Example: a ratio of 0.5 and a share of
 			// 0.4 give 0.2 × 50 × 2 = 20, so 70 coins. It is the number of objects spawned, not
 			// the score value.
-			int coinAmountToCreate = minStackAmountOfCoins + (int)(weightedRoundShare * (maxStackAmountOfCoins - minStackAmountOfCoins) * 2);
-
-			return coinAmountToCreate;
+			return minStackAmountOfCoins + (int)(weightedRoundShare * (maxStackAmountOfCoins - minStackAmountOfCoins) * 2);
 		}
 
 		private void createCoin (eCoin coinType)

@@ -130,7 +130,7 @@ namespace MelriRia.Bonuses
 				// the light ray is still showing.
 				OnEnd();
 			}else{
-				Coroutine lightningCoroutine= StartCoroutine("animateLightningOnCloud", selectedCloud);
+				StartCoroutine("animateLightningOnCloud", selectedCloud);
 				// Runs alongside the lightning sequence, which lasts about 2.7 s, and closes the
 				// screen after 5 s, so the strike finishes before the close.
 				StartCoroutine("endGame", OnEnd);
@@ -144,7 +144,7 @@ namespace MelriRia.Bonuses
 			yield return new WaitForSeconds(1f);
 			moveZeusUp();
 			yield return new WaitForSeconds(1f);
-			Coroutine flashingCoroutine= StartCoroutine(flashFirstCloudRow());
+			StartCoroutine(flashFirstCloudRow());
 			yield return new WaitForSeconds(2f);
 			// Enables the first row after 2 s, while flashFirstCloudRow's 1.2 s of flashing ends
 			// with StartGame, which also enables it.
@@ -284,7 +284,7 @@ namespace MelriRia.Bonuses
 			config.setEaseType(GoEaseType.CubicOut);
 			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
 			config.addTweenProperty(positionTween);
-			GoTween cloudRowTween= Go.to(m_raisedCloudRow.transform, 2.5f, config, 
+			Go.to(m_raisedCloudRow.transform, 2.5f, config, 
 			                             (GoTween tween)=>{
 				onCloudRowMovementEnd();
 			});
@@ -298,7 +298,7 @@ namespace MelriRia.Bonuses
 			config.setEaseType(GoEaseType.ExpoInOut);
 			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
             config.addTweenProperty(positionTween);
-            GoTween cloudTween= Go.to(cloud.transform, 1f, config, (tween)=>{});
+            Go.to(cloud.transform, 1f, config, (tween)=>{});
 		}
 
 		private void onCloudRowMovementEnd() {
@@ -401,7 +401,7 @@ namespace MelriRia.Bonuses
 			config.setEaseType(GoEaseType.CubicOut);
 			PositionTweenProperty positionTween= new PositionTweenProperty(m_zeusDownPostion);
 			config.addTweenProperty(positionTween);
-			GoTween cloudRowTween= Go.to(m_zeus.transform, 4f, config);
+			Go.to(m_zeus.transform, 4f, config);
 		}
 
 		private void moveScoreToCenter(){
@@ -413,7 +413,7 @@ namespace MelriRia.Bonuses
 			config.setEaseType(GoEaseType.Linear);
 			PositionTweenProperty positionTween= new PositionTweenProperty(pos);
 			config.addTweenProperty(positionTween);
-			GoTween scoreBarTween= Go.to(scoreBar.transform, 1f, config);
+			Go.to(scoreBar.transform, 1f, config);
 		}
 		
 		private void strikeScoreWithLightnings(float timeBetweenLightning){
@@ -425,7 +425,7 @@ namespace MelriRia.Bonuses
 			// Kills the running counter tween so that two quick wins do not leave two tweens
 			// writing to displayedScoreProp; the new tween starts from whatever value is shown.
 			Go.killAllTweensWithTarget(this);
-			GoTween numberCounter= Go.to(this, 1f, new GoTweenConfig().setEaseType(GoEaseType.ExpoInOut).intProp("displayedScoreProp", this.m_scoreAmount),
+			Go.to(this, 1f, new GoTweenConfig().setEaseType(GoEaseType.ExpoInOut).intProp("displayedScoreProp", this.m_scoreAmount),
 			                             (GoTween tween)=>{
 				// Sets only the backing field on completion, so the text keeps the tween's last
 				// written value.

@@ -76,15 +76,13 @@ namespace MelriRia.Bonuses
             scoreStep = LOWEST_BONUS_DENOMINATOR;
             Display(scoreAmount);
 
-            var soundManager = SoundManager.sharedManager();
-            soundManager.crossInBackgroundMusic(backgroundSound);
+            SoundManager.sharedManager().crossInBackgroundMusic(backgroundSound);
         }
 
         void Start()
         {
             screen = GetComponent<Screen>();
-            var buttons = GetComponentsInChildren<WeaponSelectButton>();
-            foreach (var button in buttons)
+            foreach (var button in GetComponentsInChildren<WeaponSelectButton>())
             {
                 weaponSelectionButtons.Add(button);
                 button.onWeaponSelect += onWeaponChoose;
@@ -105,12 +103,10 @@ namespace MelriRia.Bonuses
         private void DisplayClash(WeaponTypes playerWeapon, WeaponTypes enemyWeapon, Action onEnd)
         {
             enemyClashSprite.SetActive(true);
-            SpriteRenderer enemyWeaponsSpriteRenderer = enemyClashSprite.GetComponent<SpriteRenderer>();
-            enemyWeaponsSpriteRenderer.sprite = getSpriteForWeaponType(enemyWeapon);
+            enemyClashSprite.GetComponent<SpriteRenderer>().sprite = getSpriteForWeaponType(enemyWeapon);
 
             playerClashSprite.SetActive(true);
-            SpriteRenderer playerWeaponSpriteRenderer = playerClashSprite.GetComponent<SpriteRenderer>();
-            playerWeaponSpriteRenderer.sprite = getSpriteForWeaponType(playerWeapon);
+            playerClashSprite.GetComponent<SpriteRenderer>().sprite = getSpriteForWeaponType(playerWeapon);
 
             this.onEndClashAnimation = onEnd;
 
@@ -237,15 +233,13 @@ namespace MelriRia.Bonuses
 
         private void onEnemyWeaponHit()
         {
-            var particleSystem = enemyClashSprite.GetComponentInChildren<ParticleSystem>();
-            particleSystem.Play();
+            enemyClashSprite.GetComponentInChildren<ParticleSystem>().Play();
             SoundManager.sharedManager().playEffectAndDestroy(hitSound);
         }
 
         private void onPlayerWeaponHit()
         {
-            var particleSystem = playerClashSprite.GetComponentInChildren<ParticleSystem>();
-            particleSystem.Play();
+            playerClashSprite.GetComponentInChildren<ParticleSystem>().Play();
             SoundManager.sharedManager().playEffectAndDestroy(hitSound);
 
             // Coins fly only on a clash that paid a money prize; the flag is reset at the start of
@@ -302,9 +296,7 @@ namespace MelriRia.Bonuses
 
             fullTweenConfig.addTweenProperty(positionTweenProperty);
 
-            var tween = new GoTween(gameObject.transform, 1f, fullTweenConfig);
-
-            return tween;
+            return new GoTween(gameObject.transform, 1f, fullTweenConfig);
         }
 
         private void HideChooseWeaponText()
@@ -390,8 +382,7 @@ namespace MelriRia.Bonuses
                     {
                         // Prizes are paid in the order they were generated; the count-up waits 2.5
                         // seconds to match the clash animation.
-                        var moneyPrize = moneyPrizes[0];
-                        addToScore(moneyPrize, 2.5f);
+                        addToScore(moneyPrizes[0], 2.5f);
                         moneyPrizes.RemoveAt(0);
 
                         addPlayerVictory();
@@ -447,8 +438,7 @@ namespace MelriRia.Bonuses
             {
                 if (moneyPrizes.Count > 0)
                 {
-                    var completionPrize = moneyPrizes[0];
-                    addToScore(completionPrize, 0f);
+                    addToScore(moneyPrizes[0], 0f);
                     Tools.ShootCoinsAt(scoreBoard.transform.position, player.transform.position, 2, 20, this);
 
                     yield return new WaitForSeconds(5);

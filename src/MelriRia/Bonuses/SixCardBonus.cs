@@ -82,13 +82,12 @@ namespace MelriRia.Bonuses
 			setPossibleResults();
 			SoundManager.sharedManager().crossInBackgroundMusic(bgMusic);
 			cards = new List<AbstractGameCard>();
-			AbstractGameCard[] array = gameObject.GetComponentsInChildren<AbstractGameCard>();
-			cards.AddRange(array);
-			AbstractGameCard[] array2 = array;
-			foreach (AbstractGameCard abstractGameCard in array2)
+			AbstractGameCard[] componentsInChildren = gameObject.GetComponentsInChildren<AbstractGameCard>();
+			cards.AddRange(componentsInChildren);
+			foreach (AbstractGameCard abstractGameCard in componentsInChildren)
 			{
 				abstractGameCard.sprites = cardSprites;
-				abstractGameCard.onCardTouch = (EventHandler)Delegate.Combine(abstractGameCard.onCardTouch, new EventHandler(onCardTouch));
+				abstractGameCard.onCardTouch += onCardTouch;
 			}
 		}
 
@@ -115,8 +114,7 @@ namespace MelriRia.Bonuses
 			gameCard.startFlip(firstResult, spriteForResult, delegate
 			{
 				Enable();
-				int winAmount = firstResult.winAmount;
-				addToScore(winAmount);
+				addToScore(firstResult.winAmount);
 				if (firstResult.type == CardType.AGAIN)
 				{
 					Redo();
@@ -211,12 +209,9 @@ namespace MelriRia.Bonuses
 		{
 			GoTweenConfig goTweenConfig = new GoTweenConfig();
 			goTweenConfig.setEaseType(GoEaseType.ExpoInOut);
-			PositionTweenProperty value = new PositionTweenProperty(new Vector3(0f, -175f, -1f), false, true);
-			ScaleTweenProperty value2 = new ScaleTweenProperty(new Vector3(1.2f, 1.2f, 1f), false);
-			goTweenConfig.addTweenProperty(value);
-			goTweenConfig.addTweenProperty(value2);
-			GoTween goTween = new GoTween(scoreBar.transform, 3f, goTweenConfig);
-			Go.addTween(goTween);
+			goTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0f, -175f, -1f), false, true));
+			goTweenConfig.addTweenProperty(new ScaleTweenProperty(new Vector3(1.2f, 1.2f, 1f), false));
+			Go.addTween(new GoTween(scoreBar.transform, 3f, goTweenConfig));
 		}
 
 		private void redoAll(Action onRevealEnd)
@@ -242,8 +237,7 @@ namespace MelriRia.Bonuses
 			Go.killAllTweensWithTarget(this);
 			GoTweenConfig goTweenConfig = new GoTweenConfig();
 			goTweenConfig.setEaseType(GoEaseType.ExpoInOut);
-			IntTweenProperty value = new IntTweenProperty("displayedScoreProp", totalScore, false);
-			goTweenConfig.addTweenProperty(value);
+			goTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalScore, false));
 			GoTween goTween = new GoTween(this, 1f, goTweenConfig, delegate(AbstractGoTween tween)
 			{
 				// Sets the backing field, not the property, so the text keeps the tween's last
@@ -261,7 +255,7 @@ namespace MelriRia.Bonuses
 			// Matches by type and amount; if nothing matches Remove gets null and the list stays
 			// unchanged.
 			CardData cardData = possibleResults.Find((CardData a) => a.type == searchItem.type && a.winAmount == searchItem.winAmount);
-			bool flag = possibleResults.Remove(cardData);
+			possibleResults.Remove(cardData);
 			return searchItem;
 		}
 

@@ -69,17 +69,16 @@ namespace MelriRia.Bonuses
 			cards = new List<AbstractCard> ();
 			AbstractCard[] componentsInChildren = base.gameObject.GetComponentsInChildren<AbstractCard> ();
 			cards.AddRange (componentsInChildren);
-			AbstractCard[] array = componentsInChildren;
-			foreach (AbstractCard abstractCard in array) {
+			foreach (AbstractCard abstractCard in componentsInChildren) {
 				abstractCard.sprites = cardSprites;
-				abstractCard.onCardTouch = (EventHandler)Delegate.Combine (abstractCard.onCardTouch, new EventHandler (onCardTouch));
+				abstractCard.onCardTouch += onCardTouch;
 			}
 		}
 
 		private void Redo ()
 		{
 			Disable ();
-			Coroutine redoCorutine = StartCoroutine (RedoRoutine ());
+			StartCoroutine (RedoRoutine ());
 		}
 
 		/// <summary>
@@ -184,8 +183,7 @@ namespace MelriRia.Bonuses
 				// Cards are re-enabled before an AGAIN or END is handled. Redo and End then
 				// disable them again straight away.
 				Enable ();
-				int amount = treasureData.winAmount;
-				addToScore (amount);
+				addToScore (treasureData.winAmount);
 				if (treasureData.type == TreasureType.AGAIN) {
 					Redo ();
 				} else if (treasureData.type == TreasureType.END) {
@@ -223,7 +221,7 @@ namespace MelriRia.Bonuses
 			// Removes the matching entry from possibleResults. No match, including repeated values
 			// once their entry is gone, leaves the list unchanged.
 			TreasureData match = possibleResults.Find ((TreasureData a) => a.type == treasureData.type && a.winAmount == treasureData.winAmount);
-			bool flag = possibleResults.Remove (match);
+			possibleResults.Remove (match);
 			return treasureData;
 		}
 
@@ -248,7 +246,7 @@ namespace MelriRia.Bonuses
 		private void Destroy ()
 		{
 			foreach (ICard card in cards) {
-				card.onCardTouch = (EventHandler)Delegate.Remove (card.onCardTouch, new EventHandler (onCardTouch));
+				card.onCardTouch -= onCardTouch;
 			}
 		}
 

@@ -60,8 +60,7 @@ namespace MelriRia.GUI {
 				this.balance = balance;
 			} else {
 				GoTweenConfig tweenConfig = new GoTweenConfig();
-				LongTweenProperty propert = new LongTweenProperty("balance", balance, false);
-				tweenConfig.addTweenProperty(propert);
+				tweenConfig.addTweenProperty(new LongTweenProperty("balance", balance, false));
 
 				tweenConfig.setEaseType(GoEaseType.QuadOut);
 
