@@ -140,9 +140,7 @@ public class CatBonus : AbstractPresetScoreBonus {
         config
             .setEaseType(GoEaseType.ExpoOut);
 
-        IntTweenProperty tweeningScore = new IntTweenProperty("displayedScoreProp", m_Score);
-
-        config.addTweenProperty(tweeningScore);
+        config.addTweenProperty(new IntTweenProperty("displayedScoreProp", m_Score));
 
         GoTween scoreTween = new GoTween(this, 1, config, (tween) => {
             // Sets the field directly so the final value is stored without another text update.

@@ -100,8 +100,7 @@ public class Cookie : MonoBehaviour {
         var vipConfig = new GoTweenConfig()
             .setEaseType(GoEaseType.BackOut);
 
-        ScaleTweenProperty scalePropertyVip = new ScaleTweenProperty(new Vector3(0, 0, 0));
-        vipConfig.addTweenProperty(scalePropertyVip);
+        vipConfig.addTweenProperty(new ScaleTweenProperty(new Vector3(0, 0, 0)));
 
         var scaleTweenVipLeaving = new GoTween(this.cookieButtonImage.transform, 1, vipConfig,
             tween => {
@@ -118,8 +117,7 @@ public class Cookie : MonoBehaviour {
         var reveal = new GoTweenConfig()
             .setEaseType(GoEaseType.BounceOut);
 
-        ScaleTweenProperty scalePropertyShow = new ScaleTweenProperty(originalScale);
-        reveal.addTweenProperty(scalePropertyShow);
+        reveal.addTweenProperty(new ScaleTweenProperty(originalScale));
 
         var scaleTweenShowCompleted = new GoTween(this.cookieButtonImage.transform, 0.5f, reveal,
             tween => {

@@ -101,9 +101,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         GoTweenConfig config = new GoTweenConfig()
             .setEaseType(GoEaseType.ExpoOut);
 
-        IntTweenProperty tweeningScore = new IntTweenProperty("displayedScoreProp", m_Score);
-
-        config.addTweenProperty(tweeningScore);
+        config.addTweenProperty(new IntTweenProperty("displayedScoreProp", m_Score));
 
         GoTween scoreTween = new GoTween(this, 1, config, (tween) => {
             m_DisplayedScore = m_Score;
@@ -125,8 +123,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
         // Fades the normal background to transparent to reveal vipBackground; it is deactivated
         // once faded.
-        ColorTweenProperty viptweenOpacity = new ColorTweenProperty("color", new Color(1, 1, 1, 0));
-        config.addTweenProperty(viptweenOpacity);
+        config.addTweenProperty(new ColorTweenProperty("color", new Color(1, 1, 1, 0)));
 
         var fadeTween = new GoTween(imageToFade, 2, config, (tween) => {
             onCompletion();

@@ -272,8 +272,7 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(textBar.transform.position.x, textBar.transform.position.y*3, textBar.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.Linear);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-			config.addTweenProperty(positionTween);
+			config.addTweenProperty(new PositionTweenProperty(destination));
 			Go.to(textBar.transform, 3, config);
 		}
 		
@@ -282,8 +281,7 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(cloudRow1.transform.position.x, m_raisedCloudRow.transform.position.y, cloudRow1.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.CubicOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-			config.addTweenProperty(positionTween);
+			config.addTweenProperty(new PositionTweenProperty(destination));
 			Go.to(m_raisedCloudRow.transform, 2.5f, config, 
 			                             (GoTween tween)=>{
 				onCloudRowMovementEnd();
@@ -296,8 +294,7 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(cloud.gameObject.transform.position.x, Camera.main.ViewportToWorldPoint(new Vector3(0.5f,0f,0f)).y-cloud.cloudSprite.GetBounds().extents.y*2, cloud.gameObject.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.ExpoInOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-            config.addTweenProperty(positionTween);
+            config.addTweenProperty(new PositionTweenProperty(destination));
             Go.to(cloud.transform, 1f, config, (tween)=>{});
 		}
 
@@ -399,8 +396,7 @@ namespace MelriRia.Bonuses
 			
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.CubicOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(m_zeusDownPostion);
-			config.addTweenProperty(positionTween);
+			config.addTweenProperty(new PositionTweenProperty(m_zeusDownPostion));
 			Go.to(m_zeus.transform, 4f, config);
 		}
 
@@ -411,8 +407,7 @@ namespace MelriRia.Bonuses
 			Vector3 pos= new Vector3(destination.x, m_zeusDownPostion.y - m_zeus.lightning1.GetBounds().extents.y*2- m_zeus.zeusSprite.GetBounds().extents.y, scoreBar.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.Linear);
-			PositionTweenProperty positionTween= new PositionTweenProperty(pos);
-			config.addTweenProperty(positionTween);
+			config.addTweenProperty(new PositionTweenProperty(pos));
 			Go.to(scoreBar.transform, 1f, config);
 		}
 		

@@ -78,8 +78,7 @@ public class PyramidBonus : AbstractPresetScoreBonus
 
         // Relative local move down 93 units, presumably one layer height, so the next layer takes
         // the old place.
-        PositionTweenProperty movePositionProperty = new PositionTweenProperty(new Vector3(0, -93, 0), true, true);
-        movePyramidConfig.addTweenProperty(movePositionProperty);
+        movePyramidConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0, -93, 0), true, true));
 
         GoTween movePyramidTween = new GoTween(pyramid.transform, 1.0f, movePyramidConfig, (AbstractGoTween tween) =>
         {
@@ -186,8 +185,7 @@ public class PyramidBonus : AbstractPresetScoreBonus
         GoTweenConfig scoreConfig = new GoTweenConfig();
         scoreConfig.setEaseType(GoEaseType.SineInOut);
 
-        IntTweenProperty scoreProperty = new IntTweenProperty("displayedScoreProp", currentScore, false);
-        scoreConfig.addTweenProperty(scoreProperty);
+        scoreConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", currentScore, false));
 
         GoTween scoreTween = new GoTween(this, 1.0f, scoreConfig, (AbstractGoTween tween) =>
         {

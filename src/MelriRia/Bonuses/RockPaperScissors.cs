@@ -275,8 +275,7 @@ namespace MelriRia.Bonuses
             fullTweenConfig.delay = delay;
             fullTweenConfig.setEaseType(GoEaseType.ExpoInOut);
 
-            var addMoneyTweenProperty = new IntTweenProperty("displayedScoreProp", currentMoneyPrizeWin);
-            fullTweenConfig.addTweenProperty(addMoneyTweenProperty);
+            fullTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", currentMoneyPrizeWin));
 
             // The completion handler sets the backing field directly so the stored value matches
             // the total without rewriting the text.
@@ -292,9 +291,7 @@ namespace MelriRia.Bonuses
         {
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.ExpoInOut);
-            var positionTweenProperty = new PositionTweenProperty(new Vector3(0, yMovement, 0), true, true);
-
-            fullTweenConfig.addTweenProperty(positionTweenProperty);
+            fullTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0, yMovement, 0), true, true));
 
             return new GoTween(gameObject.transform, 1f, fullTweenConfig);
         }
@@ -304,12 +301,9 @@ namespace MelriRia.Bonuses
             Go.killAllTweensWithTarget(ChooseYourWeaponTextMesh);
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.Linear);
-            var colorTweenProperty = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f));
+            fullTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f)));
 
-            fullTweenConfig.addTweenProperty(colorTweenProperty);
-
-            var tween = new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig);
-            Go.addTween(tween);
+            Go.addTween(new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig));
         }
 
         private void ShowChooseWeaponText()
@@ -317,9 +311,7 @@ namespace MelriRia.Bonuses
             Go.killAllTweensWithTarget(ChooseYourWeaponTextMesh);
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.Linear);
-            var colorTweenProperty = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 1f));
-
-            fullTweenConfig.addTweenProperty(colorTweenProperty);
+            fullTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 1f)));
 
             var tween = new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig, (completedTween) =>
             {

@@ -59,8 +59,7 @@ namespace MelriRia.GUI
 			// Swings to +5 or -5 degrees over 5 seconds, then reverses, forever.
 			float endAngle = direction == RotationDirection.clockWise ? 5f : -5f;
 			var config = new GoTweenConfig();
-			var prop = new RotationTweenProperty(new Vector3(0.0f, 0.0f, endAngle), false, true);
-			config.addTweenProperty(prop)
+			config.addTweenProperty(new RotationTweenProperty(new Vector3(0.0f, 0.0f, endAngle), false, true))
 				.setEaseType(GoEaseType.SineInOut);
 			var tween = new GoTween(transform, 5f, config,
 			(a) => {
@@ -106,8 +105,7 @@ namespace MelriRia.GUI
 			}
 
 			var config = new GoTweenConfig();
-			var posProp = new PositionTweenProperty(end, false, false);
-			config.addTweenProperty(posProp)
+			config.addTweenProperty(new PositionTweenProperty(end, false, false))
 				.setEaseType(GoEaseType.Linear);
 			// The completion callback starts the reverse leg with the same duration, so flight
 			// ping-pongs indefinitely.
