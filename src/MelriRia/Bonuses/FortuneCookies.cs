@@ -147,8 +147,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         cookie.cookieButton.enabled = false;
 
         // Sound effect for crumbling
-        var crunch = cookieCrunchSound[UnityEngine.Random.Range(0, cookieCrunchSound.Length)];
-        SoundManager.sharedManager().playEffect(crunch);
+        SoundManager.sharedManager().playEffect(cookieCrunchSound[UnityEngine.Random.Range(0, cookieCrunchSound.Length)]);
         
         cookie.CrackOpen(cookieData, () => {
 

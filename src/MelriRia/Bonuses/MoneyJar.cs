@@ -219,10 +219,9 @@ namespace MelriRia.Bonuses
 		private void coinCollisionWithJar (GameObject coin)
 		{
 			SoundManager.sharedManager ().playEffect (coinHitJarSound);
-			Rigidbody2D r = coin.GetComponentInChildren<Rigidbody2D> ();
 			// A coin that lands in the jar is made kinematic so the pile stays put and later
 			// tweens can move it without physics pushing back.
-			r.isKinematic = true;
+			coin.GetComponentInChildren<Rigidbody2D> ().isKinematic = true;
 		}
 
 		private void coinCollisionWithCoin (GameObject coin)
@@ -319,16 +318,14 @@ namespace MelriRia.Bonuses
 		private void disableCoinsMovement ()
 		{
 			foreach (GameObject coin in currentSpwaningObjects) {
-				Rigidbody2D r = coin.GetComponentInChildren<Rigidbody2D> ();
-				r.isKinematic = true;
+				coin.GetComponentInChildren<Rigidbody2D> ().isKinematic = true;
 			}
 		}
 
 		private void enableCoinsMovement ()
 		{
 			foreach (GameObject coin in currentSpwaningObjects) {
-				Rigidbody2D r = coin.GetComponentInChildren<Rigidbody2D> ();
-				r.isKinematic = false;
+				coin.GetComponentInChildren<Rigidbody2D> ().isKinematic = false;
 			}
 		}
 
@@ -623,9 +620,7 @@ namespace MelriRia.Bonuses
 			animationObject.transform.position = new Vector3 (currentJar.transform.position.x, currentJar.transform.position.y, currentJar.transform.position.z - 3.8f);
 
 			//Animate
-			tk2dSpriteAnimator reactionAnimation = animationObject.GetComponentInChildren<tk2dSpriteAnimator> ();
-
-			reactionAnimation.Play ();
+			animationObject.GetComponentInChildren<tk2dSpriteAnimator> ().Play ();
 		}
 
 
@@ -804,8 +799,7 @@ namespace MelriRia.Bonuses
 				break;
 			}
 
-			Rigidbody2D r = coin.GetComponentInChildren<Rigidbody2D> ();
-			r.AddForce (new Vector2 (xForce, yForce));
+			coin.GetComponentInChildren<Rigidbody2D> ().AddForce (new Vector2 (xForce, yForce));
 		}
 
 		private List<eCoin> createNumberOfCoins (int amountOfGoldToSpit)
