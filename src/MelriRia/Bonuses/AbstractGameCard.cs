@@ -88,10 +88,10 @@ namespace MelriRia.Bonuses
         /// <summary>
         /// Displaying the card with some reward.
         /// </summary>
-        /// <param name="treasureData">Card data containing information about the card (amount of reward).</param>
+        /// <param name="cardData">Card data containing information about the card (amount of reward).</param>
         /// <param name="sprite">Reward image.</param>
         /// <param name="onAnimationEnd">Action, which should be performed after the animation</param>
-        public virtual void Display(CardData treasureData, UnityEngine.Sprite sprite, System.Action onAnimationEnd)
+        public virtual void Display(CardData cardData, UnityEngine.Sprite sprite, System.Action onAnimationEnd)
         {
         }
 
