@@ -802,11 +802,11 @@ namespace MelriRia.Bonuses
 			coin.GetComponentInChildren<Rigidbody2D> ().AddForce (new Vector2 (xForce, yForce));
 		}
 
-		private List<eCoin> createNumberOfCoins (int amountOfGoldToSpit)
+		private List<eCoin> createNumberOfCoins (int numberOfCoins)
 		{
 			List<eCoin> coinList = new List<eCoin> ();
 
-			for (int i = 0; i < amountOfGoldToSpit; ++i) {
+			for (int i = 0; i < numberOfCoins; ++i) {
 
 				eCoin coin;
 
@@ -843,11 +843,11 @@ namespace MelriRia.Bonuses
 			return coinList;
 		}
 
-		private List<eGem> createNumberOfGems (int amountOfGoldToSpit)
+		private List<eGem> createNumberOfGems (int numberOfGems)
 		{
 			List<eGem> gemList = new List<eGem> ();
 
-			for (int i = 0; i < amountOfGoldToSpit; ++i) {
+			for (int i = 0; i < numberOfGems; ++i) {
 
 				eGem gem;
 

@@ -24,8 +24,8 @@ namespace MelriRia.GUI
 		public GameObject _leftParticlesGroup;
 		public GameObject _rightParticlesGroup;
 
-		private Vector3 _leftSidePosition;
-		private Vector3 _rightSidePosition;
+		private Vector3 _leftFlightStart;
+		private Vector3 _rightFlightStart;
 		private tk2dSprite _airshipSprite;
 
 
@@ -36,15 +36,15 @@ namespace MelriRia.GUI
 
 			StartRotateTween(RotationDirection.clockWise);
 
-			_leftSidePosition = this.transform.position;
-			// _leftSidePosition is the high-x end, one sprite width past x 1024. A leftward flight
+			_leftFlightStart = this.transform.position;
+			// _leftFlightStart is the high-x end, one sprite width past x 1024. A leftward flight
 			// starts there and ends one width below x 0.
-			_leftSidePosition.x = 1024f + this.renderer.bounds.size.x;
+			_leftFlightStart.x = 1024f + this.renderer.bounds.size.x;
 
-			_rightSidePosition = this.transform.position;
-			_rightSidePosition.x = -this.renderer.bounds.size.x;
+			_rightFlightStart = this.transform.position;
+			_rightFlightStart.x = -this.renderer.bounds.size.x;
 
-			this.transform.position = _leftSidePosition;
+			this.transform.position = _leftFlightStart;
 
 			this.StartCoroutine(this.AirshipFlightCoroutine());
 		}
@@ -90,15 +90,15 @@ namespace MelriRia.GUI
 			Vector3 end;
 			// Each leg snaps to its start point, so every leg covers the full span.
 			if (direction == MotionDirection.right) {
-				transform.position = _rightSidePosition;
-				end = _leftSidePosition;
+				transform.position = _rightFlightStart;
+				end = _leftFlightStart;
 				_airshipSprite.SetSprite("airship_right");
 				_leftParticlesGroup.SetActive(false);
 				_rightParticlesGroup.SetActive(true);
 			}
 			else {
-				transform.position = _leftSidePosition;
-				end = _rightSidePosition;
+				transform.position = _leftFlightStart;
+				end = _rightFlightStart;
 				_airshipSprite.SetSprite("airship_left");
 				_leftParticlesGroup.SetActive(true);
 				_rightParticlesGroup.SetActive(false);
