@@ -39,7 +39,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
     private readonly int BAD_LUCK_MAX = 75;
     private readonly int GOOD_LUCK_MAX = 150;
 
-    private Screen fCScreen;
+    private Screen screen;
 
     // These are the results that the cookie bonus will return
     private Queue<CookieData> bonusGameResultAmounts;
@@ -48,7 +48,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
     // Use this for initialization
     void Start() {
-        fCScreen = GetComponent<Screen>();
+        screen = GetComponent<Screen>();
         SoundManager.sharedManager().crossInBackgroundMusic(backgroundMusic);
 
         cookies = new List<Cookie>();
@@ -101,9 +101,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         GoTweenConfig config = new GoTweenConfig()
             .setEaseType(GoEaseType.ExpoOut);
 
-        IntTweenProperty tweeningScore = new IntTweenProperty("displayedScoreProp", m_Score);
-
-        config.addTweenProperty(tweeningScore);
+        config.addTweenProperty(new IntTweenProperty("displayedScoreProp", m_Score));
 
         GoTween scoreTween = new GoTween(this, 1, config, (tween) => {
             m_DisplayedScore = m_Score;
@@ -125,8 +123,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
         // Fades the normal background to transparent to reveal vipBackground; it is deactivated
         // once faded.
-        ColorTweenProperty viptweenOpacity = new ColorTweenProperty("color", new Color(1, 1, 1, 0));
-        config.addTweenProperty(viptweenOpacity);
+        config.addTweenProperty(new ColorTweenProperty("color", new Color(1, 1, 1, 0)));
 
         var fadeTween = new GoTween(imageToFade, 2, config, (tween) => {
             onCompletion();
@@ -144,15 +141,13 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         var spriteForResult = getSpriteForResult(cookieData, cookie.isLeft);
 
         // Ribbon sprite is chosen before CrackOpen, which makes it visible.
-        var s = cookie.ribbonSprite.GetComponent<tk2dSprite>();
-        s.SetSprite(spriteForResult);
+        cookie.ribbonSprite.GetComponent<tk2dSprite>().SetSprite(spriteForResult);
 
         // disable pressing until not revealed
         cookie.cookieButton.enabled = false;
 
         // Sound effect for crumbling
-        var crunch = cookieCrunchSound[UnityEngine.Random.Range(0, cookieCrunchSound.Length)];
-        SoundManager.sharedManager().playEffect(crunch);
+        SoundManager.sharedManager().playEffect(cookieCrunchSound[UnityEngine.Random.Range(0, cookieCrunchSound.Length)]);
         
         cookie.CrackOpen(cookieData, () => {
 
@@ -163,8 +158,7 @@ public class FortuneCookies : AbstractPresetScoreBonus {
                 this.End();
             }
             else {
-                var winAmount = cookieData.winAmount;
-                this.addToScore(winAmount);
+                this.addToScore(cookieData.winAmount);
             }
 
         });
@@ -209,14 +203,14 @@ public class FortuneCookies : AbstractPresetScoreBonus {
     private void End() {
         Disable();
         // Disabling first stops further taps from dequeuing results while the end sequence plays.
-        var t = StartCoroutine(EndRoutine());
+        StartCoroutine(EndRoutine());
     }
 
     IEnumerator EndRoutine() {
         SoundManager.sharedManager().playEffect(cashOut);
         yield return (new WaitForSeconds(4));
         SoundManager.sharedManager().crossOutBackgroundMusic();
-        fCScreen.Close(
+        screen.Close(
             () => {                
                 onBonusEnd();               
             }
@@ -268,17 +262,15 @@ public class FortuneCookies : AbstractPresetScoreBonus {
         resultsGenerator.m_LevelItemsAmount = 6; // Might be better to pass how many wins in total and max wins. For now its a hack ;)
         List<BonusResultEntry> results = resultsGenerator.GenerateBonusResults(scoreAmount, 10 + 1, 25);
 
-        Queue<CookieData> query = new Queue<CookieData>();
+        Queue<CookieData> resultQueue = new Queue<CookieData>();
 
         for(int i = 0; i < results.Count; i++) {
             // Any entry that is not a plain value becomes a VIP cookie.
             if (results[i].EntryType == BonusEntryType.DecimalValue) {
-                var cookieData = new CookieData((int)results[i].EntryValue, CookieType.SCORE);
-                query.Enqueue(cookieData);
+                resultQueue.Enqueue(new CookieData((int)results[i].EntryValue, CookieType.SCORE));
             }
             else {
-                var cookieData = new CookieData(0, CookieType.VIP);
-                query.Enqueue(cookieData);
+                resultQueue.Enqueue(new CookieData(0, CookieType.VIP));
             }
 
 
@@ -287,12 +279,11 @@ public class FortuneCookies : AbstractPresetScoreBonus {
 
         // END is always queued last, so the bonus closes after every preset result has been
         // revealed.
-        var endCookieData = new CookieData(0, CookieType.END);
-        query.Enqueue(endCookieData);
+        resultQueue.Enqueue(new CookieData(0, CookieType.END));
 
         // Uses += so repeated StartBonus calls would invoke every subscribed callback on close.
         this.onBonusEnd += onBonusEnd;
-        this.StartGameWithResult(query);
+        this.StartGameWithResult(resultQueue);
     }
 
 

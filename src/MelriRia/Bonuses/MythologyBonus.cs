@@ -130,7 +130,7 @@ namespace MelriRia.Bonuses
 				// the light ray is still showing.
 				OnEnd();
 			}else{
-				Coroutine lightningCoroutine= StartCoroutine("animateLightningOnCloud", selectedCloud);
+				StartCoroutine("animateLightningOnCloud", selectedCloud);
 				// Runs alongside the lightning sequence, which lasts about 2.7 s, and closes the
 				// screen after 5 s, so the strike finishes before the close.
 				StartCoroutine("endGame", OnEnd);
@@ -144,7 +144,7 @@ namespace MelriRia.Bonuses
 			yield return new WaitForSeconds(1f);
 			moveZeusUp();
 			yield return new WaitForSeconds(1f);
-			Coroutine flashingCoroutine= StartCoroutine(flashFirstCloudRow());
+			StartCoroutine(flashFirstCloudRow());
 			yield return new WaitForSeconds(2f);
 			// Enables the first row after 2 s, while flashFirstCloudRow's 1.2 s of flashing ends
 			// with StartGame, which also enables it.
@@ -220,11 +220,11 @@ namespace MelriRia.Bonuses
 			// Clears every row up to and including the current one, leaving only the struck cloud,
 			// which descended earlier.
 			for (int i = 0; i <= m_currentCloudRowIndex; i++) {
-				var cloudRow= m_cloudRows[i].getAllClouds();
-				for(int j=0;j<cloudRow.Length;++j){
-					Cloud tempCloud= cloudRow[j];
-					if(tempCloud != cloud){
-						animateCloudDescendingMovement(tempCloud);
+				var rowClouds= m_cloudRows[i].getAllClouds();
+				for(int j=0;j<rowClouds.Length;++j){
+					Cloud rowCloud= rowClouds[j];
+					if(rowCloud != cloud){
+						animateCloudDescendingMovement(rowCloud);
 					}
 				}
 			}
@@ -272,8 +272,7 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(textBar.transform.position.x, textBar.transform.position.y*3, textBar.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.Linear);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-			config.addTweenProperty(positionTween);
+			config.addTweenProperty(new PositionTweenProperty(destination));
 			Go.to(textBar.transform, 3, config);
 		}
 		
@@ -282,9 +281,8 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(cloudRow1.transform.position.x, m_raisedCloudRow.transform.position.y, cloudRow1.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.CubicOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-			config.addTweenProperty(positionTween);
-			GoTween cloudRowTween= Go.to(m_raisedCloudRow.transform, 2.5f, config, 
+			config.addTweenProperty(new PositionTweenProperty(destination));
+			Go.to(m_raisedCloudRow.transform, 2.5f, config, 
 			                             (GoTween tween)=>{
 				onCloudRowMovementEnd();
 			});
@@ -296,9 +294,8 @@ namespace MelriRia.Bonuses
 			Vector3 destination= new Vector3(cloud.gameObject.transform.position.x, Camera.main.ViewportToWorldPoint(new Vector3(0.5f,0f,0f)).y-cloud.cloudSprite.GetBounds().extents.y*2, cloud.gameObject.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.ExpoInOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(destination);
-            config.addTweenProperty(positionTween);
-            GoTween cloudTween= Go.to(cloud.transform, 1f, config, (tween)=>{});
+            config.addTweenProperty(new PositionTweenProperty(destination));
+            Go.to(cloud.transform, 1f, config, (tween)=>{});
 		}
 
 		private void onCloudRowMovementEnd() {
@@ -399,9 +396,8 @@ namespace MelriRia.Bonuses
 			
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.CubicOut);
-			PositionTweenProperty positionTween= new PositionTweenProperty(m_zeusDownPostion);
-			config.addTweenProperty(positionTween);
-			GoTween cloudRowTween= Go.to(m_zeus.transform, 4f, config);
+			config.addTweenProperty(new PositionTweenProperty(m_zeusDownPostion));
+			Go.to(m_zeus.transform, 4f, config);
 		}
 
 		private void moveScoreToCenter(){
@@ -411,9 +407,8 @@ namespace MelriRia.Bonuses
 			Vector3 pos= new Vector3(destination.x, m_zeusDownPostion.y - m_zeus.lightning1.GetBounds().extents.y*2- m_zeus.zeusSprite.GetBounds().extents.y, scoreBar.transform.position.z);
 			GoTweenConfig config= new GoTweenConfig();
 			config.setEaseType(GoEaseType.Linear);
-			PositionTweenProperty positionTween= new PositionTweenProperty(pos);
-			config.addTweenProperty(positionTween);
-			GoTween scoreBarTween= Go.to(scoreBar.transform, 1f, config);
+			config.addTweenProperty(new PositionTweenProperty(pos));
+			Go.to(scoreBar.transform, 1f, config);
 		}
 		
 		private void strikeScoreWithLightnings(float timeBetweenLightning){
@@ -425,7 +420,7 @@ namespace MelriRia.Bonuses
 			// Kills the running counter tween so that two quick wins do not leave two tweens
 			// writing to displayedScoreProp; the new tween starts from whatever value is shown.
 			Go.killAllTweensWithTarget(this);
-			GoTween numberCounter= Go.to(this, 1f, new GoTweenConfig().setEaseType(GoEaseType.ExpoInOut).intProp("displayedScoreProp", this.m_scoreAmount),
+			Go.to(this, 1f, new GoTweenConfig().setEaseType(GoEaseType.ExpoInOut).intProp("displayedScoreProp", this.m_scoreAmount),
 			                             (GoTween tween)=>{
 				// Sets only the backing field on completion, so the text keeps the tween's last
 				// written value.

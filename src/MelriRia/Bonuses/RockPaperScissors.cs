@@ -17,7 +17,7 @@ namespace MelriRia.Bonuses
         public Sprite scissorSprite;
         public Animator bonusAnimator;
         private Action onEndClashAnimation;
-        private bool isOnWinAMoneyPrizate = false;
+        private bool clashPaidMoneyPrize = false;
         public AudioClip hitSound;
         public AudioClip backgroundSound;
         private int _displayedScoreProp = 0;
@@ -43,7 +43,7 @@ namespace MelriRia.Bonuses
         /// The machine's lowest bonus denomination once StartBonus runs; amounts must be a multiple
         /// of it, or Display logs and leaves moneyPrizes empty.
         /// </summary>
-        private int iterationLength = 25;
+        private int scoreStep = 25;
         private Action onBonusEnd;
         private int playerWins = 0;
         private int enemyWins = 0;
@@ -73,18 +73,16 @@ namespace MelriRia.Bonuses
                 UnityEngine.Object.Instantiate(InstructionsScreen);
             }
             this.onBonusEnd = onBonusEnd;
-            iterationLength = LOWEST_BONUS_DENOMINATOR;
+            scoreStep = LOWEST_BONUS_DENOMINATOR;
             Display(scoreAmount);
 
-            var soundManager = SoundManager.sharedManager();
-            soundManager.crossInBackgroundMusic(backgroundSound);
+            SoundManager.sharedManager().crossInBackgroundMusic(backgroundSound);
         }
 
         void Start()
         {
             screen = GetComponent<Screen>();
-            var buttons = GetComponentsInChildren<WeaponSelectButton>();
-            foreach (var button in buttons)
+            foreach (var button in GetComponentsInChildren<WeaponSelectButton>())
             {
                 weaponSelectionButtons.Add(button);
                 button.onWeaponSelect += onWeaponChoose;
@@ -105,12 +103,10 @@ namespace MelriRia.Bonuses
         private void DisplayClash(WeaponTypes playerWeapon, WeaponTypes enemyWeapon, Action onEnd)
         {
             enemyClashSprite.SetActive(true);
-            SpriteRenderer enemyWeaponsSpriteRenderer = enemyClashSprite.GetComponent<SpriteRenderer>();
-            enemyWeaponsSpriteRenderer.sprite = getSpriteForWeaponType(enemyWeapon);
+            enemyClashSprite.GetComponent<SpriteRenderer>().sprite = getSpriteForWeaponType(enemyWeapon);
 
             playerClashSprite.SetActive(true);
-            SpriteRenderer playerWeaponSpriteRenderer = playerClashSprite.GetComponent<SpriteRenderer>();
-            playerWeaponSpriteRenderer.sprite = getSpriteForWeaponType(playerWeapon);
+            playerClashSprite.GetComponent<SpriteRenderer>().sprite = getSpriteForWeaponType(playerWeapon);
 
             this.onEndClashAnimation = onEnd;
 
@@ -237,20 +233,18 @@ namespace MelriRia.Bonuses
 
         private void onEnemyWeaponHit()
         {
-            var particleSystem = enemyClashSprite.GetComponentInChildren<ParticleSystem>();
-            particleSystem.Play();
+            enemyClashSprite.GetComponentInChildren<ParticleSystem>().Play();
             SoundManager.sharedManager().playEffectAndDestroy(hitSound);
         }
 
         private void onPlayerWeaponHit()
         {
-            var particleSystem = playerClashSprite.GetComponentInChildren<ParticleSystem>();
-            particleSystem.Play();
+            playerClashSprite.GetComponentInChildren<ParticleSystem>().Play();
             SoundManager.sharedManager().playEffectAndDestroy(hitSound);
 
             // Coins fly only on a clash that paid a money prize; the flag is reset at the start of
             // each choice.
-            if (isOnWinAMoneyPrizate)
+            if (clashPaidMoneyPrize)
             {
                 var startPosition = scoreBoard.transform.position - new Vector3(0, 200, 0);
 
@@ -281,8 +275,7 @@ namespace MelriRia.Bonuses
             fullTweenConfig.delay = delay;
             fullTweenConfig.setEaseType(GoEaseType.ExpoInOut);
 
-            var addMoneyTweenProperty = new IntTweenProperty("displayedScoreProp", currentMoneyPrizeWin);
-            fullTweenConfig.addTweenProperty(addMoneyTweenProperty);
+            fullTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", currentMoneyPrizeWin));
 
             // The completion handler sets the backing field directly so the stored value matches
             // the total without rewriting the text.
@@ -298,13 +291,9 @@ namespace MelriRia.Bonuses
         {
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.ExpoInOut);
-            var positionTweenProperty = new PositionTweenProperty(new Vector3(0, yMovement, 0), true, true);
+            fullTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0, yMovement, 0), true, true));
 
-            fullTweenConfig.addTweenProperty(positionTweenProperty);
-
-            var tween = new GoTween(gameObject.transform, 1f, fullTweenConfig);
-
-            return tween;
+            return new GoTween(gameObject.transform, 1f, fullTweenConfig);
         }
 
         private void HideChooseWeaponText()
@@ -312,12 +301,9 @@ namespace MelriRia.Bonuses
             Go.killAllTweensWithTarget(ChooseYourWeaponTextMesh);
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.Linear);
-            var colorTweenProperty = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f));
+            fullTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f)));
 
-            fullTweenConfig.addTweenProperty(colorTweenProperty);
-
-            var tween = new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig);
-            Go.addTween(tween);
+            Go.addTween(new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig));
         }
 
         private void ShowChooseWeaponText()
@@ -325,9 +311,7 @@ namespace MelriRia.Bonuses
             Go.killAllTweensWithTarget(ChooseYourWeaponTextMesh);
             var fullTweenConfig = new GoTweenConfig();
             fullTweenConfig.setEaseType(GoEaseType.Linear);
-            var colorTweenProperty = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 1f));
-
-            fullTweenConfig.addTweenProperty(colorTweenProperty);
+            fullTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 1f)));
 
             var tween = new GoTween(ChooseYourWeaponTextMesh, 1f, fullTweenConfig, (completedTween) =>
             {
@@ -339,7 +323,7 @@ namespace MelriRia.Bonuses
         private void onWeaponChoose(WeaponTypes weapon, GameObject button)
         {
             var chosenWeapon = weapon; 
-            isOnWinAMoneyPrizate = false;
+            clashPaidMoneyPrize = false;
 
             HideChooseWeaponText();
 
@@ -390,28 +374,27 @@ namespace MelriRia.Bonuses
                     {
                         // Prizes are paid in the order they were generated; the count-up waits 2.5
                         // seconds to match the clash animation.
-                        var moneyPrize = moneyPrizes[0];
-                        addToScore(moneyPrize, 2.5f);
+                        addToScore(moneyPrizes[0], 2.5f);
                         moneyPrizes.RemoveAt(0);
 
                         addPlayerVictory();
-                        isOnWinAMoneyPrizate = true;
+                        clashPaidMoneyPrize = true;
 
                         enemyChosenWeapon = getVectoryWeaponFor(chosenWeapon);
                     }
                 }
 
-                bool showPlayerWinBaloon = false;
+                bool isGameOver = false;
                 // Decided before the animation runs, so the end check uses the counts including
                 // this clash.
                 if (playerWins == 3 || enemyWins == 3)
                 {
-                    showPlayerWinBaloon = true;
+                    isGameOver = true;
                 }
 
                 DisplayClash(chosenWeapon, enemyChosenWeapon, () =>
                 {
-                    if (showPlayerWinBaloon)
+                    if (isGameOver)
                     {
                         StartCoroutine(EndGame());
                     }
@@ -447,8 +430,7 @@ namespace MelriRia.Bonuses
             {
                 if (moneyPrizes.Count > 0)
                 {
-                    var completionPrize = moneyPrizes[0];
-                    addToScore(completionPrize, 0f);
+                    addToScore(moneyPrizes[0], 0f);
                     Tools.ShootCoinsAt(scoreBoard.transform.position, player.transform.position, 2, 20, this);
 
                     yield return new WaitForSeconds(5);
@@ -470,7 +452,7 @@ namespace MelriRia.Bonuses
 
         private void Display(int winAmount)
         {
-            if (winAmount % iterationLength != 0)
+            if (winAmount % scoreStep != 0)
             {
                 Debug.Log("cant display bonus");
                 return;
@@ -479,9 +461,9 @@ namespace MelriRia.Bonuses
             var generator = (LimitedLengthBonusResultsGeneratorWithCompletionReward)BonusResultsGeneratorFactory
                 .GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType
                     .LimitedLengthWithCompletionReward);
-            // Asks for three results sized by iterationLength; a fourth result means a completion
+            // Asks for three results sized by scoreStep; a fourth result means a completion
             // reward is included.
-            var bonusResults = generator.GenerateBonusResults(winAmount, 3, this.iterationLength);
+            var bonusResults = generator.GenerateBonusResults(winAmount, 3, this.scoreStep);
 
             if (bonusResults.Count == 4)
             {
