@@ -8,7 +8,7 @@ using MelriRia;
 
 public class PinataGameController : AbstractPresetScoreBonus {
 	/// <summary>
-	/// Matches the minimum strip length of 20 requested in Start.
+	/// The minimum strip length requested in Start.
 	/// </summary>
 	private const int BAT_TURNS_AMOUNT = 20;
 	private const int MAX_BONUS_STRIP_LENGTH = 60;
@@ -61,10 +61,10 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		// Results are generated once in Start; each bat hit then consumes one entry in order.
 		LimitedLengthBonusResultsGenerator resultsGenerator = (LimitedLengthBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(
 			BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength);
-		resultsGenerator.MinimumLengthStrip = 20; // batTurnsAmount
+		resultsGenerator.MinimumLengthStrip = BAT_TURNS_AMOUNT;
 		resultsGenerator.isMinLengthStripRequest = true;
-		// The 60 matches MAX_BONUS_STRIP_LENGTH, so the list holds 20 to 60 entries.
-		bonusResults = resultsGenerator.GenerateBonusResults(_winAmountToSpend, 60, LOWEST_BONUS_DENOMINATOR);
+		// The list holds 20 to 60 entries.
+		bonusResults = resultsGenerator.GenerateBonusResults(_winAmountToSpend, MAX_BONUS_STRIP_LENGTH, LOWEST_BONUS_DENOMINATOR);
 		string resultsString = string.Empty;
 		// Only Win entries go into the log, but hits consume every entry whatever its type.
 		foreach(BonusResultEntry resultEntry in bonusResults) {

@@ -108,7 +108,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 	}
 	
 	private void setTimeTakenForASingleSymbolLengthToBeCoveredInContinuousMovement(){
-		this.timeToMoveAWholeSymbolInContinuousMovement = 0.075f;
+		this.timeToMoveAWholeSymbolInContinuousMovement = TIME_MOVING_UNLIMITED;
 	}
 	private GoTween setEaseInTweenForReel(int reelIndex) {
 		PositionTweenProperty tweenProperty = new PositionTweenProperty(new Vector3(0, -reelsSystem.symbolHeight, 0), true, true);

@@ -152,10 +152,10 @@ public class SpinResultsCalcualtor
         for (int line = 0; line < numberOfLines; line++) 
         {
             Vector2[] positions = lineDefinitions.lines[line];
-            // The first reel's symbol starts the run; symbol type 10 is treated as wild here.
+            // The first reel's symbol starts the run.
             int currValue = resultSet.actualSymbols[(int)positions[0].x][(int)positions[0].y];
             
-            bool isWild = currValue == 10;
+            bool isWild = currValue == (int)OddsData.SYMBOLS.WILD;
             int symbolCount = 0;
             
             for (int col = 1; col < machineDimensions.numOfColumns; col++) 
@@ -163,7 +163,7 @@ public class SpinResultsCalcualtor
                 int nextValue = resultSet.actualSymbols[(int)positions[col].x][(int)positions[col].y];
                 
                 bool isSameSymbol = nextValue == currValue;
-                bool isNextWild = nextValue == 10;
+                bool isNextWild = nextValue == (int)OddsData.SYMBOLS.WILD;
                 bool isBonus = specialWinSymbols.Contains((OddsData.SYMBOLS)nextValue);
                 
                 // The run continues on a match or a wild. A leading wild takes on the first
