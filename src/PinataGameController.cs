@@ -144,7 +144,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		// The last entry breaks the pinata at level 3 and ends the round; further hits are ignored
 		// because the state becomes End.
 		if(currentResultsIndex == bonusResults.Count) {
-			_pinata.SetDamageLevel((uint)3);
+			_pinata.SetDamageLevel(3);
 			GameOver();
 		} else {
 			SoundManager.sharedManager().playEffect(_winSound);
@@ -152,13 +152,13 @@ public class PinataGameController : AbstractPresetScoreBonus {
 			// hits give level 2.
 			if(currentResultsIndex < 5) {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)0);
+				_pinata.SetDamageLevel(0);
 			} else if(currentResultsIndex < 15) {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)1);
+				_pinata.SetDamageLevel(1);
 			} else {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)2);
+				_pinata.SetDamageLevel(2);
 			}
 		}
 	}

@@ -193,7 +193,7 @@ public class Reel : UnityEngine.MonoBehaviour {
                 string spriteName = getTallSymbolSpriteName(symbolList[i].symbolIndex);
                 tk2dSprite tallSymSprite = tk2dSprite.AddComponent(tallSymbol, symbolList[0].sprite.Collection, symbolList[0].sprite.GetSpriteIdByName(spriteName));
 
-                tallSymbol.transform.position = symbolList[i].sprite.transform.position - new Vector3(0.0f, (float)distanceYBetweenSymbols * (float)(height - 1) / 2.0f, 0.1f);
+                tallSymbol.transform.position = symbolList[i].sprite.transform.position - new Vector3(0.0f, distanceYBetweenSymbols * (float)(height - 1) / 2.0f, 0.1f);
 
                 // Skips the rows the tall graphic covers, so a height-3 symbol at row 0 takes rows
                 // 0 to 2 and the loop resumes at row 3.
@@ -272,8 +272,8 @@ public class Reel : UnityEngine.MonoBehaviour {
                     GameObject graphicsObject = new GameObject("GeneratedSymbolGraphic");
                     // The offsets centre the graphic across its rows and columns: a height of 3
                     // moves it up by one row spacing.
-                    float heightOffset = (float)yDistanceBetweenSymbols * (symbolHeight - 1) / 2.0f;
-                    float widthOffset = (float)xDistanceBetweenSymbols * (symbolWidth - 1) / 2.0f;
+                    float heightOffset = yDistanceBetweenSymbols * (symbolHeight - 1) / 2.0f;
+                    float widthOffset = xDistanceBetweenSymbols * (symbolWidth - 1) / 2.0f;
                     float zOffset = -0.1f;
 
                     string tallSpriteName = getTallSymbolSpriteName(symbol.symbolIndex);
