@@ -15,6 +15,6 @@ public class NotificationManager
 	// Schedules a notification. Delay is relative to the current time in seconds
 	public static void SendNotification( string title, string message, long delay )
 	{
-		var _notif_id = ELANManager.SendNotification( title, message, delay );
+		ELANManager.SendNotification( title, message, delay );
 	}
 }

@@ -171,8 +171,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		gameObject.transform.parent = _particlesLayer.transform;
 		// Keeps the hit point's x and y and takes the particle layer's z so the effect draws on
 		// that layer.
-		Vector3 worldPosition = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
-		gameObject.transform.position = worldPosition;
+		gameObject.transform.position = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
 	}
 	
 	private void OnDialogClose(object sender, System.EventArgs args) {

@@ -34,7 +34,7 @@ public class PinataScript : MonoBehaviour
                 break;
             case 2:
                 _damageSpriteObj.SetActive(true);
-                bool status = st.SetSprite("pinata_damage_2");
+                st.SetSprite("pinata_damage_2");
                 break;
             // Final level: hide the overlay and swap this object's own sprite. Levels above it
             // change nothing.

@@ -175,8 +175,7 @@ public class Reel : UnityEngine.MonoBehaviour {
         float distanceYBetweenSymbols = 0;
         if (1 < symbolList.Count)
         {
-                Vector3 s0 = symbolList[0].transform.position;
-                distanceYBetweenSymbols = s0.y - symbolList[1].transform.position.y;
+                distanceYBetweenSymbols = symbolList[0].transform.position.y - symbolList[1].transform.position.y;
         }
         for (int i = 0; i < symbolList.Count; ++i)
         {
@@ -372,8 +371,7 @@ public class Reel : UnityEngine.MonoBehaviour {
             if (null != symbol && symbol.tag != "resultSymbol")
             {
                 // Pooled when below zero on y or above the first result symbol.
-                Vector3 local2GlobalPos = t.position;
-                if (local2GlobalPos.y < 0 || t.position.y > symbolList[0].transform.position.y)
+                if (t.position.y < 0 || t.position.y > symbolList[0].transform.position.y)
                 {
                     symbolsPool.DestroySymbol(t.gameObject);
                 }

@@ -206,8 +206,7 @@ public class ResourceManager : MonoBehaviour {
                         string downloadURL = obj.GetField ("url").str;
                         Debug.Log ("downloadURL=" + downloadURL);
                         
-                        IEnumerator coroutine = loadAssetBundle (downloadURL, stageName, config.version);
-                        StartCoroutine (coroutine);
+                        StartCoroutine (loadAssetBundle (downloadURL, stageName, config.version));
                     }
                     else
                     {
@@ -227,8 +226,7 @@ public class ResourceManager : MonoBehaviour {
         }
         else
         {
-            IEnumerator loadStage = loadAssetBundle (stageName + ".unity3d", stageName, config.version, true);
-            StartCoroutine (loadStage);
+            StartCoroutine (loadAssetBundle (stageName + ".unity3d", stageName, config.version, true));
         }
 	}
     

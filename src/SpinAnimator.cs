@@ -71,9 +71,8 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 	private void animationEnd () {
 		this.f_isAnimatingSpin = false;
 		reelsSystem.ResetReelsPosition();
-		Action sendCallback = onAnimationEnd;
 		// Throws a NullReferenceException if onAnimationEnd was never set.
-		sendCallback();
+		onAnimationEnd();
 	}
 	private bool allReelsHaveFinishedAnimation () {
 		bool answer = true;
@@ -101,8 +100,8 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 		setTimeTakenForASingleSymbolLengthToBeCoveredInContinuousMovement();
 		for (int reelIndex = 0; reelIndex < continuousTweenChains.Length; reelIndex++) {
 			continuousTweenChains[reelIndex] = new GoTweenChain();
-			GoTweenChain chain = continuousTweenChains[reelIndex].append(setEaseInTweenForReel(reelIndex));
-			GoTweenChain secondChain = continuousTweenChains[reelIndex].append(setContinuousMotionForReel(reelIndex));
+			continuousTweenChains[reelIndex].append(setEaseInTweenForReel(reelIndex));
+			continuousTweenChains[reelIndex].append(setContinuousMotionForReel(reelIndex));
 			continuousTweenChains[reelIndex].play();
 		}
 	}
@@ -115,8 +114,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 		GoTweenConfig tweenConfig = new GoTweenConfig()
 			.addTweenProperty(tweenProperty);
 		tweenConfig.setEaseType(GoEaseType.SineIn);
-		GoTween tween = new GoTween(reelsSystem.reelsList[reelIndex].transform, TIME_MOVING_TO_EDGE, tweenConfig);
-		return tween;
+		return new GoTween(reelsSystem.reelsList[reelIndex].transform, TIME_MOVING_TO_EDGE, tweenConfig);
 	}
 	
 	private GoTween setContinuousMotionForReel(int reelIndex) {
@@ -130,10 +128,9 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 		tweenConfig.addTweenProperty(tweenProperty);
 		tweenConfig.id = reelIndex;
 		float continuousAnimationTime = numOfAdditionalPopulatedSymsInReel * timeToMoveAWholeSymbolInContinuousMovement;
-		GoTween tween = new GoTween (reelsSystem.reelsList[reelIndex].transform, continuousAnimationTime, tweenConfig, (AbstractGoTween c) => {
+		return new GoTween (reelsSystem.reelsList[reelIndex].transform, continuousAnimationTime, tweenConfig, (AbstractGoTween c) => {
 			onReelContinuousAnimationEnd(reelIndex);
 		});
-		return tween; 
 	}
 	
 
@@ -173,9 +170,9 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 		GoTween tweenBack = new GoTween(reelsSystem.reelsList[reelIndex].transform, (0.22f), tweenConfigTwo, (AbstractGoTween c) => {
 			onReelFinishAnimation(c.id);
 		});
-		GoTweenChain chain = lastTweenChains[reelIndex].append(tween);
-		GoTweenChain secondChain = lastTweenChains[reelIndex].append(tweenEaseOut);
-		GoTweenChain thirdChain = lastTweenChains[reelIndex].append(tweenBack);
+		lastTweenChains[reelIndex].append(tween);
+		lastTweenChains[reelIndex].append(tweenEaseOut);
+		lastTweenChains[reelIndex].append(tweenBack);
 		PositionTweenProperty tweenPropertyBack = new PositionTweenProperty(new Vector3(0, 0, 0), true, true);
 		GoTweenConfig tweenConfigBack = new GoTweenConfig().addTweenProperty(tweenPropertyBack);
 		tweenConfigBack.id = reelIndex; 
@@ -218,8 +215,8 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator {
 		ShakeTweenProperty shakeTween = new ShakeTweenProperty (new Vector3(0, 5, 0), GoShakeType.Position, 1, false);
 		ease.addTweenProperty (shakeTween);
 		GoTween delayTween = new GoTween(reelsSystem.reelsList[reelIndex].transform, timeExtraForCoveringBecauseOfReelBoundary, ease);
-		GoTweenChain chain = lastTweenChains[reelIndex].append(gettingOutBlurTween);
-		GoTweenChain secondChain = lastTweenChains[reelIndex].append(delayTween);
+		lastTweenChains[reelIndex].append(gettingOutBlurTween);
+		lastTweenChains[reelIndex].append(delayTween);
 		lastTweenChains[reelIndex].play();
 		Go.addTween(movementBackToBeingInPlace);
 		Go.addTween(resetReel);

@@ -74,7 +74,7 @@ public class SpinDirector : MonoBehaviour
             // The running coroutine is kept in bog so that the next startSpin can stop it before
             // its flags and counters are reset.
             bog = displayWinCoroutine();
-            Coroutine co = StartCoroutine(bog);
+            StartCoroutine(bog);
         }
         else if(this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC)
         {
@@ -594,8 +594,7 @@ public class SpinDirector : MonoBehaviour
         // Each winning symbol shrinks to 0.8 and grows back, 0.25s each way, and each symbol
         // starts 0.1s after the previous one. For example, with 3 symbols the flow runs for 0.7s.
         GoTweenFlow flow = new GoTweenFlow();
-        LineWinData lwd = spinResult.lineWinsList[lineWinIndex];
-        List<Vector2> winningSymbols = lwd.winningSymbols;
+        List<Vector2> winningSymbols = spinResult.lineWinsList[lineWinIndex].winningSymbols;
         for (int i = 0; i < winningSymbols.Count; i++)
         {
             // winningSymbols stores reel and row as floats; they are truncated to ints for the
@@ -616,12 +615,11 @@ public class SpinDirector : MonoBehaviour
         // This second ease setting replaces ExpoIn, so the tween uses SineIn.
         config.setEaseType(GoEaseType.SineIn);
 
-        GoTween its = new GoTween(symbol.sprite.gameObject.transform, tweenTime, config, (tween) =>
+        return new GoTween(symbol.sprite.gameObject.transform, tweenTime, config, (tween) =>
         {
 
 
         });
-        return its;
     }
 
     /// <summary>

@@ -210,9 +210,7 @@ public class SpinService : ISpinService
 	/// </param>
 	public ISpinResult spin(int bet, int lines)
 	{
-		ISpinResult result = this.playSpin(bet, lines, true);
-
-		return result;
+		return this.playSpin(bet, lines, true);
 	}
 
 
@@ -617,8 +615,7 @@ public class SymbolsGenerator
 			for (int rowIndex = 0; rowIndex < existingResult[colIndex].Length; rowIndex ++)
 			{
 				// tally of counts to keep them legible to the players
-				int currentSymbol = existingResult[colIndex][rowIndex];
-				OddsData.SYMBOLS symbol = (OddsData.SYMBOLS)currentSymbol;
+				OddsData.SYMBOLS symbol = (OddsData.SYMBOLS)existingResult[colIndex][rowIndex];
 				if (symbol == OddsData.SYMBOLS.SCATTER)
 				{
 					scatterCount++;

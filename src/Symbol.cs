@@ -61,7 +61,7 @@ public class Symbol: MonoBehaviour {
 		symbolDimensionList.RemoveAll (a => maxHeight < a.height);
 		
 		/** Fix symbols reels appearance. */
-		int removedCount = symbolDimensionList.RemoveAll(a=> a.isLimitedToSpecificReels && !a.specificReelsList.Contains(reelNumber));
+		symbolDimensionList.RemoveAll(a=> a.isLimitedToSpecificReels && !a.specificReelsList.Contains(reelNumber));
 
 	
 		/***************************/
@@ -185,6 +185,6 @@ public class Symbol: MonoBehaviour {
 		// order must match the indices used here.
 		dimensions = heightConfiguration.getSymbolDimensionByItemId (((OddsData.SYMBOLS)symbolIndex).ToString ());
 		
-		bool setSpriteResult = sprite.SetSprite (spriteName);
+		sprite.SetSprite (spriteName);
 	}
 }

@@ -31,7 +31,7 @@ public class TurboSlotsLobbyMachineLockedPopup : MonoBehaviour {
 	}
 
 	public void Show(){
-		Coroutine temp = StartCoroutine (ShowPopupCoroutine ());
+		StartCoroutine (ShowPopupCoroutine ());
 	}
 
 	/// <summary>
