@@ -106,14 +106,14 @@ public class MachineView : MonoBehaviour
             return;    
         }
 
-       MachineTableDimensions MTDimensions = machineSettings.GetMachineTableDimensions();
+       MachineTableDimensions tableDimensions = machineSettings.GetMachineTableDimensions();
 
        if (ScatterTorchLeft == null)       
        {
             ScatterTorchLeft = (GameObject) UnityEngine.GameObject.Instantiate((GameObject)Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
             // The left torch sits at the outer bottom-left corner of the bottom symbol in the
             // first reel.
-            Symbol s = getReelSystem().reelsList[0].symbolList[MTDimensions.numOfRows - 1];
+            Symbol s = getReelSystem().reelsList[0].symbolList[tableDimensions.numOfRows - 1];
             ScatterTorchLeft.gameObject.transform.position = new Vector3(s.gameObject.transform.position.x - s.sprite.GetUntrimmedBounds().extents.x, s.gameObject.transform.position.y - s.sprite.GetUntrimmedBounds().extents.y, s.gameObject.transform.position.z); 
             ScatterTorchLeft.transform.parent = this.transform; 
       }
@@ -123,7 +123,7 @@ public class MachineView : MonoBehaviour
             ScatterTorchRight = (GameObject)UnityEngine.GameObject.Instantiate((GameObject)Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
             // The right torch sits at the outer bottom-right corner of the bottom symbol in the
             // last reel.
-            Symbol s = getReelSystem().reelsList[MTDimensions.numOfColumns - 1].symbolList[MTDimensions.numOfRows - 1];
+            Symbol s = getReelSystem().reelsList[tableDimensions.numOfColumns - 1].symbolList[tableDimensions.numOfRows - 1];
             ScatterTorchRight.gameObject.transform.position = new Vector3(s.gameObject.transform.position.x + s.sprite.GetUntrimmedBounds().extents.x, s.gameObject.transform.position.y - s.sprite.GetUntrimmedBounds().extents.y, s.gameObject.transform.position.z); 
             ScatterTorchRight.transform.parent = this.transform; 
         }

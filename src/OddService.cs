@@ -75,7 +75,7 @@ public class OddService : IOddsService
             break;
         case MelriRia.MachineTableType.TABLE_1X3:
             if(_machineType == MachineType.CLASSIC) {
-                createOddLevelRefTable1x3a(_currentOdds);
+                createOddLevelRefTable1x3Classic(_currentOdds);
             }
             else {
                 createOddLevelRefTable1x3(_currentOdds);
@@ -252,7 +252,7 @@ public class OddService : IOddsService
     /// Classic 1x3 machines use only five normal symbols plus wild and jackpot; scatter, bonus and
     /// normal 6 to 8 are never set here.
     /// </summary>
-    void createOddLevelRefTable1x3a(List<OddsData> odds){
+    void createOddLevelRefTable1x3Classic(List<OddsData> odds){
         
         for (int i = 0; i < 5; i++) {
             OddsData oddsData = new OddsData();

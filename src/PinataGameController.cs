@@ -114,8 +114,8 @@ public class PinataGameController : AbstractPresetScoreBonus {
 	/// </summary>
 	IEnumerator GameOverCoroutine() {
 		yield return new WaitForSeconds(5f);
-		MelriRia.Screen payTableScreen = GetComponent<MelriRia.Screen>();
-		payTableScreen.Close(() => {
+		MelriRia.Screen bonusScreen = GetComponent<MelriRia.Screen>();
+		bonusScreen.Close(() => {
 			SoundManager.sharedManager().crossOutBackgroundMusic();
 			OnBonusEnd();
 		});
@@ -167,11 +167,11 @@ public class PinataGameController : AbstractPresetScoreBonus {
 	}
 	
 	private void InstantiateParticles(GameObject particlesPrefab, Vector2 position) {
-		GameObject gameObject = (GameObject)Instantiate(particlesPrefab);
-		gameObject.transform.parent = _particlesLayer.transform;
+		GameObject particles = (GameObject)Instantiate(particlesPrefab);
+		particles.transform.parent = _particlesLayer.transform;
 		// Keeps the hit point's x and y and takes the particle layer's z so the effect draws on
 		// that layer.
-		gameObject.transform.position = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
+		particles.transform.position = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
 	}
 	
 	private void OnDialogClose(object sender, System.EventArgs args) {

@@ -260,9 +260,9 @@ public class Reel : UnityEngine.MonoBehaviour {
             bool doesThisSymbolHasHeight = (1 < symbolHeight);
 			// A new graphic starts only when no span is open and the symbol's current height
 			// differs from its configured height.
-			bool isWideSymbol = ((overlapLeftSymbols == 0) && (symbol.height != symbolHeight));
+			bool startsNewGraphic = ((overlapLeftSymbols == 0) && (symbol.height != symbolHeight));
 			
-			if (isWideSymbol)
+			if (startsNewGraphic)
 			{
 				if (doesThisSymbolHasHeight)
 				{	

@@ -185,9 +185,9 @@ public class ResourceManager : MonoBehaviour {
         
         
 		StageConfiguration config = this.getStageConfiguration(stageName);
-		var localDownload = this.needToDownloadStage(stageName);
+		var needsDownload = this.needToDownloadStage(stageName);
 
-        if(localDownload)
+        if(needsDownload)
         {        
             if (config.name == stageName && config.version != 0)
             {

@@ -41,7 +41,7 @@ public class SpinDirector : MonoBehaviour
     private bool m_isDisplayingLines;
     private bool m_isDisplayingWins;
     protected bool isAutoSpinOn = false;
-    System.Collections.IEnumerator bog;
+    System.Collections.IEnumerator winDisplayCoroutine;
     private MelriRia.MachineSettings MachineSettings;
 
     public void Construct(ISpinAnimator spinAnimator,LineAnimator i_LineAnimator,MelriRia.ReelSystem reelSystem, MelriRia.MachineSettings machineSettings)
@@ -71,15 +71,15 @@ public class SpinDirector : MonoBehaviour
         // displayWinCoroutine.
         if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NORMAL || this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||  this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
         {
-            // The running coroutine is kept in bog so that the next startSpin can stop it before
-            // its flags and counters are reset.
-            bog = displayWinCoroutine();
-            StartCoroutine(bog);
+            // The running coroutine is kept so that the next startSpin can stop it before its flags
+            // and counters are reset.
+            winDisplayCoroutine = displayWinCoroutine();
+            StartCoroutine(winDisplayCoroutine);
         }
         else if(this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC)
         {
-            bog = displayWinCoroutineClassic(spinResult);
-            StartCoroutine(bog);
+            winDisplayCoroutine = displayWinCoroutineClassic(spinResult);
+            StartCoroutine(winDisplayCoroutine);
         }
     }
 
@@ -141,7 +141,7 @@ public class SpinDirector : MonoBehaviour
         bool hasLevelUp = spinResult.hasLevelUp;
         bool hasJackpot = spinResult.hasJackpot;
         bool bAutoSpinDisplay = m_displayBehaviour == DirectorDisplayBehaviour.AUTO_SPIN_DISPLAY;
-        bool slotsPause = (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY) ||
+        bool holdsSpinEnd = (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY) ||
                             (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY_DELAY_LOSE) ||
                             (m_displayBehaviour == DirectorDisplayBehaviour.AUTO_SPIN_DISPLAY);
         // The first pause point comes before the early EndSpin, so a pause entered here holds back
@@ -149,7 +149,7 @@ public class SpinDirector : MonoBehaviour
         yield return PauseSpot();
         // Outside the waiting and auto-spin modes, a spin without big win or level-up is reported
         // as ended at once, while the lines are still animating.
-        if (!slotsPause && !hasBigWin && !hasLevelUp)
+        if (!holdsSpinEnd && !hasBigWin && !hasLevelUp)
         {
             EndSpin();
         }
@@ -216,7 +216,7 @@ public class SpinDirector : MonoBehaviour
         #region Jackpot
         // Each special result below uses two passes: the first shows it and waits one second, the
         // second clears it and leaves the loop. Pausing only delays the next pass.
-        bool evenShowspecialWining = false;
+        bool specialWinShown = false;
         while (hasJackpot)
         {
             if (m_isPause)
@@ -224,7 +224,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasJackpot = false;
@@ -236,7 +236,7 @@ public class SpinDirector : MonoBehaviour
                 LineWinData specialWin = spinResult.specialWins.Find(a => a.symbolType == OddsData.SYMBOLS.JACKPOT);
                 m_lineAnimator.showLineWithSquares(specialWin, false);
 
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
@@ -244,7 +244,7 @@ public class SpinDirector : MonoBehaviour
 
         #endregion
         #region BigWin
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasBigWin)
         {
             if (m_isPause)
@@ -252,7 +252,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasBigWin = false;
@@ -260,7 +260,7 @@ public class SpinDirector : MonoBehaviour
             else
             {
                 onWinCallBack(new BigWin(spinResult.winAmount, spinResult.bigWinType));
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
@@ -269,7 +269,7 @@ public class SpinDirector : MonoBehaviour
         #endregion BigWin
 
         #region LevelUp
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasLevelUp)
         {
             if (m_isPause)
@@ -277,7 +277,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasLevelUp = false;
@@ -285,7 +285,7 @@ public class SpinDirector : MonoBehaviour
             else
             {
                 onWinCallBack(new LevelUp(spinResult.levelUpAmount));
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
@@ -325,11 +325,11 @@ public class SpinDirector : MonoBehaviour
         yield return PauseSpot();
 
         // In these modes the end of spin is held back until lines have been displayed.
-        bool bRollerSpin = (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY) || (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY_DELAY_LOSE) || (m_displayBehaviour == DirectorDisplayBehaviour.AUTO_SPIN_DISPLAY);
+        bool holdsSpinEnd = (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY) || (m_displayBehaviour == DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY_DELAY_LOSE) || (m_displayBehaviour == DirectorDisplayBehaviour.AUTO_SPIN_DISPLAY);
 
         // Early end only when nothing special, no big win and no waiting mode; isSpinEnded stops a
         // second call at the end of the sequence.
-        if (!hasSpecialResultToDisplay() && !bRollerSpin && !hasBigWin)
+        if (!hasSpecialResultToDisplay() && !holdsSpinEnd && !hasBigWin)
         {
             EndSpin();
             isSpinEnded = true;
@@ -383,7 +383,7 @@ public class SpinDirector : MonoBehaviour
 
         // The order of special results is bonus, jackpot, big win, level-up, then scatter, with a
         // pause point between each.
-        bool evenShowspecialWining = false;
+        bool specialWinShown = false;
         while (hasBonus)
         {
             if (m_isPause)
@@ -391,7 +391,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasBonus = false;
@@ -403,14 +403,14 @@ public class SpinDirector : MonoBehaviour
 
                 m_lineAnimator.showLineWithSquares(specialWin, false);
 
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
 
         yield return PauseSpot();
 
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasJackpot)
         {
 
@@ -419,7 +419,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasJackpot = false;
@@ -430,13 +430,13 @@ public class SpinDirector : MonoBehaviour
 
                 m_lineAnimator.showLineWithSquares(specialWin, false);
 
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
         yield return PauseSpot();
 
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasBigWin)
         {
 
@@ -445,7 +445,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasBigWin = false;
@@ -453,13 +453,13 @@ public class SpinDirector : MonoBehaviour
             else
             {
                 onWinCallBack(new BigWin(spinResult.winAmount, spinResult.bigWinType));
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
         yield return PauseSpot();
 
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasLevelUp)
         {
             if (m_isPause)
@@ -470,7 +470,7 @@ public class SpinDirector : MonoBehaviour
             }
 
 
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasLevelUp = false;
@@ -478,13 +478,13 @@ public class SpinDirector : MonoBehaviour
             else
             {
                 onWinCallBack(new LevelUp(spinResult.levelUpAmount));
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
         yield return PauseSpot();
 
-        evenShowspecialWining = false;
+        specialWinShown = false;
         while (hasScatter)
         {
 
@@ -493,7 +493,7 @@ public class SpinDirector : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
                 continue;
             }
-            if (evenShowspecialWining)
+            if (specialWinShown)
             {
                 m_lineAnimator.clearLine();
                 hasScatter = false;
@@ -504,7 +504,7 @@ public class SpinDirector : MonoBehaviour
 
                 m_lineAnimator.showLineWithSquares(specialWin, false);
 
-                evenShowspecialWining = true;
+                specialWinShown = true;
                 yield return new WaitForSeconds(1);
             }
         }
@@ -671,16 +671,16 @@ public class SpinDirector : MonoBehaviour
         if (this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NORMAL || this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC_CASCADE ||
 		    this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
         {
-            if (bog != null)
+            if (winDisplayCoroutine != null)
             {
-                StopCoroutine(bog);
+                StopCoroutine(winDisplayCoroutine);
             }
         }
         else if(this.MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CLASSIC)
         {
-            if (bog != null)
+            if (winDisplayCoroutine != null)
             {
-                StopCoroutine(bog);
+                StopCoroutine(winDisplayCoroutine);
             }
         }
            

@@ -89,8 +89,8 @@ public class SpinResultsCalcualtor
                 if (numberOfSymbols > 0) //We have a possible win.
                 {
                     // Paytable columns are zero-based by count: 3 symbols read column 2.
-                    int pay = numberOfSymbols - 1;
-                    int winMultiplier = payTable.tableData[(int)symbol][pay]; 
+                    int payTableColumn = numberOfSymbols - 1;
+                    int winMultiplier = payTable.tableData[(int)symbol][payTableColumn]; 
                     if(winMultiplier > 0)
                     {    //We really have a win.
 

@@ -71,14 +71,14 @@ public class Symbol: MonoBehaviour {
 			totalOddsCount += symbolDimension.odds;
 		}
 		
-		int i = Random.Range (0, totalOddsCount);
-		int f = 0;
+		int random = Random.Range (0, totalOddsCount);
+		int sum = 0;
 		MelriRia.SymbolDimensions resultSymbolDimensions = null;
 		// Running sum of odds; the first entry whose cumulative total exceeds the roll wins, so
 		// each entry's chance is odds/total.
 		for(int j = 0 ; j < symbolDimensionList.Count ; ++j) {
-			f += symbolDimensionList[j].odds;
-			if(i < f) {
+			sum += symbolDimensionList[j].odds;
+			if(random < sum) {
 				resultSymbolDimensions = symbolDimensionList[j];
 				break;
 			}
