@@ -50,16 +50,14 @@ public class OddsData
     }
 
     // Clone constructor
-    public OddsData(OddsData oddsConstuctor)
+    public OddsData(OddsData source)
     {
         // Builds a new SymbolOddsData for each entry, so probability changes made through the
         // clone do not reach the source table.
-        var tempGridSlots = oddsConstuctor.odds;
-        List<SymbolOddsData> tempGridSlotsClones = tempGridSlots.Select(t => new SymbolOddsData(t.symbolType, t.probability, t.itemIdentifier)).ToList();
-        odds = tempGridSlotsClones;
+        odds = source.odds.Select(t => new SymbolOddsData(t.symbolType, t.probability, t.itemIdentifier)).ToList();
 
-        flyingSackOdds = oddsConstuctor.flyingSackOdds;
-        minIntervalBetweenFlyingSacks = oddsConstuctor.minIntervalBetweenFlyingSacks;
+        flyingSackOdds = source.flyingSackOdds;
+        minIntervalBetweenFlyingSacks = source.minIntervalBetweenFlyingSacks;
     }
 
     /// <summary>
@@ -67,9 +65,7 @@ public class OddsData
     /// </summary>
     public SymbolOddsData getOddForSymbol(string itemId)
     {
-        SymbolOddsData returnOdd = odds.Find(delegate(SymbolOddsData symbolToFind) { return symbolToFind.itemIdentifier == itemId; });
-
-        return returnOdd;
+        return odds.Find(delegate(SymbolOddsData symbolToFind) { return symbolToFind.itemIdentifier == itemId; });
     }
 
     /// <summary>
