@@ -27,7 +27,7 @@ public class PayTable: IPayTable
 				break;
 
 			case MachineTableType.TABLE_4X4X4X3X2:
-				SetupPayTable_4444532 (machineSettings);
+				SetupPayTable_4x4x4x3x2 (machineSettings);
 				break;
 
 			case MachineTableType.TABLE_3X3:
@@ -162,7 +162,7 @@ public class PayTable: IPayTable
 	/// <summary>
 	/// Only the stacked-wild branch lowers the thresholds to 40 and 80; the other keeps 50 and 100.
 	/// </summary>
-	private void SetupPayTable_4444532 (MachineSettings machineSettings)
+	private void SetupPayTable_4x4x4x3x2 (MachineSettings machineSettings)
 	{
 		if (HasWildMiddleSymbols (machineSettings))
 		{

@@ -40,9 +40,9 @@ public class ScaledText : MonoBehaviour
 			if(!BoundsIsEncapsulated(originalBounds, newBound)) {
 				// Shrinks by the width ratio alone, keeping aspect: a 100-wide box and 125-wide
 				// text gives 0.8.
-				float percent = originalBounds.size.x / newBound.size.x;
-				if(percent <= 1) {
-					textToScale.scale = new Vector3(this._originalScale.x * percent, this._originalScale.y * percent);
+				float ratio = originalBounds.size.x / newBound.size.x;
+				if(ratio <= 1) {
+					textToScale.scale = new Vector3(this._originalScale.x * ratio, this._originalScale.y * ratio);
 				}
 			}
 		}

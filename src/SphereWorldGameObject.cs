@@ -9,8 +9,8 @@ public class SphereWorldGameObject: MonoBehaviour
 	public float GravityMultiplier = 1f;
 	public bool LookAtCenterOfGravity = false;
 
-	private Vector2 _gravityDirection;
-	private Vector2 _currentObjectDirection;
+	private Vector2 _centerOfGravityPosition;
+	private Vector2 _currentObjectPosition;
 	private float gravity = 9.8f;
 
 	private void Start ()
@@ -28,12 +28,12 @@ public class SphereWorldGameObject: MonoBehaviour
 	/// </summary>
 	public void FixedUpdate ()
 	{
-		this._gravityDirection = new Vector2 (ObjectCenterOfGravity.transform.position.x, ObjectCenterOfGravity.transform.position.y);
-		this._currentObjectDirection = new Vector2 (transform.position.x, transform.position.y);
+		this._centerOfGravityPosition = new Vector2 (ObjectCenterOfGravity.transform.position.x, ObjectCenterOfGravity.transform.position.y);
+		this._currentObjectPosition = new Vector2 (transform.position.x, transform.position.y);
 		// The pull is added to velocity, scaled by mass and GravityMultiplier, so heavier bodies
 		// accelerate faster; with gravity 9.8, mass 2 and multiplier 1 the speed grows by 19.6 per
 		// step.
-		ObjectBody.velocity += gravity * (this._gravityDirection - this._currentObjectDirection).normalized * ObjectBody.mass * GravityMultiplier;
+		ObjectBody.velocity += gravity * (this._centerOfGravityPosition - this._currentObjectPosition).normalized * ObjectBody.mass * GravityMultiplier;
 		
 		if (LookAtCenterOfGravity) {
 			Vector3 temp = this.transform.eulerAngles;
