@@ -136,8 +136,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		if (_state != State.Play)
 			return;
 		SoundManager.sharedManager().playEffect(_punchSound);
-		BatHitEventArgs hitArgs = (BatHitEventArgs)args;
-		Vector2 position = hitArgs.HitPosition;
+		Vector2 position = ((BatHitEventArgs)args).HitPosition;
 		BonusResultEntry resultEntry = bonusResults[currentResultsIndex];
 		AddWinAmount((int)resultEntry.EntryValue);
 		currentResultsIndex ++;

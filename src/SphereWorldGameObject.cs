@@ -36,8 +36,7 @@ public class SphereWorldGameObject: MonoBehaviour
 		ObjectBody.velocity += gravity * (this._centerOfGravityPosition - this._currentObjectPosition).normalized * ObjectBody.mass * GravityMultiplier;
 		
 		if (LookAtCenterOfGravity) {
-			Vector3 temp = this.transform.eulerAngles;
-			float previousY = temp.y;
+			float previousY = this.transform.eulerAngles.y;
 			transform.LookAt (ObjectCenterOfGravity.transform.position);
 			transform.eulerAngles = new Vector3 (transform.eulerAngles.x, previousY, transform.eulerAngles.z);
 		}
