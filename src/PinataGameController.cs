@@ -8,7 +8,7 @@ using MelriRia;
 
 public class PinataGameController : AbstractPresetScoreBonus {
 	/// <summary>
-	/// Matches the minimum strip length of 20 requested in Start.
+	/// The minimum strip length requested in Start.
 	/// </summary>
 	private const int BAT_TURNS_AMOUNT = 20;
 	private const int MAX_BONUS_STRIP_LENGTH = 60;
@@ -61,10 +61,10 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		// Results are generated once in Start; each bat hit then consumes one entry in order.
 		LimitedLengthBonusResultsGenerator resultsGenerator = (LimitedLengthBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(
 			BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength);
-		resultsGenerator.MinimumLengthStrip = 20; // batTurnsAmount
+		resultsGenerator.MinimumLengthStrip = BAT_TURNS_AMOUNT;
 		resultsGenerator.isMinLengthStripRequest = true;
-		// The 60 matches MAX_BONUS_STRIP_LENGTH, so the list holds 20 to 60 entries.
-		bonusResults = resultsGenerator.GenerateBonusResults(_winAmountToSpend, 60, LOWEST_BONUS_DENOMINATOR);
+		// The list holds 20 to 60 entries.
+		bonusResults = resultsGenerator.GenerateBonusResults(_winAmountToSpend, MAX_BONUS_STRIP_LENGTH, LOWEST_BONUS_DENOMINATOR);
 		string resultsString = string.Empty;
 		// Only Win entries go into the log, but hits consume every entry whatever its type.
 		foreach(BonusResultEntry resultEntry in bonusResults) {
@@ -114,8 +114,8 @@ public class PinataGameController : AbstractPresetScoreBonus {
 	/// </summary>
 	IEnumerator GameOverCoroutine() {
 		yield return new WaitForSeconds(5f);
-		MelriRia.Screen payTableScreen = GetComponent<MelriRia.Screen>();
-		payTableScreen.Close(() => {
+		MelriRia.Screen bonusScreen = GetComponent<MelriRia.Screen>();
+		bonusScreen.Close(() => {
 			SoundManager.sharedManager().crossOutBackgroundMusic();
 			OnBonusEnd();
 		});
@@ -136,15 +136,14 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		if (_state != State.Play)
 			return;
 		SoundManager.sharedManager().playEffect(_punchSound);
-		BatHitEventArgs hitArgs = (BatHitEventArgs)args;
-		Vector2 position = hitArgs.HitPosition;
+		Vector2 position = ((BatHitEventArgs)args).HitPosition;
 		BonusResultEntry resultEntry = bonusResults[currentResultsIndex];
 		AddWinAmount((int)resultEntry.EntryValue);
 		currentResultsIndex ++;
 		// The last entry breaks the pinata at level 3 and ends the round; further hits are ignored
 		// because the state becomes End.
 		if(currentResultsIndex == bonusResults.Count) {
-			_pinata.SetDamageLevel((uint)3);
+			_pinata.SetDamageLevel(3);
 			GameOver();
 		} else {
 			SoundManager.sharedManager().playEffect(_winSound);
@@ -152,13 +151,13 @@ public class PinataGameController : AbstractPresetScoreBonus {
 			// hits give level 2.
 			if(currentResultsIndex < 5) {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)0);
+				_pinata.SetDamageLevel(0);
 			} else if(currentResultsIndex < 15) {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)1);
+				_pinata.SetDamageLevel(1);
 			} else {
 				InstantiateParticles(_coinsAndCandiesParticlesPrefab, position);
-				_pinata.SetDamageLevel((uint)2);
+				_pinata.SetDamageLevel(2);
 			}
 		}
 	}
@@ -167,12 +166,11 @@ public class PinataGameController : AbstractPresetScoreBonus {
 	}
 	
 	private void InstantiateParticles(GameObject particlesPrefab, Vector2 position) {
-		GameObject gameObject = (GameObject)Instantiate(particlesPrefab);
-		gameObject.transform.parent = _particlesLayer.transform;
+		GameObject particles = (GameObject)Instantiate(particlesPrefab);
+		particles.transform.parent = _particlesLayer.transform;
 		// Keeps the hit point's x and y and takes the particle layer's z so the effect draws on
 		// that layer.
-		Vector3 worldPosition = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
-		gameObject.transform.position = worldPosition;
+		particles.transform.position = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);
 	}
 	
 	private void OnDialogClose(object sender, System.EventArgs args) {

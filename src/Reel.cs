@@ -175,8 +175,7 @@ public class Reel : UnityEngine.MonoBehaviour {
         float distanceYBetweenSymbols = 0;
         if (1 < symbolList.Count)
         {
-                Vector3 s0 = symbolList[0].transform.position;
-                distanceYBetweenSymbols = s0.y - symbolList[1].transform.position.y;
+                distanceYBetweenSymbols = symbolList[0].transform.position.y - symbolList[1].transform.position.y;
         }
         for (int i = 0; i < symbolList.Count; ++i)
         {
@@ -193,7 +192,7 @@ public class Reel : UnityEngine.MonoBehaviour {
                 string spriteName = getTallSymbolSpriteName(symbolList[i].symbolIndex);
                 tk2dSprite tallSymSprite = tk2dSprite.AddComponent(tallSymbol, symbolList[0].sprite.Collection, symbolList[0].sprite.GetSpriteIdByName(spriteName));
 
-                tallSymbol.transform.position = symbolList[i].sprite.transform.position - new Vector3(0.0f, (float)distanceYBetweenSymbols * (float)(height - 1) / 2.0f, 0.1f);
+                tallSymbol.transform.position = symbolList[i].sprite.transform.position - new Vector3(0.0f, distanceYBetweenSymbols * (float)(height - 1) / 2.0f, 0.1f);
 
                 // Skips the rows the tall graphic covers, so a height-3 symbol at row 0 takes rows
                 // 0 to 2 and the loop resumes at row 3.
@@ -261,9 +260,9 @@ public class Reel : UnityEngine.MonoBehaviour {
             bool doesThisSymbolHasHeight = (1 < symbolHeight);
 			// A new graphic starts only when no span is open and the symbol's current height
 			// differs from its configured height.
-			bool isWideSymbol = ((overlapLeftSymbols == 0) && (symbol.height != symbolHeight));
+			bool startsNewGraphic = ((overlapLeftSymbols == 0) && (symbol.height != symbolHeight));
 			
-			if (isWideSymbol)
+			if (startsNewGraphic)
 			{
 				if (doesThisSymbolHasHeight)
 				{	
@@ -272,8 +271,8 @@ public class Reel : UnityEngine.MonoBehaviour {
                     GameObject graphicsObject = new GameObject("GeneratedSymbolGraphic");
                     // The offsets centre the graphic across its rows and columns: a height of 3
                     // moves it up by one row spacing.
-                    float heightOffset = (float)yDistanceBetweenSymbols * (symbolHeight - 1) / 2.0f;
-                    float widthOffset = (float)xDistanceBetweenSymbols * (symbolWidth - 1) / 2.0f;
+                    float heightOffset = yDistanceBetweenSymbols * (symbolHeight - 1) / 2.0f;
+                    float widthOffset = xDistanceBetweenSymbols * (symbolWidth - 1) / 2.0f;
                     float zOffset = -0.1f;
 
                     string tallSpriteName = getTallSymbolSpriteName(symbol.symbolIndex);
@@ -372,8 +371,7 @@ public class Reel : UnityEngine.MonoBehaviour {
             if (null != symbol && symbol.tag != "resultSymbol")
             {
                 // Pooled when below zero on y or above the first result symbol.
-                Vector3 local2GlobalPos = t.position;
-                if (local2GlobalPos.y < 0 || t.position.y > symbolList[0].transform.position.y)
+                if (t.position.y < 0 || t.position.y > symbolList[0].transform.position.y)
                 {
                     symbolsPool.DestroySymbol(t.gameObject);
                 }

@@ -89,8 +89,8 @@ public class SpinResultsCalcualtor
                 if (numberOfSymbols > 0) //We have a possible win.
                 {
                     // Paytable columns are zero-based by count: 3 symbols read column 2.
-                    int pay = numberOfSymbols - 1;
-                    int winMultiplier = payTable.tableData[(int)symbol][pay]; 
+                    int payTableColumn = numberOfSymbols - 1;
+                    int winMultiplier = payTable.tableData[(int)symbol][payTableColumn]; 
                     if(winMultiplier > 0)
                     {    //We really have a win.
 
@@ -152,10 +152,10 @@ public class SpinResultsCalcualtor
         for (int line = 0; line < numberOfLines; line++) 
         {
             Vector2[] positions = lineDefinitions.lines[line];
-            // The first reel's symbol starts the run; symbol type 10 is treated as wild here.
+            // The first reel's symbol starts the run.
             int currValue = resultSet.actualSymbols[(int)positions[0].x][(int)positions[0].y];
             
-            bool isWild = currValue == 10;
+            bool isWild = currValue == (int)OddsData.SYMBOLS.WILD;
             int symbolCount = 0;
             
             for (int col = 1; col < machineDimensions.numOfColumns; col++) 
@@ -163,7 +163,7 @@ public class SpinResultsCalcualtor
                 int nextValue = resultSet.actualSymbols[(int)positions[col].x][(int)positions[col].y];
                 
                 bool isSameSymbol = nextValue == currValue;
-                bool isNextWild = nextValue == 10;
+                bool isNextWild = nextValue == (int)OddsData.SYMBOLS.WILD;
                 bool isBonus = specialWinSymbols.Contains((OddsData.SYMBOLS)nextValue);
                 
                 // The run continues on a match or a wild. A leading wild takes on the first

@@ -61,7 +61,7 @@ public class Symbol: MonoBehaviour {
 		symbolDimensionList.RemoveAll (a => maxHeight < a.height);
 		
 		/** Fix symbols reels appearance. */
-		int removedCount = symbolDimensionList.RemoveAll(a=> a.isLimitedToSpecificReels && !a.specificReelsList.Contains(reelNumber));
+		symbolDimensionList.RemoveAll(a=> a.isLimitedToSpecificReels && !a.specificReelsList.Contains(reelNumber));
 
 	
 		/***************************/
@@ -71,14 +71,14 @@ public class Symbol: MonoBehaviour {
 			totalOddsCount += symbolDimension.odds;
 		}
 		
-		int i = Random.Range (0, totalOddsCount);
-		int f = 0;
+		int random = Random.Range (0, totalOddsCount);
+		int sum = 0;
 		MelriRia.SymbolDimensions resultSymbolDimensions = null;
 		// Running sum of odds; the first entry whose cumulative total exceeds the roll wins, so
 		// each entry's chance is odds/total.
 		for(int j = 0 ; j < symbolDimensionList.Count ; ++j) {
-			f += symbolDimensionList[j].odds;
-			if(i < f) {
+			sum += symbolDimensionList[j].odds;
+			if(random < sum) {
 				resultSymbolDimensions = symbolDimensionList[j];
 				break;
 			}
@@ -185,6 +185,6 @@ public class Symbol: MonoBehaviour {
 		// order must match the indices used here.
 		dimensions = heightConfiguration.getSymbolDimensionByItemId (((OddsData.SYMBOLS)symbolIndex).ToString ());
 		
-		bool setSpriteResult = sprite.SetSprite (spriteName);
+		sprite.SetSprite (spriteName);
 	}
 }
