@@ -666,7 +666,7 @@ public class AdManager : MonoBehaviour
     void StartShowingSlidingOffers()
     {
         isShowingSlidingAds = true;
-        Coroutine coroutine = StartCoroutine(slidingAdTimer = SlidingAdAppearanceTimer());
+        StartCoroutine(slidingAdTimer = SlidingAdAppearanceTimer());
     }
 
     public void PauseShowingSlidingOffers()
@@ -705,7 +705,7 @@ public class AdManager : MonoBehaviour
         this.slidingData = ad;
         CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, ad, (texture, sender) =>
         {
-            Coroutine coroutine = StartCoroutine(displaySliderAdRutine(texture, sender));
+            StartCoroutine(displaySliderAdRutine(texture, sender));
         });
     }
 
@@ -752,12 +752,12 @@ public class AdManager : MonoBehaviour
             // list is rebuilt before each show.
             getAdNetworksPriority(() =>
             {
-                Coroutine coroutine = StartCoroutine(ShowInterstitialCoroutine(placement));
+                StartCoroutine(ShowInterstitialCoroutine(placement));
             });
         }
         else
         {
-            Coroutine coroutine = StartCoroutine(ShowInterstitialCoroutine(placement));
+            StartCoroutine(ShowInterstitialCoroutine(placement));
         }
     }
 

@@ -78,7 +78,7 @@ namespace MelriRia {
 			_collectComponent.transform.parent = transform;
 
 			NotificationManager.ClearRecivedNotifications();
-			GameSettingsManager settings = GameSettingsManager.sharedManager();
+			GameSettingsManager.sharedManager();
 			BillingManager billings = BillingManager.sharedManager();
 			
 			AdManager.instance.setPlayer(player);
@@ -141,7 +141,7 @@ namespace MelriRia {
 		}
 
 		private void SetupUnirate() {
-			GameObject go = UniRate.Create();
+			UniRate.Create();
 			// Prompts are driven only by event count (5), with day and use thresholds turned off
 			// and a reminder period of 2.
 			UniRate.Instance.eventsUntilPrompt = 5;

@@ -121,7 +121,7 @@ namespace MelriRia {
 					// The 4x4 size is only a placeholder. LoadImage resizes the texture to the
 					// decoded image. The result is returned even if decoding fails.
 					var tex = new Texture2D(4, 4, TextureFormat.ARGB32, false);
-					bool isLoaded = tex.LoadImage(bytes);
+					tex.LoadImage(bytes);
 					return tex;
 				}
 				finally {
@@ -133,7 +133,7 @@ namespace MelriRia {
 		private void completeAllPending(Texture2D texture, string imageURL){
 			lock(this){
 				CachingManagerDownloadRequests requests = null;
-				bool success = _requests.TryGetValue(imageURL, out requests);
+				_requests.TryGetValue(imageURL, out requests);
 				// sender and actions are filled in pairs, so index i of each list belongs to the
 				// same request.
 				for(int i=0;i<requests.actions.Count;++i){
@@ -141,7 +141,7 @@ namespace MelriRia {
 						requests.actions[i](texture,requests.sender[i]);
 					}
 				}
-				bool removed = _requests.Remove(imageURL);
+				_requests.Remove(imageURL);
 			}
 		}
 

@@ -112,7 +112,7 @@ public class ContactUsScreen : MonoBehaviour
 			// Allows another attempt after a failed send.
 			this.supportHasBeenSent = true;
 			Debug.Log( "Failed to send support form: " + www.error );
-			Dialog dialog = DialogManager.sharedManager().displayAlert(
+			DialogManager.sharedManager().displayAlert(
 				"Error Sending Support Form",
 				"Oops!\nPlease check your internet\nconnection.",
 				"Okay",  this.resourceTag

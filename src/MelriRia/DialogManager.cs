@@ -78,7 +78,7 @@ namespace MelriRia
 		/// </summary>
 		private void onDialogClose(Dialog d){
 			d.onDialogClose -= this.onDialogClose;
-			bool success = _activeAlerts.Remove(d.dialogName);
+			_activeAlerts.Remove(d.dialogName);
 		}
 	}
 }

@@ -48,8 +48,8 @@ namespace MelriRia
             SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("jackpot_win_sound", resourceRequestTag));
 
             // The button handler is attached late so an early tap cannot skip the popup.
-            Coroutine registerSceneCloseButton = StartCoroutine(registerCloseButton());
-            Coroutine scheduleAutomaticClose = StartCoroutine(this.scheduleAutomaticClose());
+            StartCoroutine(registerCloseButton());
+            StartCoroutine(scheduleAutomaticClose());
         }
 
         public long WinAmount{

@@ -119,7 +119,7 @@ namespace MelriRia
 			// Tweens displayedBonusAmountProp from 0 to bonusAmount by name. Each step goes
 			// through the setter, so the text updates on every frame.
 			LongTweenProperty amountTween = new LongTweenProperty ("displayedBonusAmountProp", bonusAmount);
-			GoTweenConfig amountTweenConfig = tweenConfig.addTweenProperty (amountTween);
+			tweenConfig.addTweenProperty (amountTween);
 
 			tween = new GoTween (this, 3f, tweenConfig, delegate(AbstractGoTween obj) {
 				this.isFinishedAnimation = true;

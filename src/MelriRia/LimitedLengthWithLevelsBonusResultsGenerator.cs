@@ -99,8 +99,8 @@ namespace MelriRia
 
                 // ShuffleArray works in place, so these calls reorder bonusResultEntries itself;
                 // the returned lists are the same object.
-                List<BonusResultEntry> helper1 = ShuffleArray(bonusResultEntries, 0, levelPosition - 1);
-                List<BonusResultEntry> helper2 = ShuffleArray(bonusResultEntries, levelPosition + 1, bonusResultEntries.Count - 1);
+                ShuffleArray(bonusResultEntries, 0, levelPosition - 1);
+                ShuffleArray(bonusResultEntries, levelPosition + 1, bonusResultEntries.Count - 1);
             }
 
             return bonusResultEntries;

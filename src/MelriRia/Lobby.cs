@@ -96,7 +96,7 @@ namespace MelriRia
 			// from the list.
 			nextLaunchURLs.Add(settingsScreen.ToString());
 			settingsScreen.OnClose += delegate() {
-				bool res = nextLaunchURLs.Remove(settingsScreen.ToString());
+				nextLaunchURLs.Remove(settingsScreen.ToString());
 			};
 			
 			AnalyticsManager.sharedManager().logEvent("Opened Settings");
@@ -206,7 +206,7 @@ namespace MelriRia
 				CoinStoreScreen.ReportPurchase(this.player, pack, transactionId);
 			};
 			store.onCoinStoreClosed += delegate() {
-				bool res = nextLaunchURLs.Remove(store.ToString());
+				nextLaunchURLs.Remove(store.ToString());
 			};
 
 			return store;
@@ -214,7 +214,7 @@ namespace MelriRia
 		
 		private void onOpenCoinStore()
 		{
-			CoinStoreScreen store = openCoinStore();
+			openCoinStore();
 		}
 		
 		public override void setPlayer (Player player)
@@ -340,7 +340,7 @@ namespace MelriRia
 					this.nextLaunchURLs.Add(moreGames.ToString());
 										
 					moreGames.OnClose += delegate() {
-						bool res = nextLaunchURLs.Remove(moreGames.ToString());				
+						nextLaunchURLs.Remove(moreGames.ToString());				
 					};
 					moreGames.loadMoreGames(AdManager.instance.getMoreGamesTilesList(),background);
 				});	
