@@ -220,8 +220,7 @@ namespace MelriRia {
 			int balance = _collectComponent.getCollectBonus(player.getLevel());
             player.addBalance(balance);
 
-			DateTime nextCollectDate = _collectComponent.makeNextCollectDate();
-			player.setNextCollectDate(nextCollectDate);
+			player.setNextCollectDate(_collectComponent.makeNextCollectDate());
 			_collectComponent.setNextCollectDate(player.getNextCollectDate());
 			setAllCollectionNotifications ();
 			Dictionary<string,string> parameters = new Dictionary<string, string>() 
@@ -252,19 +251,15 @@ namespace MelriRia {
 					notificationsSentences.Add(genericNotificationSentences[index]);
 				}
 			}
-			int messageSentencesCount = notificationsSentences.Count;
 			// A fresh System.Random seeded from the clock on each call. Calls made close together
 			// can pick the same index.
 			System.Random r = new System.Random();
-			int index_notice = r.Next(0, messageSentencesCount);
-			return notificationsSentences[index_notice];
+			return notificationsSentences[r.Next(0, notificationsSentences.Count)];
 		}
 
 		String getRandomCollectionNotificationHeader() {
-			int headersCount = headerSentences.Length;
 			System.Random r = new System.Random();
-			int index_notice = r.Next(0, headersCount);
-			return headerSentences[index_notice];
+			return headerSentences[r.Next(0, headerSentences.Length)];
 		}
 
 		private bool isPlayerPerformAnySpin() {

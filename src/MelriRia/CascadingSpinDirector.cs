@@ -89,9 +89,8 @@ namespace MelriRia
 
 		protected override System.Collections.IEnumerator finishAnimatingLineNow(ISpinResult spinResult)
 		{
-			ISpinResult savedSpin = spinResult;
 			this.m_lineAnimator.finishLineAminationNow();
-			this.beginSpin(savedSpin);
+			this.beginSpin(spinResult);
 			yield return null;
 		}
 

@@ -136,7 +136,6 @@ public class CascadingSpinService : ISpinService
 
 		for (int i = 0; i < newResultSet.Length; i++)
 		{
-			double NumItemsToRemove = itemsToRemoveByColumn[i];
 			for (int j = 0; j < itemsToRemoveByColumn[i]; j++)
 			{
 				finalResultset[i][j] = -1;
@@ -152,7 +151,7 @@ public class CascadingSpinService : ISpinService
 				}
 			}
 
-			int startingPoint = (int)NumItemsToRemove;
+			int startingPoint = itemsToRemoveByColumn[i];
 			for (int j = 0; j < ColumnItems.Count; j++)
 			{
 				finalResultset[i][startingPoint] = ColumnItems[j];
@@ -166,8 +165,7 @@ public class CascadingSpinService : ISpinService
 
 	public ISpinResult spin(int bet, int lines)
 	{
-		ISpinResult res = this.spin(bet, lines, true);
-		return res;
+		return this.spin(bet, lines, true);
 	}
 
 

@@ -40,8 +40,7 @@ namespace MelriRia
         /// </summary>
         public override MelriRia.ResultSet getResultSet(int columns, int rows)
         {
-            var originalCurrentOddData = oddService.getCurrentOdds();
-            var currentOddsData = originalCurrentOddData.Select(a => new OddsData(a)).ToList();
+            var currentOddsData = oddService.getCurrentOdds().Select(a => new OddsData(a)).ToList();
 
             if (isScatterEnabled)
             {

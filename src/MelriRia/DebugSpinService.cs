@@ -36,8 +36,7 @@ namespace MelriRia
 
         public override MelriRia.ResultSet getResultSet(int columns, int rows)
         {
-            var originalCurrentOddData = oddService.getCurrentOdds();
-            var currentOddsData = originalCurrentOddData.Select(a => new OddsData(a)).ToList();
+            var currentOddsData = oddService.getCurrentOdds().Select(a => new OddsData(a)).ToList();
 
             if (isScatterEnabled)
             {

@@ -36,11 +36,9 @@ namespace MelriRia{
         /// (8 - 1) = 1400.
         /// </summary>
         public static double getLevelUpNeededScore(int currentLevel){
-            double currentLevelExp = BASE_EXP_PER_LEVEL * (
+            return BASE_EXP_PER_LEVEL * (
                 System.Math.Pow(((double)currentLevel),EXPONENTIAL_FACTOR) - System.Math.Pow(((double)(currentLevel-1)),EXPONENTIAL_FACTOR)
             );
-
-            return currentLevelExp;
 
         }
 
@@ -53,8 +51,7 @@ namespace MelriRia{
             // to a multiple of 50; level 15 has step 127400, so 1274 becomes 1250.
             double lvlExp = getLevelUpNeededScore (level);
             double temp1 = lvlExp / MOD_BASE;
-            int temp2 = Convert.ToInt32(Math.Floor(temp1/REWARD_STEP)*REWARD_STEP);
-            return temp2;
+            return Convert.ToInt32(Math.Floor(temp1/REWARD_STEP)*REWARD_STEP);
         }
 
         public static int getMaxBetForLevel(int level){

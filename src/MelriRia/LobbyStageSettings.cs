@@ -42,7 +42,6 @@ namespace MelriRia
 			// A new list is built on each read, so callers may change it freely.
 			get 
 			{
-				List<string> requiredPrefabList;
 				List<string> prefabs = new List<string>();
 				prefabs.Add("Alert");
 				prefabs.Add("CoinStoreScreen");
@@ -62,8 +61,7 @@ namespace MelriRia
 				prefabs.Add("InterstitialScreen");
 				prefabs.Add("IconSlider");
 				prefabs.Add("StickyWildEffect");
-				requiredPrefabList = prefabs;
-				return requiredPrefabList;
+				return prefabs;
 			}
 		}
 
