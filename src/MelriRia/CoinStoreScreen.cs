@@ -116,7 +116,7 @@ public class CoinStoreScreen : MonoBehaviour {
 			string coinsDisplay ="$"+data.dollars.ToString();
 			
 			int bonus = data.coins;
-			int percentIncrease = Mathf.RoundToInt(((float)data.totalCoins - (float)bonus) / (float)bonus * 100.0f);
+			int percentIncrease = Mathf.RoundToInt(((float)data.totalCoins - bonus) / bonus * 100.0f);
             string displayValue = Tools.getNumericFormatString(bonus);
             coinPackButton.setDisplay(displayValue, 
                                       percentIncrease + "%",

@@ -37,7 +37,7 @@ namespace MelriRia{
         /// </summary>
         public static double getLevelUpNeededScore(int currentLevel){
             return BASE_EXP_PER_LEVEL * (
-                System.Math.Pow(((double)currentLevel),EXPONENTIAL_FACTOR) - System.Math.Pow(((double)(currentLevel-1)),EXPONENTIAL_FACTOR)
+                System.Math.Pow(currentLevel,EXPONENTIAL_FACTOR) - System.Math.Pow(currentLevel-1,EXPONENTIAL_FACTOR)
             );
 
         }

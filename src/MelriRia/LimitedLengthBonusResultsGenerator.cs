@@ -79,10 +79,10 @@ namespace MelriRia
             //calculate with percentage
             for (int i = 0; i < finalStripLength; i++)
             {
-                float percent = (float)randomDifferentArray[i] / (float)stripSum;
+                float percent = (float)randomDifferentArray[i] / stripSum;
                 // Truncation makes the shares sum to at most bonusWinCoins before the 1-unit
                 // floor. Example: weights 3 and 5 of 10 coins give 3 and 6.
-                int randomValue = (int)(((float)bonusWinCoins) * ((float)percent));
+                int randomValue = (int)(bonusWinCoins * percent);
                 if (randomValue == 0)
                 {
                     randomValue = 1;

@@ -28,8 +28,8 @@ namespace MelriRia
         {
             // Small wins fall under 30% of the maximum multiplier and big wins above 80%; the
             // middle band uses SMALL_LENGTH_ODD.
-            bool isSmallWin = (float)BonusScoreGenerator.MAX_SCORE_MULTIPLYIER * 0.3 > bonusWin;
-            bool isBigWin = (float)BonusScoreGenerator.MAX_SCORE_MULTIPLYIER * 0.8 < bonusWin;
+            bool isSmallWin = BonusScoreGenerator.MAX_SCORE_MULTIPLYIER * 0.3 > bonusWin;
+            bool isBigWin = BonusScoreGenerator.MAX_SCORE_MULTIPLYIER * 0.8 < bonusWin;
 
             int randomFactor = 0;
 

@@ -39,7 +39,7 @@ namespace MelriRia
             {
                 // Rounding each share up can overshoot the total; the trimming loop below takes
                 // off up to one denominator per entry.
-                results[i] = Mathf.CeilToInt((float)((results[i]) / (float)totalSum) * bonusWin);
+                results[i] = Mathf.CeilToInt((results[i] / totalSum) * bonusWin);
             }
 
             totalSum = 0;
