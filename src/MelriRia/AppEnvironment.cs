@@ -217,15 +217,15 @@ namespace MelriRia {
 		/// rescheduled afterwards.
 		/// </summary>
 		public void Collect() {
-			int balance = _collectComponent.getCollectBonus(player.getLevel());
-            player.addBalance(balance);
+			int collectBonus = _collectComponent.getCollectBonus(player.getLevel());
+            player.addBalance(collectBonus);
 
 			player.setNextCollectDate(_collectComponent.makeNextCollectDate());
 			_collectComponent.setNextCollectDate(player.getNextCollectDate());
 			setAllCollectionNotifications ();
 			Dictionary<string,string> parameters = new Dictionary<string, string>() 
             {
-			    {"collectAmount", balance.ToString()}
+			    {"collectAmount", collectBonus.ToString()}
 			};
 			AnalyticsManager.sharedManager().logEvent("Collect Pressed",parameters);
 

@@ -94,9 +94,9 @@ namespace MelriRia {
 				// The downloaded texture is always re-encoded as PNG before it is written to disk,
 				// whatever format the server sent.
 				byte[] imageBytes = texture.EncodeToPNG();
-				using(var tmp = new FileStream(savePath, FileMode.Create))
+				using(var fileStream = new FileStream(savePath, FileMode.Create))
 				{
-					using(var writer = new BinaryWriter(tmp))
+					using(var writer = new BinaryWriter(fileStream))
 					{
 						try
 						{

@@ -12,7 +12,7 @@ namespace MelriRia
 		{
 			DirectorDisplayBehaviour newDisplayBehavior = displayBehaviour;
 
-			CascadingSpinResult cSpinResult = (CascadingSpinResult)spinResult;
+			CascadingSpinResult cascadingSpinResult = (CascadingSpinResult)spinResult;
 
 			switch (displayBehaviour)
 			{
@@ -20,7 +20,7 @@ namespace MelriRia
 				{
 					// The last result in a sequence displays normally. Intermediate results switch
 					// to auto-spin display so the cascade plays on without waiting for the player.
-					if (cSpinResult.isLastInSequence)
+					if (cascadingSpinResult.isLastInSequence)
 					{
 						newDisplayBehavior = DirectorDisplayBehaviour.NORMAL;
 					}
@@ -34,7 +34,7 @@ namespace MelriRia
 
 				case DirectorDisplayBehaviour.WAIT_FOR_LINE_DISPLAY: 
 				{
-					if (cSpinResult.isLastInSequence)
+					if (cascadingSpinResult.isLastInSequence)
 					{
 						newDisplayBehavior = DirectorDisplayBehaviour.NORMAL;
 					}
@@ -67,9 +67,9 @@ namespace MelriRia
 				return false;
 			}
 
-			CascadingSpinResult cSpinResult = (CascadingSpinResult)spinResult;
+			CascadingSpinResult cascadingSpinResult = (CascadingSpinResult)spinResult;
 
-			if (cSpinResult.isLastInSequence)
+			if (cascadingSpinResult.isLastInSequence)
 			{
 				return false;
 			}

@@ -66,10 +66,10 @@ public class CoinStoreScreen : MonoBehaviour {
         AnalyticsManager.sharedManager().logEvent("Opened Coin Store");
 		GameObject prefab = ResourceManager.sharedManager.LoadPrefab("CoinStoreScreen", resourceRequestTag);
 		GameObject go = (GameObject) GameObject.Instantiate (prefab);
-		CoinStoreScreen cssScreen = go.GetComponent<CoinStoreScreen> ();
-		cssScreen.coinPacks = AppEnvironment.instance.getCoinPacks ();
+		CoinStoreScreen coinStoreScreen = go.GetComponent<CoinStoreScreen> ();
+		coinStoreScreen.coinPacks = AppEnvironment.instance.getCoinPacks ();
 		go.transform.parent = parent.transform;
-		return cssScreen;
+		return coinStoreScreen;
 	}
 
     public static void ReportPurchase(Player player, CoinPackData pack, string reciept)
@@ -112,16 +112,16 @@ public class CoinStoreScreen : MonoBehaviour {
 				currentPackID = data.coinPackTag;
 				coinPackButton.setIsSelected(true);
 			}
-			string usdDisplay = Tools.getNumericFormatString(data.totalCoins);
-			string coinsDisplay ="$"+data.dollars.ToString();
+			string totalCoinsDisplay = Tools.getNumericFormatString(data.totalCoins);
+			string priceDisplay ="$"+data.dollars.ToString();
 			
-			int bonus = data.coins;
-			int percentIncrease = Mathf.RoundToInt(((float)data.totalCoins - bonus) / bonus * 100.0f);
-            string displayValue = Tools.getNumericFormatString(bonus);
-            coinPackButton.setDisplay(displayValue, 
+			int coins = data.coins;
+			int percentIncrease = Mathf.RoundToInt(((float)data.totalCoins - coins) / coins * 100.0f);
+            string coinsDisplay = Tools.getNumericFormatString(coins);
+            coinPackButton.setDisplay(coinsDisplay, 
                                       percentIncrease + "%",
-                                      usdDisplay, 
-                                      coinsDisplay);
+                                      totalCoinsDisplay, 
+                                      priceDisplay);
 		
 			button.OnClickUIItem += this.onSelect;
 		}
@@ -149,8 +149,8 @@ public class CoinStoreScreen : MonoBehaviour {
 	
 	void onSelect(tk2dUIItem sender){
 		foreach (tk2dUIItem button in coinPackButtons) {
-			CoinPackButton cButton = button.GetComponent<CoinPackButton>();
-			cButton.setIsSelected(false);
+			CoinPackButton coinPackButton = button.GetComponent<CoinPackButton>();
+			coinPackButton.setIsSelected(false);
 		}
 		CoinPackButton selectedButton = sender.GetComponent<CoinPackButton>();
 		selectedButton.setIsSelected(true);

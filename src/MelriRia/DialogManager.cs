@@ -46,8 +46,8 @@ namespace MelriRia
 				return null;
 			}
 			
-			GameObject obj1 = ResourceManager.sharedManager.LoadPrefab("Alert", resourceTag);
-			GameObject alert = (GameObject)GameObject.Instantiate(obj1);
+			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("Alert", resourceTag);
+			GameObject alert = (GameObject)GameObject.Instantiate(prefab);
 
 			Dialog script = alert.GetComponent<Dialog>();
 			// An alert has a single button, so its text is passed for both button slots.
@@ -63,8 +63,8 @@ namespace MelriRia
 				return null;
 			}
 			
-			GameObject obj1 = ResourceManager.sharedManager.LoadPrefab("Dialog", resourceTag);
-			GameObject dialogItem = (GameObject)GameObject.Instantiate(obj1);
+			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("Dialog", resourceTag);
+			GameObject dialogItem = (GameObject)GameObject.Instantiate(prefab);
 			
 			Dialog script = dialogItem.GetComponent<Dialog>();
 			script.Construct(name, message, button1Text, button2Text);

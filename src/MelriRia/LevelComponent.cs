@@ -50,8 +50,8 @@ namespace MelriRia{
             // From level 15 on it is the level's experience step divided by 100 and rounded down
             // to a multiple of 50; level 15 has step 127400, so 1274 becomes 1250.
             double lvlExp = getLevelUpNeededScore (level);
-            double temp1 = lvlExp / MOD_BASE;
-            return Convert.ToInt32(Math.Floor(temp1/REWARD_STEP)*REWARD_STEP);
+            double unroundedBonus = lvlExp / MOD_BASE;
+            return Convert.ToInt32(Math.Floor(unroundedBonus/REWARD_STEP)*REWARD_STEP);
         }
 
         public static int getMaxBetForLevel(int level){
