@@ -76,7 +76,7 @@ public class AdManager : MonoBehaviour
     List<MoreGamesTileData> moreGamesTiles;
     string moreGamesBackgroundUrl;
     
-	private static readonly string filename = "AdService";
+	private static readonly string gameObjectName = "AdService";
 	private static AdManager _instance;
 
     AdData slidingData;
@@ -123,7 +123,7 @@ public class AdManager : MonoBehaviour
 	
 	static AdManager Create()
 	{		
-		GameObject go = new GameObject(filename);
+		GameObject go = new GameObject(gameObjectName);
 		return go.AddComponent<AdManager>();
 	}
 
@@ -203,7 +203,7 @@ public class AdManager : MonoBehaviour
         AppLovin.InitializeSdk();
         // Must match the name given to the GameObject in Create, otherwise AppLovin messages never
         // reach onAppLovinEventReceived.
-        AppLovin.SetUnityAdListener(filename);
+        AppLovin.SetUnityAdListener(gameObjectName);
 
         Chartboost.didClickInterstitial += onChartboostClick = (interstitial) =>
         {
@@ -249,7 +249,7 @@ public class AdManager : MonoBehaviour
 
     /// <summary>
     /// Receives AppLovin SDK messages by name through the object registered with
-    /// SetUnityAdListener, so the GameObject name must stay equal to filename.
+    /// SetUnityAdListener, so the GameObject name must stay equal to gameObjectName.
     /// </summary>
     void onAppLovinEventReceived(string ev)
     {

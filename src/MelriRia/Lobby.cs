@@ -24,7 +24,7 @@ namespace MelriRia
 		/// Keys (ToString of each open overlay) of screens open over the lobby; while any remain, a
 		/// finished remote download does not auto-launch its machine.
 		/// </summary>
-		private List<string> nextLaunchURLs = new List<string>();
+		private List<string> openOverlayKeys = new List<string>();
 		
 		void Awake()
 		{
@@ -94,9 +94,9 @@ namespace MelriRia
 			SettingsScreen settingsScreen = SettingsScreen.Create(lobbySettings.lobbyTag, player.getDeviceId(), gameObject);
 			// Registered before OnClose is wired, so an overlay closed at once is still removed
 			// from the list.
-			nextLaunchURLs.Add(settingsScreen.ToString());
+			openOverlayKeys.Add(settingsScreen.ToString());
 			settingsScreen.OnClose += delegate() {
-				nextLaunchURLs.Remove(settingsScreen.ToString());
+				openOverlayKeys.Remove(settingsScreen.ToString());
 			};
 			
 			AnalyticsManager.sharedManager().logEvent("Opened Settings");
@@ -104,12 +104,12 @@ namespace MelriRia
 
 		private void onInterstitialShow()
 		{
-			nextLaunchURLs.Add(AdManager.instance.ToString());
+			openOverlayKeys.Add(AdManager.instance.ToString());
 		}
 
 		private void onInterstitialClosed()
 		{
-			nextLaunchURLs.Remove(AdManager.instance.ToString());
+			openOverlayKeys.Remove(AdManager.instance.ToString());
 		}
 
 		private void onShowInterstital (Texture2D texture, InterstitialData ad)
@@ -148,7 +148,7 @@ namespace MelriRia
 			SalePromoScreen screen = salePromoScreen.GetComponent<SalePromoScreen>();
 			screen.loadImage(texture);
 		
-			nextLaunchURLs.Add(screen.ToString());
+			openOverlayKeys.Add(screen.ToString());
 			screen.onSalePromoBuy = delegate(SalePromoScreen s) {
 
 				// A coin store already open blocks a second one from the promo.
@@ -173,7 +173,7 @@ namespace MelriRia
 			
 			screen.onSalePromoClosed = delegate() {
 			
-				nextLaunchURLs.Remove(screen.ToString());
+				openOverlayKeys.Remove(screen.ToString());
 			};
 		}
 
@@ -197,7 +197,7 @@ namespace MelriRia
 		private CoinStoreScreen openCoinStore()
 		{
 			CoinStoreScreen store = CoinStoreScreen.Create(lobbySettings.lobbyTag, gameObject);
-			nextLaunchURLs.Add(store.ToString());
+			openOverlayKeys.Add(store.ToString());
 			// Balance is credited locally first, then the purchase is reported.
 			store.onStorePurchase = delegate(CoinPackData pack, string transactionId) {
 
@@ -206,7 +206,7 @@ namespace MelriRia
 				CoinStoreScreen.ReportPurchase(this.player, pack, transactionId);
 			};
 			store.onCoinStoreClosed += delegate() {
-				nextLaunchURLs.Remove(store.ToString());
+				openOverlayKeys.Remove(store.ToString());
 			};
 
 			return store;
@@ -258,7 +258,7 @@ namespace MelriRia
 		{
 			// Local downloads always launch; remote ones launch only when no overlay is open, so a
 			// store or ad is not torn down under the player.
-			return downloadInfo.localDownload || nextLaunchURLs.Count == 0;
+			return downloadInfo.localDownload || openOverlayKeys.Count == 0;
 		}
 		
 		private void openStage(string stageName)
@@ -337,10 +337,10 @@ namespace MelriRia
 				screenLauncher = new ScreenLauncher ("MoreGamesScreen", lobbySettings.lobbyTag, delegate(Screen s) {
 					MoreGamesScreen moreGames = s.GetComponentInParent<MoreGamesScreen>();
 					// More Games counts as an open overlay until OnClose.
-					this.nextLaunchURLs.Add(moreGames.ToString());
+					this.openOverlayKeys.Add(moreGames.ToString());
 										
 					moreGames.OnClose += delegate() {
-						nextLaunchURLs.Remove(moreGames.ToString());				
+						openOverlayKeys.Remove(moreGames.ToString());				
 					};
 					moreGames.loadMoreGames(AdManager.instance.getMoreGamesTilesList(),background);
 				});	
