@@ -7,7 +7,7 @@ namespace MelriRia
 	public class GameData {
 		public long balance = 1000;
 		public long score;
-		public int level = 1; //current level
+		public int level = INITIAL_LEVEL; //current level
 		public int lastBet; //player last bet
 		public long jackpot = INITIAL_DEFAULT_JACKPOT; // max paid amount
 		public DateTime nextCollectDate = DateTime.Now; // for free coins collection
