@@ -29,7 +29,7 @@ namespace MelriRia {
 		protected Bounds GetGameObjectBounds(GameObject target) {
 			Renderer[] renderers = target.GetComponentsInChildren<Renderer>();
 			if (renderers.Length == 0) {
-				return new Bounds(target.transform.position, new Vector3(0f, 0f, 0f));
+				return new Bounds(target.transform.position, Vector3.zero);
 			}
 			Vector3 min = renderers[0].bounds.min;
 			Vector3 max = renderers[0].bounds.max;
