@@ -148,9 +148,9 @@ namespace MelriRia
 			catch(Exception e){
 				if(reportingFailure) return;
 				reportingFailure = true;
-				Dictionary<string,string> parameters2 = new Dictionary<string, string>();
-				parameters2.Add("message",e.Message);
-				flurry.logEvent("reportEvent crash AnalyticsManager", parameters2);
+				Dictionary<string,string> crashParameters = new Dictionary<string, string>();
+				crashParameters.Add("message",e.Message);
+				flurry.logEvent("reportEvent crash AnalyticsManager", crashParameters);
 				Debug.LogException(e);
 				reportException(e,false);
 				reportingFailure = false;
