@@ -78,7 +78,7 @@ namespace MelriRia {
 			_collectComponent.transform.parent = transform;
 
 			NotificationManager.ClearRecivedNotifications();
-			GameSettingsManager settings = GameSettingsManager.sharedManager();
+			GameSettingsManager.sharedManager();
 			BillingManager billings = BillingManager.sharedManager();
 			
 			AdManager.instance.setPlayer(player);
@@ -141,7 +141,7 @@ namespace MelriRia {
 		}
 
 		private void SetupUnirate() {
-			GameObject go = UniRate.Create();
+			UniRate.Create();
 			// Prompts are driven only by event count (5), with day and use thresholds turned off
 			// and a reminder period of 2.
 			UniRate.Instance.eventsUntilPrompt = 5;
@@ -217,16 +217,15 @@ namespace MelriRia {
 		/// rescheduled afterwards.
 		/// </summary>
 		public void Collect() {
-			int balance = _collectComponent.getCollectBonus(player.getLevel());
-            player.addBalance(balance);
+			int collectBonus = _collectComponent.getCollectBonus(player.getLevel());
+            player.addBalance(collectBonus);
 
-			DateTime nextCollectDate = _collectComponent.makeNextCollectDate();
-			player.setNextCollectDate(nextCollectDate);
+			player.setNextCollectDate(_collectComponent.makeNextCollectDate());
 			_collectComponent.setNextCollectDate(player.getNextCollectDate());
 			setAllCollectionNotifications ();
 			Dictionary<string,string> parameters = new Dictionary<string, string>() 
             {
-			    {"collectAmount", balance.ToString()}
+			    {"collectAmount", collectBonus.ToString()}
 			};
 			AnalyticsManager.sharedManager().logEvent("Collect Pressed",parameters);
 
@@ -252,19 +251,15 @@ namespace MelriRia {
 					notificationsSentences.Add(genericNotificationSentences[index]);
 				}
 			}
-			int messageSentencesCount = notificationsSentences.Count;
 			// A fresh System.Random seeded from the clock on each call. Calls made close together
 			// can pick the same index.
 			System.Random r = new System.Random();
-			int index_notice = r.Next(0, messageSentencesCount);
-			return notificationsSentences[index_notice];
+			return notificationsSentences[r.Next(0, notificationsSentences.Count)];
 		}
 
 		String getRandomCollectionNotificationHeader() {
-			int headersCount = headerSentences.Length;
 			System.Random r = new System.Random();
-			int index_notice = r.Next(0, headersCount);
-			return headerSentences[index_notice];
+			return headerSentences[r.Next(0, headerSentences.Length)];
 		}
 
 		private bool isPlayerPerformAnySpin() {

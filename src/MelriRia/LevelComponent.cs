@@ -36,11 +36,9 @@ namespace MelriRia{
         /// (8 - 1) = 1400.
         /// </summary>
         public static double getLevelUpNeededScore(int currentLevel){
-            double currentLevelExp = BASE_EXP_PER_LEVEL * (
-                System.Math.Pow(((double)currentLevel),EXPONENTIAL_FACTOR) - System.Math.Pow(((double)(currentLevel-1)),EXPONENTIAL_FACTOR)
+            return BASE_EXP_PER_LEVEL * (
+                System.Math.Pow(currentLevel,EXPONENTIAL_FACTOR) - System.Math.Pow(currentLevel-1,EXPONENTIAL_FACTOR)
             );
-
-            return currentLevelExp;
 
         }
 
@@ -52,9 +50,8 @@ namespace MelriRia{
             // From level 15 on it is the level's experience step divided by 100 and rounded down
             // to a multiple of 50; level 15 has step 127400, so 1274 becomes 1250.
             double lvlExp = getLevelUpNeededScore (level);
-            double temp1 = lvlExp / MOD_BASE;
-            int temp2 = Convert.ToInt32(Math.Floor(temp1/REWARD_STEP)*REWARD_STEP);
-            return temp2;
+            double unroundedBonus = lvlExp / MOD_BASE;
+            return Convert.ToInt32(Math.Floor(unroundedBonus/REWARD_STEP)*REWARD_STEP);
         }
 
         public static int getMaxBetForLevel(int level){

@@ -39,7 +39,7 @@ namespace MelriRia
             {
                 // Rounding each share up can overshoot the total; the trimming loop below takes
                 // off up to one denominator per entry.
-                results[i] = Mathf.CeilToInt((float)((results[i]) / (float)totalSum) * bonusWin);
+                results[i] = Mathf.CeilToInt((results[i] / totalSum) * bonusWin);
             }
 
             totalSum = 0;
@@ -99,8 +99,8 @@ namespace MelriRia
 
                 // ShuffleArray works in place, so these calls reorder bonusResultEntries itself;
                 // the returned lists are the same object.
-                List<BonusResultEntry> helper1 = ShuffleArray(bonusResultEntries, 0, levelPosition - 1);
-                List<BonusResultEntry> helper2 = ShuffleArray(bonusResultEntries, levelPosition + 1, bonusResultEntries.Count - 1);
+                ShuffleArray(bonusResultEntries, 0, levelPosition - 1);
+                ShuffleArray(bonusResultEntries, levelPosition + 1, bonusResultEntries.Count - 1);
             }
 
             return bonusResultEntries;
