@@ -121,8 +121,8 @@ namespace MelriRia.Bonuses
 
 		private List<GameObject> currentSpwaningObjects = new List<GameObject>();
 
-		private Vector3 barViewPosition;
-		private Vector3 barOutViewPosition;
+		private Vector3 barStartPosition;
+		private Vector3 barInViewPosition;
 		private Action onBonusEnd;
 
 		private eLevel currentLevel;
@@ -909,10 +909,10 @@ namespace MelriRia.Bonuses
 
 		private void moveStaticElementsToProperPosition ()
 		{
-			barViewPosition = o_questionBar.transform.localPosition;
+			barStartPosition = o_questionBar.transform.localPosition;
 			// The alternate bar position sits around the screen centre height, offset by 80% of
 			// the bar's half-height, in the bar parent's local space.
-			barOutViewPosition = new Vector3 (barViewPosition.x, o_questionBar.transform.parent.InverseTransformPoint (new Vector3 (0, jarCenterMarker.y, 0)).y + o_questionBar.renderer.bounds.extents.y * 0.8f, barViewPosition.z);
+			barInViewPosition = new Vector3 (barStartPosition.x, o_questionBar.transform.parent.InverseTransformPoint (new Vector3 (0, jarCenterMarker.y, 0)).y + o_questionBar.renderer.bounds.extents.y * 0.8f, barStartPosition.z);
 		}
 
 		private void loadNextLevel (eLevel level)
@@ -1031,9 +1031,9 @@ namespace MelriRia.Bonuses
 		
 		private void moveScoreBar (bool inView)
 		{
-			// inView true tweens to barOutViewPosition, and false returns the bar to its starting
+			// inView true tweens to barInViewPosition, and false returns the bar to its starting
 			// local position.
-			Vector3 destination = !inView ? barViewPosition : barOutViewPosition;
+			Vector3 destination = !inView ? barStartPosition : barInViewPosition;
 			GoTweenConfig config = new GoTweenConfig ().setEaseType (GoEaseType.ExpoOut).addTweenProperty (new PositionTweenProperty (destination, false, true));
 			GoTween tween = new GoTween (o_questionBar.transform, 3, config);
 			Go.addTween (tween);
