@@ -32,7 +32,7 @@ public class ContactUsScreen : MonoBehaviour
 	/// True means a send is allowed; it is cleared while a request is in flight and set again only
 	/// on failure.
 	/// </summary>
-	private bool supportHasBeenSent = true;
+	private bool canSendSupportForm = true;
 	
 	/// <summary>
 	/// Given by setSupportFormData and sent as deviceid; it stays null if never set.
@@ -64,7 +64,7 @@ public class ContactUsScreen : MonoBehaviour
 	void onSupport()
 	{
 		// Blocks duplicate submissions while a request is pending or after success.
-		if ( supportHasBeenSent == false ) { Debug.Log( "User tried to send more than once, ignoring. " ); return; }
+		if ( canSendSupportForm == false ) { Debug.Log( "User tried to send more than once, ignoring. " ); return; }
 		
 		// Fields are checked in order, and only the first failing one is marked red with its
 		// instructions shown.
@@ -87,7 +87,7 @@ public class ContactUsScreen : MonoBehaviour
 		}
 		else
 		{
-			supportHasBeenSent = false;
+			canSendSupportForm = false;
 			this.onSupport( textinputName.Text, textinputEmail.Text, textinputContent.Text );
 		}
 	}
@@ -110,7 +110,7 @@ public class ContactUsScreen : MonoBehaviour
 		},
 		delegate( WWW www ) {
 			// Allows another attempt after a failed send.
-			this.supportHasBeenSent = true;
+			this.canSendSupportForm = true;
 			Debug.Log( "Failed to send support form: " + www.error );
 			DialogManager.sharedManager().displayAlert(
 				"Error Sending Support Form",
