@@ -105,8 +105,8 @@ public class CascadingSpinAnimator : ISpinAnimator
 					// Assign Randomized Symbol Graphics
 					Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 					// Choose random set of graphics for symbol if more than one
-					List<string> symbolItemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
-					newSymbol.setSymbol(symbol.symbolIndex, symbolItemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+					List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
+					newSymbol.setSymbol(symbol.symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 					
 					// Gives 1 for the top symbol in the list. The top one starts lowest and starts
 					// earliest, 0.2 s per step, so the reel fills in order.
@@ -200,9 +200,9 @@ public class CascadingSpinAnimator : ISpinAnimator
 					
 						Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 						
-						List<string> itemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
+						List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
 						
-						newSymbol.setSymbol(symbol.symbolIndex, itemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+						newSymbol.setSymbol(symbol.symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 
 						newSymbol.transform.position = symbol.transform.position;
 
@@ -255,9 +255,9 @@ public class CascadingSpinAnimator : ISpinAnimator
 				
 					Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 					
-					List<string> itemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
+					List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
 
-					newSymbol.setSymbol(symbolIndex, itemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+					newSymbol.setSymbol(symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 
 
 					Vector3 startPosition = reel.symbolList[0].transform.position;
