@@ -348,12 +348,12 @@ public class SpinDirector : MonoBehaviour
             if (isAutoSpin)
             {
 
-                step_display = 0.5f;
+                step_display = LineAnimator.AUTO_SPIN_LINE_ANIMATION_DURATION;
                 step_time = 0.75f;
             }
             else 
             {
-                step_display = 0.7f;
+                step_display = LineAnimator.LINE_ANIMATION_DURATION;
                 step_time = 1.5f;
             }
 
@@ -575,7 +575,7 @@ public class SpinDirector : MonoBehaviour
                     if (0 < spinResult.lineWinsList.Count)
                     {
 
-                        m_lineAnimator.showAllLines(spinResult.lineWinsList, 0.7f);
+                        m_lineAnimator.showAllLines(spinResult.lineWinsList, LineAnimator.LINE_ANIMATION_DURATION);
                         areAllLinesShown = true;
 
                     }
