@@ -155,26 +155,26 @@ public class SpinDirector : MonoBehaviour
         }
         if (spinResult.lineWinsList.Count > 0)
         {
-            var multiplier = 0f;
+            var coinShowerDuration = 0f;
             // Integer ratio of line winnings to bet picks the coin-shower size: below 3 gives 0,
             // 3-4 gives 2, 5-8 gives 4, above 8 gives 6. For example, a win of 12 on a bet of 2
-            // gives 6, so multiplier 4.
+            // gives 6, so a duration of 4.
             var lineWinMultiplier = spinResult.lineWinAmount/spinResult.bet;
             if (lineWinMultiplier < 5 && lineWinMultiplier >= 3)
             {
-                multiplier = 2;
+                coinShowerDuration = 2;
             }
             else if (lineWinMultiplier >= 5 && lineWinMultiplier <= 8)
             {
-                multiplier = 4;
+                coinShowerDuration = 4;
             }
             else if (lineWinMultiplier > 8)
             {
-                multiplier = 6;
+                coinShowerDuration = 6;
             }
 
             var showingStepDelay = 0.5f;
-            m_lineAnimator.BlinkPayTable(multiplier, this);
+            m_lineAnimator.BlinkPayTable(coinShowerDuration, this);
             // Only the line at m_countDisplayedLines is shown; startSpin resets it to 0, so the
             // classic layout shows the first winning line only.
             m_lineAnimator.showLineWithSquares(spinResult.lineWinsList[m_countDisplayedLines]);
@@ -186,13 +186,13 @@ public class SpinDirector : MonoBehaviour
             {
                 animateSymbolsInARow(m_countDisplayedLines);
             }
-            if (multiplier > 0)
+            if (coinShowerDuration > 0)
             {
-                // The coin shower runs for `multiplier` seconds in auto-spin unless a big win
-                // follows, which takes over the presentation instead.
-                m_lineAnimator.ShootCoinsFromClassicMachine(multiplier, this, !hasBigWin);
+                // The coin shower runs for `coinShowerDuration` seconds in auto-spin unless a big
+                // win follows, which takes over the presentation instead.
+                m_lineAnimator.ShootCoinsFromClassicMachine(coinShowerDuration, this, !hasBigWin);
                 if (bAutoSpinDisplay && !hasBigWin) {
-                    yield return new WaitForSeconds(multiplier);
+                    yield return new WaitForSeconds(coinShowerDuration);
                 }
             }
             else if (bAutoSpinDisplay)
