@@ -111,7 +111,6 @@ public class LineAnimator
                 var	symbol = reel.symbolList[(int)lineData[i].y];
 
                 Bounds bounds = reel.getViewportBounds();
-                Vector3 symbolBounds = symbol.getSymbolBounds();
                 Vector3 symbolPosition = symbol.getSymbolPosition();
 
                 Vector2 symbolSize = new Vector2(reel.getSymbolWidth(), reel.getSymbolHeight());

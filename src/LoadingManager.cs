@@ -26,10 +26,7 @@ public class LoadingManager  {
 		// Only one overlay at a time; a call while one is shown keeps the earlier timeout and
 		// text.
 		if (!loaderActive) {
-			GameObject p;
-			p = ResourceManager.sharedManager.LoadPrefab("LoadingScreen", resourceRequestTag);
-
-			loader = (GameObject)GameObject.Instantiate(p);
+			loader = (GameObject)GameObject.Instantiate(ResourceManager.sharedManager.LoadPrefab("LoadingScreen", resourceRequestTag));
 			TheLoadingScreen = loader.GetComponent<MelriRia.LoadingScreen>();
 			TheLoadingScreen.timeout = timeout;
 			TheLoadingScreen.LoadingText = loadingText;

@@ -190,7 +190,7 @@ public class Reel : UnityEngine.MonoBehaviour {
 			{
                 GameObject tallSymbol = new GameObject();
                 string spriteName = getTallSymbolSpriteName(symbolList[i].symbolIndex);
-                tk2dSprite tallSymSprite = tk2dSprite.AddComponent(tallSymbol, symbolList[0].sprite.Collection, symbolList[0].sprite.GetSpriteIdByName(spriteName));
+                tk2dSprite.AddComponent(tallSymbol, symbolList[0].sprite.Collection, symbolList[0].sprite.GetSpriteIdByName(spriteName));
 
                 tallSymbol.transform.position = symbolList[i].sprite.transform.position - new Vector3(0.0f, distanceYBetweenSymbols * (float)(height - 1) / 2.0f, 0.1f);
 
