@@ -182,19 +182,19 @@ public class CascadingSpinAnimator : ISpinAnimator
 				// does this symbol need to collapse?
 				if (!winningSymbols.Contains(symbol))
 				{
-					int numberOfWinningSymbolsAboveThisSymbol = 0;
+					int numberOfWinningSymbolsBelowThisSymbol = 0;
 						
-					// check symbols above this one, and see if the total number of winning ones is greater than zero
+					// check this symbol and those below it, and see if the total number of winning ones is greater than zero
 					for (int moveablePositionIndex = positionIndex; moveablePositionIndex < reel.symbolList.Count; moveablePositionIndex++)
 					{
-						Symbol symbolAbove = reel.symbolList[moveablePositionIndex];
-						if (winningSymbols.Contains(symbolAbove))
+						Symbol symbolBelow = reel.symbolList[moveablePositionIndex];
+						if (winningSymbols.Contains(symbolBelow))
 						{
-							numberOfWinningSymbolsAboveThisSymbol++;
+							numberOfWinningSymbolsBelowThisSymbol++;
 						}
 					}
 						
-					if (0 < numberOfWinningSymbolsAboveThisSymbol)
+					if (0 < numberOfWinningSymbolsBelowThisSymbol)
 					{
 						int yOrder = 1;
 					
@@ -209,7 +209,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 						newSymbols.Add(newSymbol);
 							
 						// Determine the physics, away from Actual prefab						
-						float distance = -1 * ((numberOfWinningSymbolsAboveThisSymbol)  * reel.yDistanceBetweenSymbols);
+						float distance = -1 * ((numberOfWinningSymbolsBelowThisSymbol)  * reel.yDistanceBetweenSymbols);
 						
 						tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolDown(newSymbol, distance, this.play_bloop_sound));
 							
