@@ -105,8 +105,8 @@ public class CascadingSpinAnimator : ISpinAnimator
 					// Assign Randomized Symbol Graphics
 					Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 					// Choose random set of graphics for symbol if more than one
-					List<string> symbolItemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
-					newSymbol.setSymbol(symbol.symbolIndex, symbolItemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+					List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
+					newSymbol.setSymbol(symbol.symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 					
 					// Gives 1 for the top symbol in the list. The top one starts lowest and starts
 					// earliest, 0.2 s per step, so the reel fills in order.
@@ -182,34 +182,34 @@ public class CascadingSpinAnimator : ISpinAnimator
 				// does this symbol need to collapse?
 				if (!winningSymbols.Contains(symbol))
 				{
-					int numberOfWinningSymbolsAboveThisSymbol = 0;
+					int numberOfWinningSymbolsBelowThisSymbol = 0;
 						
-					// check symbols above this one, and see if the total number of winning ones is greater than zero
+					// check this symbol and those below it, and see if the total number of winning ones is greater than zero
 					for (int moveablePositionIndex = positionIndex; moveablePositionIndex < reel.symbolList.Count; moveablePositionIndex++)
 					{
-						Symbol symbolAbove = reel.symbolList[moveablePositionIndex];
-						if (winningSymbols.Contains(symbolAbove))
+						Symbol symbolBelow = reel.symbolList[moveablePositionIndex];
+						if (winningSymbols.Contains(symbolBelow))
 						{
-							numberOfWinningSymbolsAboveThisSymbol++;
+							numberOfWinningSymbolsBelowThisSymbol++;
 						}
 					}
 						
-					if (0 < numberOfWinningSymbolsAboveThisSymbol)
+					if (0 < numberOfWinningSymbolsBelowThisSymbol)
 					{
 						int yOrder = 1;
 					
 						Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 						
-						List<string> itemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
+						List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
 						
-						newSymbol.setSymbol(symbol.symbolIndex, itemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+						newSymbol.setSymbol(symbol.symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 
 						newSymbol.transform.position = symbol.transform.position;
 
 						newSymbols.Add(newSymbol);
 							
 						// Determine the physics, away from Actual prefab						
-						float distance = -1 * ((numberOfWinningSymbolsAboveThisSymbol)  * reel.yDistanceBetweenSymbols);
+						float distance = -1 * ((numberOfWinningSymbolsBelowThisSymbol)  * reel.yDistanceBetweenSymbols);
 						
 						tweenFlow.insert(yOrder * STARTING_SYMBOL_DELAY, this.tweenSymbolDown(newSymbol, distance, this.play_bloop_sound));
 							
@@ -255,9 +255,9 @@ public class CascadingSpinAnimator : ISpinAnimator
 				
 					Symbol newSymbol = this.reelSystem.InstantiateSymbol(this.machineTag);
 					
-					List<string> itemIds = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
+					List<string> spriteNames = this.machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
 
-					newSymbol.setSymbol(symbolIndex, itemIds, this.machineSettings.HEIGHT_CONFIGURATION);
+					newSymbol.setSymbol(symbolIndex, spriteNames, this.machineSettings.HEIGHT_CONFIGURATION);
 
 
 					Vector3 startPosition = reel.symbolList[0].transform.position;
